@@ -1,0 +1,733 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using ElveLia;
+using QuavaNex.VisualStudio.WLMModel.Properties;
+
+namespace QuavaNex.VisualStudio.WLMModel
+{
+
+  #region  Filters
+    public enum AttributeType
+    {
+        Int,
+        Float,
+        Date,
+        String
+    }
+
+    #endregion
+
+
+  #region Model
+
+  public class WlmObjectManager
+  {
+     public const string EmptyVal = "empty";
+     public const string NotApplicableVal = "-";
+
+    private static readonly object Padlock = new object();
+
+    private Hashtable _wlmObjecHt;
+    private bool _connected;
+
+    private static WlmObjectManager _instance;
+
+  
+
+    public Hashtable Objects
+    {
+      get { return _wlmObjecHt; }
+    }
+ 
+
+    /// <summary>
+    /// A list of all objects
+    /// </summary>
+    public ICollection<WlmObject> WlmObjectList
+    {
+      get
+      {
+        return _wlmObjecHt.Values.Cast<WlmObject>().ToList();
+      }
+    }
+
+    public int WlmObjectListCount
+    {
+      get { return _wlmObjecHt.Count; }
+    }
+
+    public static bool Connected
+    {
+      set { Instance._connected = value; }
+    }
+
+    #region Constructor
+    
+    /// <summary>
+    /// A repository for all Wlm Objects
+    /// </summary>
+    private WlmObjectManager()
+    {
+      Clear();
+    }
+    
+    #endregion
+
+    #region Type specializations
+
+        /// <summary>
+        /// Gets a specialized object from a ws object. That kind of object is needed to call the type specific methods
+        /// </summary>
+        /// <param name="wlmObject">The object to specialize</param>
+        /// <returns></returns>
+        public static WlmObject GetSpecializedObject(WlmObject wlmObject)
+        {
+            if (IsSpecializedObject(wlmObject))
+            {
+                return wlmObject;
+            }
+
+            string type = wlmObject.Type;
+
+            if ("DSXECO_ECO".Equals(type))
+            {
+                wlmObject.Type = "incident";
+
+            }
+
+            if ("workspace".Equals(type) || type == "parent" || type == "DSXWLM_WS_INFO" || type == "extWLMClientWorkspaceType")
+            {
+                return new WlmWorkspace(wlmObject);
+            }
+            if ("SOLVETORPrg_Task".Equals(type))
+            {
+                var phdTypeAttribute = (WlmAttribute) wlmObject.AttributeHt["pHDType"];
+                if (phdTypeAttribute != null && phdTypeAttribute.Value == "Fix"){
+                    return new WlmBug(wlmObject);
+
+                }
+                return new WlmTask(wlmObject);
+            }
+            if ("DSXWI_Bug".Equals(type))
+            {
+                return new WlmBug(wlmObject);
+            }
+            if ("Software object change".Equals(type))
+            {
+                return new WlmFileChange(wlmObject);
+            }
+            if ("SOLVETORPrg_Project".Equals(type))
+            {
+                return new WlmProject(wlmObject);
+            }
+            if ("incident".Equals(type) || type == "irs")
+            {
+                return new WlmIncident(wlmObject);
+            }
+            if ("file".Equals(type))
+            {
+                return new WlmFile(wlmObject);
+            }
+            if ("files".Equals(type))
+            {
+                return new WlmFiles(wlmObject);
+            }
+            if ("SOLVETORCom_SignOff".Equals(type))
+            {
+                return new WlmSignoff(wlmObject);
+            }
+            if ("SOLVETORFun_Function".Equals(type))
+            {
+                return new WlmFunction(wlmObject);
+            }
+            if ("SOLVETORPrg_Program".Equals(type))
+            {
+                return new WlmProgram(wlmObject);
+            }
+            if ("SOLVETORFun_SpecificationDocument".Equals(type))
+            {
+                return new WlmSpecificationDocument(wlmObject);
+            }
+            if ("Document".Equals(type))
+            {
+                return new WlmDocument(wlmObject);
+            }
+            if ("SOLVETORFun_DesignDocument".Equals(type))
+            {
+                return new WlmDesignDocument(wlmObject);
+            }
+            if ("SOLVETORRel_Regular".Equals(type))
+            {
+                return new WlmRegular(wlmObject);
+            }
+            if ("SOLVETORRel_Release".Equals(type))
+            {
+                return new WlmRelease(wlmObject);
+            }
+            if ("SOLVETORDel_AdeleInfo".Equals(type))
+            {
+                return new WlmDelivery(wlmObject);
+            }
+            if ("System".Equals(type))
+            {
+                return new WlmSystemObject(wlmObject);
+            }
+            if ("DSXECR_ECR".Equals(type))
+            {
+                return new WlmFamily(wlmObject);
+            }
+            return wlmObject;
+        }
+
+        /// <summary>
+        /// Gets a specialized object from a ws object. That kind of object is needed to call the type specific methods
+        /// </summary>
+        /// <param name="wlmObject">The object to specialize</param>
+        /// <param name="type">object Type</param>
+        /// <returns></returns>
+        public static WlmObject GetSpecializedObject(WlmObject wlmObject, string type)
+        {
+            wlmObject.Type = type;
+            return GetSpecializedObject(wlmObject);
+        }
+
+        #endregion
+
+        public bool Contains(string key)
+        {
+            if (String.IsNullOrEmpty(key))
+                return false;
+            return _wlmObjecHt.Contains(key);
+        }
+
+    public static bool IsSpecializedObject(WlmObject wlmObject)
+    {
+        string type = wlmObject.GetType().Name;
+        return !"WlmObject".Equals(type);
+
+    }
+
+        public void CheckModel()
+    {
+ 
+        if (Log.Debug > 2)
+        {
+            foreach (WlmObject obj in Objects.Values)
+            {
+                CheckModel(obj, new List<WlmObject>());
+            }
+        }
+    }
+
+    private void CheckModel(WlmObject obj, List<WlmObject> parentList)
+    {
+        if (parentList.Contains(obj))
+            return;
+        parentList.Add(obj);
+
+        bool ret = (Objects.ContainsKey(obj.Key) && Equals(Objects[obj.Key], obj));
+        if (!ret)
+        {
+            WlmObject newObj = GetSpecializedObject(obj);
+            if (IsSpecializedObject(newObj))
+                MessageBox.Show(string.Format(WLMModel_Resources._0_not_in_the_model, obj.Name));
+        }
+        else
+        {
+            foreach (WlmObject child in obj.Children)
+              CheckModel(child, parentList);
+        }
+    }
+
+
+    /// <summary>
+    /// Returns the list of all objects of the given type
+    /// </summary>
+    /// <returns></returns>
+    public IEnumerable<WlmObject> GetObjectsByType(string typeName)
+    {
+
+      if (typeName == null)
+        throw new ArgumentNullException("typeName");
+
+      return Objects.Values.Cast<WlmObject>().Where(item => typeName.Equals(item.Type)).ToList();
+
+    }
+
+
+    public IEnumerable<WlmObject> GetObjectsByTypes(IEnumerable<string> typeNames)
+    {
+      if (typeNames == null)
+        throw new ArgumentNullException("typeNames");
+
+      List<WlmObject> objs = new List<WlmObject>();
+      foreach (string type in typeNames)
+      {
+        IEnumerable<WlmObject> childs = GetObjectsByType(type);
+        objs.AddRange(childs);
+      }
+      return objs;
+    }
+
+
+    public IEnumerable<T> GetObjects<T>()
+    {
+      Type type = typeof(T);
+
+      string[] typenames = { };
+
+      if (type == typeof(WlmWorkspace)) typenames = new[] { "workspace", "parent", "DSXWLM_WS_INFO", "extWLMClientWorkspaceType" };
+      if (type == typeof(WlmTask)) typenames = new[] { "SOLVETORPrg_Task" };
+      if (type == typeof(WlmFileChange)) typenames = new[] { "Software object change" };
+      if (type == typeof(WlmProject)) typenames = new[] { "SOLVETORPrg_Project" };
+      if (type == typeof(WlmFunction)) typenames = new[] { "SOLVETORFun_Function" };
+      if (type == typeof(WlmIncident)) typenames = new[] { "incident", "irs" };
+      if (type == typeof(WlmBug)) typenames = new[] { "DSXWI_Bug" };
+      if (type == typeof(WlmFile)) typenames = new[] { "file" };
+      if (type == typeof(WlmFiles)) typenames = new[] { "files" };
+      if (type == typeof(WlmFileChange)) typenames = new[] { "Software object change"};
+      if (type == typeof(WlmSignoff)) typenames = new[] { "SOLVETORCom_SignOff" };
+      if (type == typeof(WlmProgram)) typenames = new[] { "SOLVETORPrg_Program" };
+      if (type == typeof(WlmSpecificationDocument)) typenames = new[] { "SOLVETORFun_SpecificationDocument" };
+      if (type == typeof(WlmDocument)) typenames = new[] { "Document" };
+      if (type == typeof(WlmDesignDocument)) typenames = new[] { "SOLVETORFun_DesignDocument" };
+      if (type == typeof(WlmRegular)) typenames = new[] { "SOLVETORRel_Regular" };
+      if (type == typeof(WlmRelease)) typenames = new[] { "SOLVETORRel_Release" };
+      if (type == typeof(WlmDelivery)) typenames = new[] { "SOLVETORDel_AdeleInfo" };
+      if (type == typeof(WlmSystemObject)) typenames = new[] { "System" };
+      if (type == typeof(WlmFamily)) typenames = new[] { "DSXECR_ECR" };
+      IEnumerable<T> comp = GetObjectsByTypes(typenames).Cast<T>();
+      return comp;
+
+    }
+
+    /// <summary>
+    /// Returns the specialized object stored under the given key
+    /// </summary>
+    /// <returns></returns>
+    public WlmObject GetObject(string key)
+    {
+
+      if (Contains(key))
+      {
+        var obj = (WlmObject) _wlmObjecHt[key];
+        return GetSpecializedObject(obj);
+      }
+
+      return null;
+    }
+
+    /// <summary>
+    /// Returns the first object with the given type and name
+    /// </summary>
+    /// <returns></returns>
+    public WlmObject GetObject(string type, string name)
+    {
+
+
+
+        return Objects.Values.Cast<WlmObject>().FirstOrDefault(obj => type == obj.Type && name == obj.Name);
+    }
+
+    public void Clear()
+    {
+      _wlmObjecHt = new Hashtable();
+    }
+
+    private void ClearDisplay()
+    {
+      foreach (WlmObject obj in Objects.Values)
+        obj.DisplayChildren = new WlmObjectList();
+    }
+
+    /// <summary>
+    /// Calculates the right panel values
+    /// </summary>
+    public void ComputeDisplay()
+    {
+
+      Instance.ClearDisplay();
+
+      List<string> objKeyList = new List<string>();
+      foreach (var keyobj in Objects.Keys)
+      {
+        string objKey = (string) keyobj;
+        WlmObject obj = GetObject(objKey);
+        obj.DisplayChildren = new WlmObjectList();
+        objKeyList.Add(objKey);
+      }
+
+      foreach (string objKey in objKeyList)
+      {
+        WlmObject obj = GetObject(objKey);
+        // Special actions
+        if (obj is WlmTask)
+        {
+                    if ("System".Equals(obj.GetAttributeValue("pHDType")))
+                    {
+                        continue;
+                    }
+
+                    if ("Test".Equals(obj.GetAttributeValue("pHDType")))
+                    {
+                        continue;
+                    }
+
+          if ("Specify".Equals(obj.GetAttributeValue("pHDType")))
+          {
+                continue;
+              }
+
+          WlmProject proj = null;
+          WlmFunction fct = null;
+
+
+          foreach (WlmObject loop in obj.Children)
+          {
+            WlmObject rel = loop;
+            if (rel is WlmProject)
+              proj = rel as WlmProject;
+            if (rel is WlmFunction)
+              fct = rel as WlmFunction;
+            if (rel is WlmDelivery)
+              obj.DisplayChildren.Add(rel);
+
+          }
+
+          if(proj!=null && fct!=null)
+          {
+            bool found = false;
+            foreach (WlmObject loop in proj.DisplayChildren)
+            {
+              WlmObject rel = loop;
+              found = found || rel.Key == fct.Key;
+            }
+            if (!found)
+              proj.DisplayChildren.Add(fct);
+
+            found = false;
+            foreach (WlmObject loop in fct.DisplayChildren)
+            {
+              WlmObject rel = loop;
+              found = found || rel.Key == obj.Key;
+            }
+            if (!found)
+              fct.DisplayChildren.Add(obj);
+          }
+        }
+        else if (obj is WlmBug)
+        {
+          foreach (WlmObject loop in obj.Children)
+          {
+            WlmObject rel = loop;
+            if (rel is WlmWorkspace && Log.Debug>0)
+              obj.DisplayChildren.Add(rel);
+            if (rel is WlmDelivery)
+              obj.DisplayChildren.Add(rel);
+          }
+        }
+        else
+        {
+          if (obj is WlmFunction)
+          {
+            continue;
+          }
+
+          if (obj is WlmGenericDocument)
+          {
+                        if ("Version".Equals(obj.Policy))
+                        {
+                            continue;
+                        }
+
+            foreach (WlmObject fathersLoop in obj.Fathers)
+            {
+              WlmObject fathers = fathersLoop;
+              if (fathers is WlmFamily)
+              {
+                foreach (WlmObject famLoop in fathers.Fathers)
+                {
+                  WlmObject father = famLoop
+                    ;
+                  if (father is WlmIncident)
+                  {
+                    foreach (WlmObject childLoop in father.Children)
+                    {
+                      WlmObject child = childLoop;
+                      if (child is WlmBug)
+                      {
+                        foreach (WlmObject docLoop in obj.Children)
+                        {
+                          WlmObject doc = docLoop;
+                          if (doc is WlmGenericDocument)
+                            child.DisplayChildren.Add(doc);
+                        }
+                      }
+                    }
+                  }
+                }
+              }
+              else
+              {
+                if (fathers is WlmIncident)
+                {
+                  foreach (WlmObject childLoop in fathers.Children)
+                  {
+                    WlmObject child = childLoop;
+                    if (child is WlmBug)
+                    {
+                      foreach (WlmObject docLoop in obj.Children)
+                      {
+                        WlmObject doc = docLoop;
+                        if (doc is WlmGenericDocument)
+                          child.DisplayChildren.Add(doc);
+                      }
+                    }
+                  }
+
+                }
+                else {
+                  foreach (WlmObject loop in obj.Children)
+                  {
+                    WlmObject rel = loop;
+                    if (rel is WlmGenericDocument)
+                      fathers.DisplayChildren.Add(rel);
+                  }
+                }
+              }
+            }
+          }
+          else if (obj is WlmIncident)
+          {
+
+            WlmBug bug = null;
+            WlmRegular reg = null;
+            foreach (WlmObject recLoop in obj.Children)
+            {
+              WlmObject rel = recLoop;
+              if (rel is WlmBug)
+                bug = rel as WlmBug;
+              else if (rel is WlmRegular)
+                reg = rel as WlmRegular;
+            }
+
+            if (bug != null && null != reg)
+              reg.DisplayChildren.Add(bug);
+          } else {
+            if (obj is WlmWorkspace)
+            {
+              continue;
+            }
+            if (obj is WlmDelivery)
+            {
+              foreach (WlmObject relLoop in obj.Children)
+              {
+                WlmObject rel = relLoop;
+                obj.DisplayChildren.Add(rel);
+              }
+            }
+          }
+        }
+      }
+    }
+
+        public WlmObject AddOrUpdateObject(WlmObject wlmObject)
+    {
+      Debug.Assert(wlmObject.Type != null);
+      return AddOrUpdateObject(wlmObject, new WlmObjectList());
+    }
+
+
+
+    /// <summary>
+    /// Add or update a wlmObject and its children  from the WLM dump
+    /// </summary>
+    /// <param name="wlmObject"></param>
+    /// <param name="objList"></param>
+    /// <returns></returns>
+    private WlmObject AddOrUpdateObject(WlmObject wlmObject, WlmObjectList objList)
+    {
+      objList.Add(wlmObject);
+
+      if (Contains(wlmObject.Key))
+      {
+        ((WlmObject) Objects[wlmObject.Key]).Merge(wlmObject, true);
+
+      } else {
+        Objects[wlmObject.Key] = GetSpecializedObject(wlmObject);
+      }
+      Debug.Assert(wlmObject.Key == ((WlmObject) Objects[wlmObject.Key]).Key);
+
+      // update children
+
+      if (wlmObject.Children != null)
+      {
+        for (int i = 0; i < wlmObject.Children.Count; i++)
+        {
+          WlmObject child = wlmObject.Children[i];
+          // not all children exits in WLM database because only to level option
+          if (!objList.ContainsId(child.Id))
+            wlmObject.Children[i] = AddOrUpdateObject(child, objList);
+          else
+            wlmObject.Children[i] = GetObject(child.Id);
+        }
+      }
+      return (WlmObject)Objects[wlmObject.Key];
+
+    }
+
+    /// <summary>
+    /// Delete a given object from the list
+    /// </summary>
+    /// <param name="wlmObject">Object to delete</param>
+    public void DeleteObject(WlmObject wlmObject)
+    {
+      _wlmObjecHt.Remove(wlmObject.Key);
+    }
+
+    /// <summary>
+    /// return the most specific type possible
+    /// </summary>
+    /// <param name="attrName"></param>
+    /// <returns></returns>
+    public AttributeType GetAttributeType(string attrName)
+    {
+      Boolean isInt = true;
+      Boolean isDate = true;
+      Boolean isDouble64 = true;
+
+      bool noValue = true;
+
+      List<WlmObject> objList = (from WlmObject obj in Objects.Values
+                                               where (obj is WlmBug || obj is WlmTask)
+                           select obj).ToList();
+
+
+      foreach (WlmObject wlmObj in objList)
+      {
+        var val = wlmObj.GetAttributeValue(attrName);
+
+        if (string.IsNullOrEmpty(val))
+          continue;
+        noValue = false;
+
+        int tmpInt;
+        float tmpFloat;
+        if (isInt) 
+          isInt = int.TryParse(val, out tmpInt);
+        if (isDouble64)  {
+          isDouble64 = float.TryParse(val,  NumberStyles.Any, CultureInfo.InvariantCulture , out tmpFloat);
+        }
+
+        if (isDate)
+        {
+          Regex re = new Regex("20[0-9][0-9]-[0-9][0-9]-[0-9][0-9].*");
+          Match m = re.Match(val);
+          if (!m.Success)
+            isDate = false;
+        }
+      }
+
+      if (noValue)
+        return AttributeType.String;
+
+      if (isInt)
+        return AttributeType.Int;
+
+      if (isDouble64)
+        return AttributeType.Float;
+
+      if (isDate)
+        return AttributeType.Date;
+
+
+      return AttributeType.String;
+    }
+
+    /// <summary>
+    /// Get list of values with the number of occurence of a given attribute
+    /// </summary>
+    /// <param name="attr"></param>
+    /// <param name="hash"></param>
+    /// <param name="count"></param>
+    public void GetAttributeValues(string attr, out Hashtable hash, out int count)
+    {
+      hash = new Hashtable();
+      count = 0;
+
+      foreach (WlmObject wlmObject in WlmObjectList.Where(x => x is WlmBug || x is WlmTask))
+      {
+        count++;
+
+        string attrVal = wlmObject.GetAttributeValue(attr) ?? NotApplicableVal;
+
+        if ("".Equals(attrVal))
+          attrVal = EmptyVal;
+
+        int prevCount;
+        if (!hash.ContainsKey(attrVal))
+          prevCount = 0;
+        else
+          prevCount = (int) hash[attrVal];
+
+        hash[attrVal] = prevCount + 1;
+      }
+    }
+
+    public static WlmObjectManager Instance
+    {
+      get
+     {
+           lock (Padlock)
+           {
+               return _instance ?? (_instance = new WlmObjectManager());
+           }
+       }
+    }
+
+        /// <summary>
+        /// Create Object in ENOVIA from WLM object
+        /// CR 2935
+        /// FR
+        /// </summary>
+        /// <param name="obj">Object to create in Enovia</param>
+        /// <param name="createdObjList">List with the creted object in ENOVIA</param>
+        public void CreateObjectInEnovia(WlmObject obj, out List<WlmObject> createdObjList)
+        {
+            createdObjList = new List<WlmObject>();
+
+            var url = obj.CreationUrl;
+            var xml = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>";
+            xml += obj.CreationXML;
+
+            WlmObject createdObj = null;
+
+            var success = false;
+
+            if (obj is WlmFunction || obj is WlmTask)
+                success = WlmCommands.WlmPost_getAttributes(url, xml, out createdObj);
+            else if (obj is WlmGenericDocument)
+                success = WlmCommands.WlmPost_getChildren(url, xml, out createdObj);
+
+            if (success)
+            {
+                createdObj = Instance.AddOrUpdateObject(createdObj);
+
+                createdObjList.Add(createdObj);
+            }
+
+        }
+
+  }
+
+  #endregion
+
+
+
+  }

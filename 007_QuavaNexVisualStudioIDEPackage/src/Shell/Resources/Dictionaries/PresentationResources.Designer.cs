@@ -1,0 +1,126 @@
+namespace QuavaNex.VisualStudio.IDE.Package.Shell.Resources.Dictionaries {
+    using System;
+    
+    
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    // Cette classe a été générée automatiquement par la classe StronglyTypedResourceBuilder
+    // à l'aide d'un outil, par exemple ResGen ou Visual Studio.
+    // Pour ajouter ou supprimer un membre, modifiez votre fichier .ResX, puis réexécutez ResGen
+    // avec l'option /str ou régénérez votre projet VS.
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class PresentationResources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal PresentationResources() {
+        }
+        
+        /// <summary>
+        ///   Retourne le ResourceManager mis en cache utilisé par cette classe.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("QuavaNex.VisualStudio.IDE.Package.Shell.Resources.Dictionaries.Presen" +
+                            "tationResources", typeof(PresentationResources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Remplace la propriété CurrentUICulture du thread actuel pour toutes
+        ///   les recherches de ressources à l'aide de cette classe de resource fortement typée.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Feature.
+        /// </summary>
+        public static string DataGrid_Feature {
+            get {
+                return ResourceManager.GetString("DataGrid_Feature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Framework.
+        /// </summary>
+        public static string DataGrid_Framework {
+            get {
+                return ResourceManager.GetString("DataGrid_Framework", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Interface.
+        /// </summary>
+        public static string DataGrid_Interface {
+            get {
+                return ResourceManager.GetString("DataGrid_Interface", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Library.
+        /// </summary>
+        public static string DataGrid_Library {
+            get {
+                return ResourceManager.GetString("DataGrid_Library", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Object Browser.
+        /// </summary>
+        public static string Form_ObjectBrowser {
+            get {
+                return ResourceManager.GetString("Form_ObjectBrowser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à No selection.
+        /// </summary>
+        public static string ListViewItem_NoSelection {
+            get {
+                return ResourceManager.GetString("ListViewItem_NoSelection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Data loaded..
+        /// </summary>
+        public static string Status_DataLoaded {
+            get {
+                return ResourceManager.GetString("Status_DataLoaded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Loading Data...
+        /// </summary>
+        public static string Status_LoadingData {
+            get {
+                return ResourceManager.GetString("Status_LoadingData", resourceCulture);
+            }
+        }
+    }
+}

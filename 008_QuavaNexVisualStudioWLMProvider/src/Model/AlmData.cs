@@ -1,0 +1,90 @@
+using System;
+using System.Windows.Forms;
+using QuavaNex.VisualStudio.CATSCMBase;
+using QuavaNex.VisualStudio.CATWSViewBase.Model;
+
+namespace QuavaNex.VisualStudio.WLMProvider.Model
+{
+	/// <summary>
+	/// AlmData is the visual object associated to data, 
+	/// 
+	/// It extends CatData
+	/// </summary>
+	internal class AlmData : CatData
+	{
+		#region Construction
+
+		public AlmData(string path, string name, CatWsViewObject parent)
+			: base(path, name, parent)
+		{
+		}
+		#endregion
+
+		#region Override Framework Implementation
+
+		//
+		// Returns a CatTreeNode with the picture corresponding
+		// to the resource ID wished
+		// expandLevel   : the number of level to expand (zero meaning no child)
+		// wsNode   : the TreeNode we want picture
+		//
+		public override bool GetTreeNode(int expandLevel, out CatwsViewTreeNode wsNode)
+		{
+
+			// Controlled items get icon 7 and uncontrolled ones icon 3; the lookup key is the
+			// trimmed identifier, matching how the storage class keys entries.
+			bool isDeclared = ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim());
+			wsNode = isDeclared ? new CatwsViewTreeNode(this, 7, 7) : new CatwsViewTreeNode(this, 3, 3);
+			
+			return true;
+		}
+
+		public override void FillContextualMenu(ref ContextMenuStrip ctxMenu)
+		{
+			if(ctxMenu == null)
+				throw new ArgumentNullException("ctxMenu");
+			base.FillContextualMenu(ref ctxMenu);
+			var b = new ToolStripSeparator();
+			ctxMenu.Items.Add(b);
+
+			// The declare entry is offered only for items not yet in the dictionary, after the
+			// separator and the base items.
+			if (!ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
+			{
+				ctxMenu.Items.Add(AlmMenu.Instance().GetAlmDeclareWE());
+			}
+		}
+		#endregion
+
+		#region Override Data Implementation
+
+		public override void Delete()
+		{
+		    // Controlled items are removed through the ALM command after confirmation;
+		    // uncontrolled ones use the base deletion.
+		    if (ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
+		    {
+		        string warning = String.Format(ALMData_Resources.Are_You_Sure_You_Want_To_Delete_This);
+
+		        // The default button is No, so pressing Enter does not delete.
+		        var answer = MessageBox.Show(warning, Resources._Confirm_Deletion, MessageBoxButtons.YesNo,
+		            MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
+		        if (answer == DialogResult.Yes)
+		        {
+		            string strCommand = "Adl_Remove \"" + Name + "\"";
+		            // The command runs in the item's own folder because only the bare name is
+		            // passed.
+		            CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, ALMData_Resources.Remove_element)
+		            {
+		                WorkingPath = System.IO.Path.GetDirectoryName(FullPath)
+		            };
+		            CatToolServices.Instance.ExecuteDosCommand(reqCommand);
+		        }
+		    }
+		    else
+		        base.Delete();
+		}
+		#endregion
+
+	}
+}
