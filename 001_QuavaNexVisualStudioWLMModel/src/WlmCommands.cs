@@ -224,7 +224,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         }
 
         private static bool generic_cmd_getAttributes(string cmd, WlmObject obj) {
-            return generic_cmd_getAttributes(cmd, obj, out var cmdTrace);
+            return generic_cmd_getAttributes(cmd, obj, out string cmdTrace);
         }
 
         private static bool generic_cmd_getAttributes(string cmd, WlmObject obj, out string cmdTrace)

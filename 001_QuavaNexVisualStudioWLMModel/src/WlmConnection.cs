@@ -92,7 +92,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             if (Log.Debug > 0)
             {
-                CatDosCommand cmd = new CatDosCommand("???", "", url); cmd.EnableRestart = false;
+                CatDosCommand cmd = new CatDosCommand("???", "", url); cmd.CanBeRestarted = false;
                 cmd.Summary = buff.ToString();
                 CatToolServices.Instance.CommandList.Insert(0, cmd);
                 LogTreeNode node = new LogTreeNode(url, cmd.UUId);

@@ -11,7 +11,7 @@ using QuavaNex.VisualStudio.CATSCMBase;
 namespace ElveLia
 {
     /// <summary>
-    /// Collects history entries per thread name; nothing in this class writes them out.
+    /// Collects history entries per thread name; a report writes them out to the log file.
     /// </summary>
     public static class Log
     {
@@ -110,8 +110,29 @@ namespace ElveLia
             }
         }
 
+        /// <summary>
+        /// Records the exception in the history, unless its message is filtered, and writes the
+        /// history of every thread with the command history to the log file.
+        /// </summary>
         public static void SilentReport(Exception exc)
         {
+            if (!StackMail)
+                return;
+            foreach (var filter in StackFilterList)
+                if (exc.Message.Contains(filter))
+                    return;
+            ExceptionLog(exc);
+
+            var report = new StringBuilder("<SolveTorRnDLog>");
+            foreach (DictionaryEntry entry in HistoryHash)
+            {
+                report.Append("<History thread=\"" + ToXml((string)entry.Key) + "\">");
+                foreach (var msg in (List<string>)entry.Value)
+                    report.Append(msg);
+                report.Append("</History>");
+            }
+            report.Append("<ScmHistory>" + GetScmHistory() + "</ScmHistory></SolveTorRnDLog>");
+            File.WriteAllText(LogFileName, report.ToString());
         }
 
         private static string GetScmHistory()
@@ -134,6 +155,7 @@ namespace ElveLia
 
         public static void MessageNReportLog(Exception exc)
         {
+            Utility.ShowMessageBox(exc.Message);
             SilentReport(exc);
         }
     }

@@ -74,7 +74,7 @@ namespace ElveLia
             get
             {
                 string path = Assembly.GetExecutingAssembly().Location;
-                return path.Substring(0, path.LastIndexOf("\\", StringComparison.Ordinal));
+                return path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
             }
         }
 
@@ -134,6 +134,7 @@ namespace ElveLia
 
         public static string GetFileExtension(string fileName)
         {
+            fileName = GetFileNameWithoutPath(fileName);
             int point = fileName.LastIndexOf(".", StringComparison.Ordinal);
             // Includes the dot, e.g. ".txt". Returns null when there is no dot, which
             // GetTempFileName then adds as nothing.
@@ -223,7 +224,7 @@ namespace ElveLia
             {
                 string result = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 // Keeps the trailing backslash, unlike InstallPath.
-                result = result.Substring(0, result.LastIndexOf("\\", StringComparison.Ordinal) + 1);
+                result = result.Substring(0, result.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 return result;
             }
         }
@@ -283,9 +284,8 @@ namespace ElveLia
                 if (FileIsInUse(filePath))
                 {
                     var fileName = filePath + ".tmp.cp";
-                    File.Copy(tmpFileName, fileName);
-                    // The copy is compared with the download itself, so this check comes out true
-                    // whenever the copy succeeds.
+                    // The file in use is copied, so that the download can be compared with it.
+                    File.Copy(filePath, fileName);
                     if (FileCmp(tmpFileName, fileName))
                         question = @"The same version of this file is currently in use. Do you want to download this file as " + result + @"?";
                     else

@@ -1,0 +1,6 @@
+namespace QuavaNex.VisualStudio.Common.Foundation.Services
+{
+    public class FileService : IFileService
+    {
+    }
+}

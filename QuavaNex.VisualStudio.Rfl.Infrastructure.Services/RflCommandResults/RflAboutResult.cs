@@ -1,0 +1,9 @@
+namespace QuavaNex.VisualStudio.Rfl.Infrastructure.Services.RflCommandResults
+{
+    public class RflAboutResult : RflCommandResult
+    {
+        public RflAboutResult(RflCommandResult commandResult) : base(commandResult)
+        {
+        }
+    }
+}
