@@ -1,0 +1,8 @@
+// Stand-in: declaration of the dialog-editor library's context-menu-events interface, as part 002
+// uses it (DLGInternalListener implements it and calls no member of it), nothing more.
+namespace com.quavanex.alsavel.codegen.Dialog.Interfaces
+{
+    public interface DLGIContextMenuEvents
+    {
+    }
+}
