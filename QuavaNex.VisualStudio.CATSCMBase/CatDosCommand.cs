@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 
 namespace QuavaNex.VisualStudio.CATSCMBase
 {
@@ -27,5 +28,20 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public bool CanBeRestarted { get; set; }
 
         public string Summary { get; set; }
+
+        /// <summary>
+        /// Folder the command runs in; the current folder when empty.
+        /// </summary>
+        public string WorkingPath { get; set; }
+
+        /// <summary>
+        /// Standard output of the command.
+        /// </summary>
+        public StringBuilder Trace { get; } = new StringBuilder();
+
+        /// <summary>
+        /// Error output of the command.
+        /// </summary>
+        public string Errtrace { get; internal set; } = "";
     }
 }

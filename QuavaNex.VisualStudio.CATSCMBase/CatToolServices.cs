@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 
@@ -58,5 +59,56 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public string WorkspaceName { get; set; }
 
         public string CurrentWorkspacePath { get; set; }
+
+        /// <summary>
+        /// Value of a variable of the workspace environment, which is the environment of this
+        /// process; "" when the variable is not set.
+        /// </summary>
+        public string GetEnvValue(string name)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? "";
+        }
+
+        /// <summary>
+        /// The init batch of the tool kit, reached through PATH like the tools themselves.
+        /// </summary>
+        public static string GetTckInitPath()
+        {
+            return "tck_init.bat";
+        }
+
+        /// <summary>
+        /// Runs the command line in the system's command interpreter, in the command's WorkingPath
+        /// and with the workspace environment; the output goes to Trace and the errors to Errtrace.
+        /// Returns the exit code.
+        /// </summary>
+        public int ExecuteDosCommand(CatDosCommand command)
+        {
+            bool windows = Path.DirectorySeparatorChar == '\\';
+            string text = command.CommandText, folder = command.WorkingPath ?? "";
+            if (!windows)
+            {
+                // The command lines carry Windows paths, and /bin/sh reads a backslash as an escape;
+                // the quotes are escaped to stay inside the one argument of -c.
+                text = text.Replace('\\', '/').Replace("\"", "\\\"");
+                folder = folder.Replace('\\', '/');
+            }
+            var info = new ProcessStartInfo(windows ? "cmd.exe" : "/bin/sh", (windows ? "/s /c \"" : "-c \"") + text + "\"")
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = folder
+            };
+            using (var process = Process.Start(info))
+            {
+                var errors = process.StandardError.ReadToEndAsync();
+                command.Trace.Append(process.StandardOutput.ReadToEnd());
+                command.Errtrace = errors.Result;
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+        }
     }
 }

@@ -99,7 +99,7 @@ namespace GarmeNo
             File.Delete(profileBatchOutputFile);
           }
 
-          if (ScmController.Profile != null)
+          if (ScmController.Profile != null && File.Exists(tempFileName))
           {
             // Store the newly created batch in the hashmap related to the profile
             ProfileHash[ScmController.Profile] = tempFileName;
@@ -304,7 +304,7 @@ namespace GarmeNo
 
     /// <summary><para/></summary>
     /// <param name="cmd"><para/><param name="admin"><para/><return><para/></return></param></param>
-    private static string LaunchScmCommand(string cmd, bool admin = false)
+    internal static string LaunchScmCommand(string cmd, bool admin = false)
     {
       return IsCurrentProfileOk
         ? LaunchCatScmCommand(cmd, admin)
@@ -322,7 +322,7 @@ namespace GarmeNo
       if (result != 0)
       {
         String[] tempCmd = cmd.Split(' ');
-        throw new Exception(tempCmd[0] + " didn't work as expected");
+        throw new Exception(tempCmd[0] + " didn't work as expected\r\n" + scmCmd.Trace + "\r\n" + scmCmd.Errtrace);
       }
 
       return scmCmd.Trace.ToString();
@@ -623,7 +623,7 @@ namespace GarmeNo
     /// <param name="ws"><para/><param name="level"><para/><param name="tree"><para/><return><para/></return></param></param></param>
     public static string GetWsTo(string ws, string level, string tree)
     {
-      var key = (ScmController.Profile + ";GetWSTo;level;" + ws);
+      var key = (ScmController.Profile + ";GetWSTo;" + level + ";" + tree + ";" + ws);
       string mappedWs;
       if (CmdCache.ContainsKey(key)) mappedWs = (string)CmdCache[key];
       else

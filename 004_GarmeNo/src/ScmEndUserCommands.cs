@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QuavaNex.VisualStudio.WLMModel;
 using ElveLia;
 
@@ -262,6 +263,12 @@ namespace GarmeNo
                 Log.HistoryLog("WSName", wsName);
 
                 string tree = delivery.Tree;
+                // Children not fetched yet stand as a placeholder, as in the explorer's tree.
+                if (delivery.Children.OfType<WlmSystemObject>().Any())
+                {
+                    delivery.SearchForChildren();
+                    delivery.Children.RemoveAll(child => child is WlmSystemObject);
+                }
                 IEnumerable<string> profileList = GetProfileList(delivery);
                 string fileTitle = "";
 

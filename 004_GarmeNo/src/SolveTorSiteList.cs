@@ -109,12 +109,11 @@ namespace GarmeNo
 
         public string GetProfileFromSiteName(string siteId)
         {
-            // ResetSites rewrites the user file only. This instance keeps its empty list, so this
-            // call still returns null.
+            // ResetSites rewrites the user file; its sites are also taken into this instance.
             if (_siteList.Count == 0)
             {
                 Log.MessageNReportLog(new Exception("No site in your site list... Restoring your site list"));
-                ResetSites();
+                _siteList.AddRange(ResetSites().SiteList);
             }
             // Ids are compared case-sensitively. The first match wins on duplicates and a missing
             // id gives null.
@@ -124,15 +123,14 @@ namespace GarmeNo
 
         private static SolveTorSiteList ReadFromFile(string fileName)
         {
-            var textReader = new StreamReader(fileName);
-            var deserializer = new XmlSerializer(typeof (SolveTorSiteList));
-            var result = (SolveTorSiteList) deserializer.Deserialize(textReader);
-
-            textReader.Close();
-            return result;
+            using (var textReader = new StreamReader(fileName))
+            {
+                var deserializer = new XmlSerializer(typeof (SolveTorSiteList));
+                return (SolveTorSiteList) deserializer.Deserialize(textReader);
+            }
         }
 
-        private static void ResetSites()
+        private static SolveTorSiteList ResetSites()
         {
             // Throws if the default file is missing or unreadable, so Instance gets no fallback in
             // that case.
@@ -145,7 +143,7 @@ namespace GarmeNo
                     SolveTorSite localSolvetorSite = solvetorSite;
                     // ScmController.Profile is left set to the last site's profile.
                     ScmController.Profile = localSolvetorSite.Profile;
-                    string result = ScmController.LaunchCommand("adl_ls_site -program -sep \";\"", true);
+                    string result = ScmController.LaunchScmCommand("adl_ls_site -program -sep \";\"", true);
                     string[] resbis = result.Split(';');
                     // A site stays only when the first ';'-separated field of the tool's output
                     // equals its Id.
@@ -165,6 +163,7 @@ namespace GarmeNo
                 siteList.SiteList.Remove(tmpSite);
             }
             siteList.WriteToFile();
+            return siteList;
         }
     }
 }
