@@ -154,5 +154,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         }
 
         #endregion
+
+        public WlmAttribute Copy() => (WlmAttribute) MemberwiseClone();
     }
 }

@@ -34,7 +34,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         public static NetworkCredential CurrentCredential
         {
             get => _currentCredential;
-            private set => _currentCredential = value;
+            internal set => _currentCredential = value;
         }
 
         public static bool IsConnected
@@ -134,8 +134,8 @@ namespace QuavaNex.VisualStudio.WLMModel
 #if DEBUG
                         Debug.WriteLineIf(intlValueAttr == null, "Missing attribute \"intlValue\" on node: " + node2.OuterXml);
 #endif
-                        var intlValue = intlValueAttr != null ? intlValueAttr.Value : string.Empty;
-                        var displayName = WlmAttributeProp.Instance.GetDisplayName(node2.Name, wlmObj.Type) ?? string.Empty;
+                        var intlValue = intlValueAttr != null ? intlValueAttr.Value : null;
+                        var displayName = WlmAttributeProp.Instance.GetDisplayName(node2.Name, wlmObj.Type);
                         var wlmAttrList = new List<WlmAttribute>();
                         wlmObj.SetAttribute(node2.Name, displayName, value, intlValue, wlmAttrList);
                     }
@@ -344,6 +344,8 @@ namespace QuavaNex.VisualStudio.WLMModel
             var fn = HttpUtility.UrlEncode(fileName);
             if (fn != null) {
                 var query = "/enovia/rest/documents/" + docId + "/" + fn.Replace("+", "%20");
+                var stream = WlmConnection.GetStream(query, null, null);
+                return stream == null ? null : Utility.WriteStreamToFile(stream, filePath);
             }
             return null;
         }

@@ -253,7 +253,6 @@ namespace QuavaNex.VisualStudio.WLMModel
 
 					Log.ConnectionCount++;
 
-                    _cookieContainer = wr.request.CookieContainer;
 					if ( null != CurrentHttpWebResponse)
 					{
                         headers = CurrentHttpWebResponse.GetResponseHeader("Link");
@@ -292,6 +291,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         {
             // Trick
             casCookie = null;
+            StopRequest = false;
 
             HttpRequestResult requestResult = null;
 
@@ -454,6 +454,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             //
             RflCommandResult rflCommandResult = new RflCommandResult(requestResult);
             RflLoginResult rflLoginResult = new RflLoginResult(rflCommandResult);
+            WlmCommands.CurrentCredential = rflLoginResult.IsSuccess ? CurrentCredential : null;
 
             return rflLoginResult;
         }
@@ -607,6 +608,9 @@ namespace QuavaNex.VisualStudio.WLMModel
         public static RflLogoutResult Logout()
         {
             StopRequest = true;
+            _cookieContainer = null;
+            casCookie = null;
+            CurrentCredential = WlmCommands.CurrentCredential = null;
 
             HttpRequestResult requestResult = new HttpRequestResult(HttpStatusCode.NoContent, string.Empty, string.Empty);
 
@@ -623,7 +627,10 @@ namespace QuavaNex.VisualStudio.WLMModel
 
         public static RflAboutResult About()
         {
-            HttpRequestResult requestResult = new HttpRequestResult(HttpStatusCode.NoContent, string.Empty, string.Empty);
+            string headers;
+            string about = CurrentCredential == null ? null : Get("/enovia/rest/dsxabout", null, out headers);
+            HttpRequestResult requestResult = about == null ? new HttpRequestResult(HttpStatusCode.ServiceUnavailable, "No answer from the server")
+                                                            : new HttpRequestResult(HttpStatusCode.OK, string.Empty, about);
 
             // returned result
             RflCommandResult rflCommandResult = new RflCommandResult(requestResult);

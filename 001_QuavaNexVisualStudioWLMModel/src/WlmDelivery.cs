@@ -45,7 +45,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             {
                 if (chDeleted && move && chDescr && !chContent && !chExec && "NOT_DEL".Equals(softObjState)) vOp = "CREATE";
                 else if (!chDeleted && move && !chDescr && !chContent && !chExec && "NOT_DEL".Equals(softObjState)) vOp = "MOVE";
-                else if (chDeleted && !move && !chDescr && !chContent && !chExec && "DEL".Equals(softObjState)) vOp = "DELETED";
+                else if (chDeleted && !move && !chDescr && !chContent && !chExec && "DEL".Equals(softObjState)) vOp = "DELETE";
                 else if (chDeleted && !move && !chDescr && !chContent && !chExec && "NOT_DEL".Equals(softObjState)) vOp = "RESTORE";
             }
             return vOp;
@@ -164,7 +164,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
         public string Profile
         {
-            get { return null; }
+            get { return GetAttributeValue(ProfileAttr); }
         }
 
         public string CreationDate

@@ -78,9 +78,9 @@ namespace QuavaNex.VisualStudio.WLMModel
                     {
                         wcmds.Add(new Command("##VIEWCURRENTDIFF", "View the current difference in the " + del.Workspace + " workspace"));
                         wcmds.Add(new Command("##CHECKDELIVAVAILABILITY", "Check if the modification is available in another workspace"));
-                        if (0 != wcmds.Count)
-                            cmds.Add(new Command("Change Tracking", wcmds));
-                    }                    
+                    }
+                    if (0 != wcmds.Count)
+                        cmds.Add(new Command("Change Tracking", wcmds));
                 }
                 return cmds;
             }

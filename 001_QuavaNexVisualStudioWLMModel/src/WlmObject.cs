@@ -361,7 +361,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                 {
                 }
                 string strnew = GetAttributeValue(attrName);
-                if (((strnew == null) && (attrValue == null)) || ((attrValue != null) && (!attrValue.Equals(strnew))))
+                if (((strnew == null) && (attrValue == null)) || ((attrValue != null) && (attrValue.Equals(strnew))))
                     return -1;
                 return 0;
             }
@@ -465,7 +465,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                 obj.GetDetails();
                 foreach (string key in obj.AttributeHt.Keys)
                 {
-                    var attr = (WlmAttribute) obj.AttributeHt[key];
+                    var attr = ((WlmAttribute) obj.AttributeHt[key]).Copy();
                     attr.OriginObject = obj;
                     attr.OriginName = attr.Name;
                     attr.Category = Utility.CapitalizeFirstChar(obj.DisplayType) + " properties";

@@ -97,7 +97,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             if ("DSXECO_ECO".Equals(type))
             {
-                wlmObject.Type = "incident";
+                type = wlmObject.Type = "incident";
 
             }
 

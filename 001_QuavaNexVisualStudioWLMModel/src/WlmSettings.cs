@@ -11,8 +11,10 @@ namespace QuavaNex.VisualStudio.WLMModel
   public class WlmFilterName : IComparable
   {
 
-    private readonly string _internalName;
-    public string DisplayName { get; private set; }
+    private string _internalName;
+    public string DisplayName { get; set; }
+
+    private WlmFilterName() { }
 
     public WlmFilterName(string internalName, string displayName)
     {
@@ -23,6 +25,7 @@ namespace QuavaNex.VisualStudio.WLMModel
     public string InternalName
     {
       get { return _internalName; }
+      set { _internalName = value; }
     }
 
     public int CompareTo(object obj)

@@ -50,10 +50,10 @@ namespace QuavaNex.VisualStudio.WLMModel
              //if its not already the current
              if (!Workspace.Equals(WsManager.Instance.CurrentWorkspace))
              {
-               wsLinks.Add(new Command("##OPENRELWS", WLMModel_Resources.Open_associated_Workspace_ + Workspace.Name + "]"));
+               wsLinks.Add(new Command("##OPENRELWS", string.Format(WLMModel_Resources.Open_associated_Workspace_, Workspace.Name)));
              }
              if (Workspace != null)
-               wsLinks.Add(new Command("#RMWSASSOC", WLMModel_Resources.Remove_association_with_Workspace_ + Workspace.Name + "]"));
+               wsLinks.Add(new Command("#RMWSASSOC", string.Format(WLMModel_Resources.Remove_association_with_Workspace_, Workspace.Name)));
            }
            if (wsLinks.Count != 0)
              commands.Add(new Command(WLMModel_Resources.Workspace_association, wsLinks));
