@@ -154,7 +154,5 @@ namespace QuavaNex.VisualStudio.WLMModel
         }
 
         #endregion
-
-        public WlmAttribute Copy() => (WlmAttribute) MemberwiseClone();
     }
 }

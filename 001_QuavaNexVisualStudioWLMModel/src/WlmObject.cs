@@ -465,7 +465,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                 obj.GetDetails();
                 foreach (string key in obj.AttributeHt.Keys)
                 {
-                    var attr = ((WlmAttribute) obj.AttributeHt[key]).Copy();
+                    var attr = (WlmAttribute) obj.AttributeHt[key];
                     attr.OriginObject = obj;
                     attr.OriginName = attr.Name;
                     attr.Category = Utility.CapitalizeFirstChar(obj.DisplayType) + " properties";
