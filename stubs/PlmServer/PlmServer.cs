@@ -142,10 +142,10 @@ namespace PlmServer
                         }
                         var head = "HTTP/1.1 " + response.Status + " " + (HttpStatusCode)response.Status + "\r\nContent-Type: " + response.Type
                             + "\r\nContent-Length: " + response.Body.Length + "\r\nConnection: close\r\n" + string.Concat(response.Headers.Select(h => h + "\r\n")) + "\r\n";
-                        stream.Write(Encoding.UTF8.GetBytes(head), 0, Encoding.UTF8.GetByteCount(head));
-                        stream.Write(response.Body, 0, response.Body.Length);
+                        var bytes = Encoding.UTF8.GetBytes(head).Concat(response.Body).ToArray();
+                        stream.Write(bytes, 0, bytes.Length);
                     }
-                    catch (IOException) { }
+                    catch (Exception) { }
                 }
             }
         }
