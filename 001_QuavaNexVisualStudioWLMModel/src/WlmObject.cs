@@ -361,7 +361,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                 {
                 }
                 string strnew = GetAttributeValue(attrName);
-                if (((strnew == null) && (attrValue == null)) || ((attrValue != null) && (!attrValue.Equals(strnew))))
+                if (((strnew == null) && (attrValue == null)) || ((attrValue != null) && (attrValue.Equals(strnew))))
                     return -1;
                 return 0;
             }
