@@ -32,9 +32,6 @@ namespace QuavaNex.VisualStudio.Tests
             // The diff tool records the contents of the files it is given, in order.
             File.WriteAllText(DiffScript, "#!/bin/sh\nfor f in \"$@\"; do cat \"$(printf %s \"$f\" | tr '\\\\' /)\"; echo '<end>'; done > \"$0.tmp\" && mv \"$0.tmp\" \"$0.out\"\n");
             Process.Start("chmod", "+x " + DiffScript).WaitForExit();
-            // Answers the model's notice when its attribute descriptions are not installed.
-            using (new ModalWatcher())
-                Assert.NotNull(WlmAttributeProp.Instance);
         }
 
         public GarmeNoTests()

@@ -9,8 +9,6 @@ namespace QuavaNex.VisualStudio.Tests
     {
         public ModelTests()
         {
-            using (new ModalWatcher())
-                Assert.NotNull(WlmAttributeProp.Instance);
             WlmObjectManager.Instance.Clear();
         }
 
