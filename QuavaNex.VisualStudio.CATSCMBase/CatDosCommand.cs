@@ -5,7 +5,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
     /// <summary>
     /// A command line run for a tool, kept in the session's history with its summary.
     /// </summary>
-    public class CatDosCommand : IDosCommand
+    public partial class CatDosCommand : IDosCommand
     {
         public CatDosCommand(string category, string commandText, string description)
         {

@@ -9,7 +9,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
     /// Services shared by the tools of the workspace explorer: the current workspace, the history of
     /// the commands run, the debug level and the per-user settings folder.
     /// </summary>
-    public class CatToolServices
+    public partial class CatToolServices
     {
         private static readonly object Padlock = new object();
         private static CatToolServices _instance;
@@ -58,5 +58,25 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public string WorkspaceName { get; set; }
 
         public string CurrentWorkspacePath { get; set; }
+
+        /// <summary>
+        /// The work item the current workspace works on, if any.
+        /// </summary>
+        public object CurrentIntent { get; set; }
+
+        /// <summary>
+        /// Sets up the toolkit environment of the session. With clean set, the variables of an
+        /// earlier toolkit profile are removed first; a non-empty name selects that profile.
+        /// </summary>
+        public void TckInit(string tckName, bool clean)
+        {
+            if (clean)
+            {
+                Environment.SetEnvironmentVariable("TCK_NAME", null);
+                Environment.SetEnvironmentVariable("ADL_USER_PATH", null);
+            }
+            if (!string.IsNullOrEmpty(tckName))
+                Environment.SetEnvironmentVariable("TCK_NAME", tckName);
+        }
     }
 }

@@ -9,5 +9,10 @@ namespace QuavaNex.VisualStudio.CATWSInterop
         CATMsgInteractiveCADStart,
         CATMsgWorkspaceChanged,
         DoRefreshView,
+        CATCmdLogin,
+        CATCmdLogoff,
+        NEW_PRODUCT,
+        OPEN_PROD,
+        SYNC_FROM_DNAVIC,
     }
 }

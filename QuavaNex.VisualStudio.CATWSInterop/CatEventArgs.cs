@@ -13,6 +13,11 @@ namespace QuavaNex.VisualStudio.CATWSInterop
             CmdId = cmdId;
         }
 
+        public CatEventArgs(string workspaceName, string sender, TASKCommands cmdId, string argument)
+            : this(workspaceName, sender, (CATCommands)cmdId, argument)
+        {
+        }
+
         public string WorkspaceName { get; private set; }
 
         public CATCommands CmdId { get; private set; }

@@ -32,6 +32,11 @@ namespace QuavaNex.VisualStudio.CATWSInterop
         /// </summary>
         public event EventHandler<CatAfterEventArgs> CmdExecuted;
 
+        /// <summary>
+        /// Raised when a command starts.
+        /// </summary>
+        public event EventHandler<CatEventArgs> CmdExecuting;
+
         public void SendRequestEvent(CatEventArgs args)
         {
             var handler = CmdRequested;

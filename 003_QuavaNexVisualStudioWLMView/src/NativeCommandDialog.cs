@@ -155,7 +155,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 }
                 WlmObject freshCreatedObject = null;
                 // A failed post shows a message but the refresh below still runs.
-                if (!WlmCommands.WlmPost_getAttributes(url, "", ref freshCreatedObject))
+                if (!WlmCommands.WlmPost_getAttributes(url, "", out freshCreatedObject))
                     MessageBox.Show(Resources.NativeCommandDialog__okBtn_Click_Problem_with_the_command);
                 // Update dependant 
                 //for Incident 

@@ -72,13 +72,11 @@ namespace QuavaNex.VisualStudio.WLMView
                         case AttributeType.Date:
                             dateFilters.Add(wlmAttr);
                             break;
-                        case AttributeType.Numeric:
+                        case AttributeType.Int:
+                        case AttributeType.Float:
                             numFilters.Add(wlmAttr);
                             break;
                         case AttributeType.String:
-                            stringFilters.Add(wlmAttr);
-                            break;
-                        case AttributeType.Unknown:
                             stringFilters.Add(wlmAttr);
                             break;
                         default:

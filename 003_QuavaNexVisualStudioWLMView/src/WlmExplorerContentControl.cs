@@ -799,7 +799,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 CurrentPno = new Pno(_userTextBox.Text, "eServiceSuiteDSXDEV.General.PnO.User");
 
             var wlmObjects = new List<WlmObject>();
-            WlmCommands.wlm_ls_task(CurrentPno, ref wlmObjects);
+            WlmCommands.wlm_ls_task(CurrentPno, out wlmObjects);
             
             foreach (WlmObject wlm in wlmObjects)
             {

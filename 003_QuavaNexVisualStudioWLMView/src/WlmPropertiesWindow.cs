@@ -51,7 +51,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 Match match = cr.Match (val);
 
                 if (match.Success)
-                    e.Value = val.String2DateTime ();
+                    e.Value = TimeConversions.String2DateTime (val);
                 else
                     e.Value = GetDisplayFormat((String) _displayNames[atName], val); 
             }
@@ -76,7 +76,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 // Only Date and String attributes are written; for any other type newVal stays
                 // null and the grid is simply refilled.
                 if (AttributeType.Date.Equals (at.Type))
-                    newVal = ((DateTime) e.Value).DateTime2String ();
+                    newVal = TimeConversions.DateTime2String ((DateTime) e.Value);
                 else if (AttributeType.String.Equals (at.Type))
                     newVal = e.Value.ToString();
               

@@ -254,7 +254,7 @@ namespace QuavaNex.VisualStudio.WLMView
 
         public FilterType Type
         {
-            get { return FilterType.FilterOnAttributeValue; }
+            get { return FilterType.StringFilter; }
         }
     }
 }

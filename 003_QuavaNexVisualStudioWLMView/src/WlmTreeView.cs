@@ -708,7 +708,7 @@ namespace QuavaNex.VisualStudio.WLMView
           doc.RelObject = objn;
 
           List<WlmObject> createdObjects = null;
-          WlmObjectManager.Instance.CreateObjectInEnovia(doc, ref createdObjects);
+          WlmObjectManager.Instance.CreateObjectInEnovia(doc, out createdObjects);
 
           // Only a single created object is handled. If it is not a document, the rest of the drop
           // is abandoned.

@@ -332,7 +332,7 @@ namespace BrimeVik
                 if (null != mcs)
                 {
                     // Create the command for the menu item.
-                    CommandID menuCommandID = new CommandID(GuidList.GuidBrimeVikCmdSet, (int)PkgCmdIdList.CmdidSolveTorDevExplorer);
+                    CommandID menuCommandID = new CommandID(GuidList.GuidIDECmdSet, (int)PkgCmdIdList.CmdidSolveTorDevExplorer);
                     MenuCommand menuItem = new MenuCommand(MenuSolveTorDevExplorerCallback, menuCommandID);
                     mcs.AddCommand(menuItem);
                 }

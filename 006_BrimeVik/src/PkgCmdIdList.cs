@@ -6,7 +6,7 @@ namespace BrimeVik
     static class PkgCmdIdList
     {
         /// <summary>
-        /// Paired with GuidList.GuidBrimeVikCmdSet to form the CommandID of the explorer menu item.
+        /// Paired with GuidList.GuidIDECmdSet to form the CommandID of the explorer menu item.
         /// </summary>
         public const uint CmdidSolveTorDevExplorer = 0x100;
     };

@@ -82,7 +82,7 @@ namespace BrimeVik.Services
             get
             {
                 if (_explorerView == null)
-                    _explorerView = new SolveTorDevExplorerControl(null, AuthoringService); // same as an explorer instance
+                    _explorerView = new QuavaNex.VisualStudio.WLMView.WlmExplorerContentControl(null, AuthoringService); // same as an explorer instance
 
                 return _explorerView;
             }

@@ -1,0 +1,12 @@
+using System;
+
+namespace QuavaNex.VisualStudio.IDE.Application.Shell.Services
+{
+    /// <summary>
+    /// The shell of the workspaces: tells when the provider of the active services changes.
+    /// </summary>
+    public interface IWorkspaceShell
+    {
+        event EventHandler<ServiceProviderChangedEventArgs> ServiceProviderChanged;
+    }
+}
