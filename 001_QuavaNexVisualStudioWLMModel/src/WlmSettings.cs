@@ -36,6 +36,12 @@ namespace QuavaNex.VisualStudio.WLMModel
     {
       return _internalName != null ? _internalName.GetHashCode() : 0;
     }
+
+    public override bool Equals(object obj)
+    {
+      var other = obj as WlmFilterName;
+      return other != null && _internalName == other._internalName;
+    }
   }
 
   public class WlmSettings 

@@ -53,7 +53,8 @@ namespace QuavaNex.VisualStudio.WLMView
             var label = new Label {Content = "Full Text Search"};
             _stackPanel.Children.Add(label);
 
-            _filterTb = new TextBox {Height = 23, HorizontalAlignment = System.Windows.HorizontalAlignment.Left, Width = 200};
+            var text = null == _filterTb ? "" : _filterTb.Text;
+            _filterTb = new TextBox {Height = 23, HorizontalAlignment = System.Windows.HorizontalAlignment.Left, Width = 200, Text = text};
             _filterTb.TextChanged += tb_TextChanged;
             _stackPanel.Children.Add(_filterTb);
 
@@ -77,8 +78,8 @@ namespace QuavaNex.VisualStudio.WLMView
                     // again over the same filter objects.
                     strFilter.Changed -= Changed;
                     strFilter.Changed += Changed;
-                    _expanders[Name] = expander;
-                    if (null != ActiveFilter && Name.Equals(ActiveFilter.DisplayName)) expander.IsExpanded = true;
+                    _expanders[filter.Name] = expander;
+                    if (null != ActiveFilter && filter.Name.DisplayName.Equals(ActiveFilter.DisplayName)) expander.IsExpanded = true;
                     _stackPanel.Children.Add(expander);
                 }
                 var dateFilter = filter as WlmDateFilter;
@@ -87,8 +88,8 @@ namespace QuavaNex.VisualStudio.WLMView
                     Expander expander = dateFilter.GetExpander();
                     dateFilter.Changed -= Changed;
                     dateFilter.Changed += Changed;
-                    _expanders[Name] = expander;
-                    if (null != ActiveFilter && Name.Equals(ActiveFilter.DisplayName)) expander.IsExpanded = true;
+                    _expanders[filter.Name] = expander;
+                    if (null != ActiveFilter && filter.Name.DisplayName.Equals(ActiveFilter.DisplayName)) expander.IsExpanded = true;
                     _stackPanel.Children.Add(expander);
                 }
 

@@ -80,13 +80,13 @@ namespace QuavaNex.VisualStudio.WLMView
                             stringFilters.Add(wlmAttr);
                             break;
                         default:
-                            MessageBox.Show(Name);
+                            MessageBox.Show(wlmAttr.InternalName);
                             break;
                     }
                 }
             }
 			// Add this control to the host
-            _filterControl = new NewFilterControl(dateFilters,numFilters,stringFilters, _usedFilters) ;
+            _filterControl = new NewFilterControl(dateFilters, stringFilters, numFilters, _usedFilters) ;
 			// The WPF panel is hosted inside this Windows Forms dialog.
 			_elementHost.Child = _filterControl;
         }

@@ -179,6 +179,7 @@ namespace QuavaNex.VisualStudio.WLMView
             }
             
             CatEventManager.Instance().CmdExecuted += OnConnectEvent;
+            WlmViewManager.Instance.Activate();
 
             Reload();
         }
@@ -212,7 +213,8 @@ namespace QuavaNex.VisualStudio.WLMView
 
         /// <summary>
         /// The index follows the order of the combo items "User", "Team of", "Service of",
-        /// "Department of", "Direction of". Indexes 3 and 4 map to LevelA and LevelB in that order.
+        /// "Department of", "Direction of". Indexes 3 and 4 map to LevelB and LevelA, the department
+        /// and direction levels of the PnO.
         /// Any other index leaves _level unchanged.
         /// </summary>
         private void _levelComboBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -224,9 +226,9 @@ namespace QuavaNex.VisualStudio.WLMView
             else if (_levelComboBox.SelectedIndex == 2)
                 _level = "eServiceSuiteDSXDEV.General.PnO.LevelC";
             else if (_levelComboBox.SelectedIndex == 3)
-                _level = "eServiceSuiteDSXDEV.General.PnO.LevelA";
-            else if (_levelComboBox.SelectedIndex == 4)
                 _level = "eServiceSuiteDSXDEV.General.PnO.LevelB";
+            else if (_levelComboBox.SelectedIndex == 4)
+                _level = "eServiceSuiteDSXDEV.General.PnO.LevelA";
         }
 
         #region Event
@@ -314,7 +316,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     // Typing one of these keywords in the login box and pressing Enter in the user
                     // box changes logging instead of loading. Every keyword branch then puts the
                     // lower-cased Windows user name back in the login box.
-                    if ("report".Equals(_loginTextBox.Text) || "report".Equals(_filterUc.FullTextFilter))
+                    if ("report".Equals(_loginTextBox.Text) || "*report*".Equals(_filterUc.FullTextFilter))
                     {
                         try
                         {

@@ -95,14 +95,14 @@ namespace QuavaNex.VisualStudio.WLMView
 
                 case "##OPENRELWS":
                     wlmTask = wlmObject as WlmGenericTask;
-                    if (null == wlmTask)
+                    var ws = wlmObject as WlmWorkspace ?? (null == wlmTask ? null : wlmTask.Workspace);
+                    if (null == ws)
                         return;
 
-                    var ws = wlmTask.Workspace;
                     var applicationObject1 = ((DTE2) ServiceProvider.GlobalProvider.GetService (typeof (DTE)));
                     applicationObject1.ExecuteCommand ("View.WorkspaceExplorer3DS", "");
                     WinForm.Application.DoEvents ();
-                    ScmEventManager.Instance().SendRequestEvent (new ScmEventArgs (wlmTask.Workspace.Name, null,
+                    ScmEventManager.Instance().SendRequestEvent (new ScmEventArgs (ws.Name, null,
                                                                                    AdlCommands.open));
 
                     // Cleared so the status refresh after the switch is skipped for this command;
@@ -284,7 +284,11 @@ namespace QuavaNex.VisualStudio.WLMView
                 var ofd = new WinForm.OpenFileDialog ();
                 ofd.Title = Resources.WLMObjectController_UploadDocCmd_Please_indicate_the_file_to_upload;
                 if (ofd.ShowDialog () == WinForm.DialogResult.Cancel)
+                {
+                    if (isUnlocked)
+                        WlmCommands.wlm_unlock_doc (father.Id, fileName);
                     return false;
+                }
 
                 fullFileName = ofd.FileName;
             }
@@ -294,7 +298,7 @@ namespace QuavaNex.VisualStudio.WLMView
             father.GetDetails (true);
             // The old document object is dropped from the model and its father so the object
             // refreshed from the server replaces it, not a duplicate.
-            WlmObjectManager.Instance.Objects.Remove (doc);
+            WlmObjectManager.Instance.DeleteObject (doc);
             father.Children.Remove (doc);
             WlmObjectManager.Instance.AddOrUpdateObject (father);
             WlmObjectManager.Instance.CheckModel ();

@@ -45,7 +45,7 @@ namespace QuavaNex.VisualStudio.WLMView
             string att = obj.GetAttributeValue (Name.InternalName);
             bool contained = false;
             foreach (string s in _selectedValues)
-                contained = contained || s.Equals(att) || (null == att && "-".Equals(s));
+                contained = contained || s.Equals(att) || (null == att && "-".Equals(s)) || ("".Equals(att) && WlmObjectManager.EmptyVal.Equals(s));
 
             return contained;
         }
@@ -89,8 +89,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 var cb = new CheckBox();
                 cb.Margin = new Thickness (15, 0, 0, 0);
                 // The checkbox label embeds the value and its counts, for example "Open (3/12)".
-                // GetValues recovers the value by cutting at the first '(', so a value that itself
-                // contains '(' comes back truncated.
+                // GetValues recovers the value by cutting before the last " (".
                 cb.Content = key + " (" + ht[key] + "/" + globalCount +")";
                 cb.IsChecked = (null == SelectedValues || SelectedValues.Contains (key));
                 cb.Checked += cb_Mod;
@@ -187,7 +186,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     if (isChecked)
                     {
                         string s = (string) cb.Content;
-                        s = s.Substring (0, s.IndexOf ('(')).TrimEnd ();
+                        s = s.Substring (0, s.LastIndexOf (" (", StringComparison.Ordinal));
                         value.Add (s);
                     }
                     all = all && isChecked;
@@ -210,10 +209,10 @@ namespace QuavaNex.VisualStudio.WLMView
             try
             {
                 var expander = sender as Expander;
-                if ((null != expander) && (null != FilterUserControl.ActiveFilter))
+                if (null != expander)
                 {
                     string text = "";
-                    var filter = (WlmFilter)FilterUserControl.Filters[FilterUserControl.ActiveFilter];
+                    var filter = (WlmFilter)FilterUserControl.Filters[expander.Tag];
                     var stringFilter = filter as WlmStringAttrFilter;
 
                     if (stringFilter != null && stringFilter.SelectedValues != null)
@@ -224,7 +223,7 @@ namespace QuavaNex.VisualStudio.WLMView
                         expander.FontStyle = FontStyles.Oblique;
                     }
                     // The active filter is cleared when any expander collapses, after the header
-                    // has been rebuilt from that filter's selection.
+                    // has been rebuilt from the selection of the expander's own filter.
                     FilterUserControl.ActiveFilter = null;
                 }
             }

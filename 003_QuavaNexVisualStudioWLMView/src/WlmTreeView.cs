@@ -646,7 +646,7 @@ namespace QuavaNex.VisualStudio.WLMView
           docOwner.GetDetails(true);
           // The old document is dropped from the model and from its owner before the owner is
           // re-added. AddOrUpdateObject then takes the refreshed child list from GetDetails(true).
-          WlmObjectManager.Instance.Objects.Remove(genDoc);
+          WlmObjectManager.Instance.DeleteObject(genDoc);
           docOwner.Children.Remove(genDoc);
           docOwner = WlmObjectManager.Instance.AddOrUpdateObject(docOwner);
           WlmObjectManager.Instance.CheckModel();
@@ -768,9 +768,9 @@ namespace QuavaNex.VisualStudio.WLMView
           char[] charsToTrim = { '*' };
           string traimmedFilter = filterText.Trim(charsToTrim);
           Font highlightFont = new Font(theFont, FontStyle.Underline);
-          // When the trimmed filter still has an inner '*', or was only asterisks, there is no
-          // single literal to locate, so the whole label is underlined.
-          if (traimmedFilter.Contains("*") || traimmedFilter.Length == 0)
+          // When the trimmed filter still has an inner '*' or a '?', or was only asterisks, there
+          // is no single literal to locate, so the whole label is underlined.
+          if (traimmedFilter.Contains("*") || traimmedFilter.Contains("?") || traimmedFilter.Length == 0)
           {
             // Six trailing spaces widen the node's text bounds so the underlined, owner-drawn
             // label fits. The EndsWith check keeps repeated paints from appending again.

@@ -192,8 +192,10 @@ namespace BrimeVik
             // base.Initialize must run first so the package is sited and GetService/AddService
             // work.
             base.Initialize();
+            GarmeNo.SolveTorPackage.Package = this;
 
             IServiceContainer container = this;
+            container.AddService(typeof(IAnalyticsService), new QuavaNex.VisualStudio.Stubs.AnalyticsService(), true);
             DTE workspace = container.GetService(typeof(DTE)) as DTE;
             if (workspace == null)
             {

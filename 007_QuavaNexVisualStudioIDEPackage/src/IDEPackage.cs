@@ -6,6 +6,8 @@ using System.Runtime.InteropServices;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
+using QuavaNex.VisualStudio.IDE.Package.Shell.Services;
 
 namespace QuavaNex.VisualStudio.IDE.Package {
     /// <summary>
@@ -28,6 +30,7 @@ namespace QuavaNex.VisualStudio.IDE.Package {
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [Guid(GuidList.GuidIDEPkgString)]
     [ProvideMenuResource("Menus.ctmenu", 1)]
+    [ProvideService(typeof(IWorkspaceShell))]
     public sealed class IDEPackage : Microsoft.VisualStudio.Shell.Package {
 
         #region StringProperties
@@ -119,6 +122,10 @@ namespace QuavaNex.VisualStudio.IDE.Package {
 
             // Add help viewer command  
             var serviceContainer = this as IServiceContainer;
+            // The workspace shell is offered to the other packages, which load the extensions.
+            var workspaceShell = new WorkspaceShell(GetService(typeof(EnvDTE.DTE)) as EnvDTE.DTE, GetService(typeof(SVsShell)) as IVsShell);
+            serviceContainer.AddService(typeof(IWorkspaceShell), workspaceShell, true);
+            workspaceShell.LoadPackageExtensions();
             // The as-cast yields null if the service is unavailable, and both Add calls below
             // would then throw.
             var menuCmdService = GetService(typeof(IMenuCommandService)) as IMenuCommandService;

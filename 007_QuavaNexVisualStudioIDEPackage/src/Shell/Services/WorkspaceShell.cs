@@ -129,10 +129,10 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Services {
             }
             set {
                 _currentServiceProvider = value;
-                // The id comes from a reverse lookup by value. First() throws
-                // InvalidOperationException for a provider never added, null included, but the
-                // field is already set by then. The event fires even when the value is unchanged.
-                OnServiceProviderChanged(CurrentServiceProvider, ServiceProvidersByGroup.Where(x => Equals(x.Value, CurrentServiceProvider)).Select(y => y.Key).First());
+                // The id comes from a reverse lookup by value; a provider never added, null
+                // included, goes out with a null id. The event fires even when the value is
+                // unchanged.
+                OnServiceProviderChanged(CurrentServiceProvider, ServiceProvidersByGroup.Where(x => Equals(x.Value, CurrentServiceProvider)).Select(y => y.Key).FirstOrDefault());
             }
         }
         

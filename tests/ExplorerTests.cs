@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Net;
+using System.Security;
+using System.Windows.Forms;
+using BrimeVik.Services;
+using QuavaNex.VisualStudio.Rfl.Application.Shell.Services;
+using QuavaNex.VisualStudio.Rfl.Package.OptionPages;
+using QuavaNex.VisualStudio.WLMModel;
+using QuavaNex.VisualStudio.WLMView;
+using Xunit;
+
+namespace QuavaNex.VisualStudio.Tests
+{
+    /// <summary>
+    /// The explorer of work items (003) and its package (006), on objects held in memory. What
+    /// reaches WlmExplorerContentControl (tree drawing, menu commands, drops, attribute edits)
+    /// cannot load under Mono, which lacks the WPF and WindowsFormsIntegration assemblies.
+    /// </summary>
+    public class ExplorerTests
+    {
+        private static WlmTask NewTask(string id, string state)
+        {
+            var task = new WlmTask("T" + id) { Id = id, Title = "Task " + id };
+            task.SetAttribute("state", state);
+            return task;
+        }
+
+        [Fact]
+        public void TheSelectedObjectsAttributesReachThePropertiesWindow()
+        {
+            var task = NewTask("1.2.3.4", "Assigned");
+            task.SetAttribute("current", "Status", "Assigned", "Assigned", null);
+            task.SetAttribute("due", "2015-03-14T10:00:00");
+            task.GetAttribute("due").Category = "Planning";
+            task.SetAttribute("secret", "x");
+            task.GetAttribute("secret").Hidden = true;
+
+            PropertySet shown = null;
+            WlmPropertiesWindow.UpdateDelegate = set => shown = set;
+            using (new ModalWatcher())
+            try
+            {
+                WlmPropertiesWindow.Fill(task);
+                var properties = TypeDescriptor.GetProperties(shown);
+                Assert.Equal("SOLVETORPrg_Task", TypeDescriptor.GetClassName(shown));
+                Assert.Null(properties.Find("secret", false));
+
+                var due = properties["Due"];
+                Assert.Equal("Planning", due.Category);
+                Assert.Equal(new DateTime(2015, 3, 14), due.GetValue(shown));
+                Assert.Equal("Assigned", properties["Status"].GetValue(shown));
+                Assert.Equal("General", properties["Status"].Category);
+
+                WlmPropertiesWindow.Fill(null);
+                Assert.Null(shown);
+            }
+            finally
+            {
+                WlmPropertiesWindow.UpdateDelegate = null;
+            }
+        }
+
+        [Fact]
+        public void TheNativeCommandDialogAsksEachParameterWithTheControlOfItsType()
+        {
+            WlmObjectManager.Instance.AddOrUpdateObject(NewTask("7.7.7.7", "Assigned"));
+            var action = new WlmAction { Name = "Reassign", Url = "/enovia/rest/tasks/7.7.7.7/reassign" };
+            action.ParamList.Add(new ActionParam("from_date", "xs:dateTime", "Start. Local time", null));
+            action.ParamList.Add(new ActionParam("owner", "xs:string", null, new List<string> { "ann", "bob" }));
+            action.ParamList.Add(new ActionParam("comment", "xs:string", null, null));
+            action.ParamList.Add(new ActionParam("count", "xs:int", null, null));
+
+            using (var watcher = new ModalWatcher())
+            using (var dialog = new NativeCommandDialog(action))
+            {
+                Assert.Contains("unknown type : xs:int", watcher.Messages);
+                Assert.Equal("Reassign", dialog.Text);
+                Assert.Contains(dialog.Controls.OfType<Label>(), l => l.Text == "T7.7.7.7 Task 7.7.7.7");
+                Assert.Single(dialog.Controls.OfType<DateTimePicker>());
+                Assert.Equal(new object[] { "ann", "bob" }, dialog.Controls.OfType<ComboBox>().Single().Items.Cast<object>());
+                Assert.Equal(2, dialog.Controls.OfType<TextBox>().Count(t => t.Multiline));
+            }
+        }
+
+        [Fact]
+        public void TheCommandMenuOpensWithTheBrowserEntryAndGroupsSubcommands()
+        {
+            var menu = new ContextMenuStrip();
+            WlmViewManager.AddObjectsCommandToMenu(new[]
+            {
+                new Command("##DOCLOCK", "Lock"),
+                new Command("Promote", new List<Command> { new Command("##P1", "To Done"), new Command("##P2", "To DUP") })
+            }, menu);
+
+            var items = menu.Items.Cast<ToolStripMenuItem>().ToList();
+            Assert.Equal(new[] { "Open in external web browser", "Lock", "Promote" }, items.Select(i => i.Text));
+            Assert.Equal("##OPENINWB", ((Command)items[0].Tag).Id);
+            var sub = items[2].DropDownItems.Cast<ToolStripItem>().ToList();
+            Assert.Equal(new[] { true, false }, sub.Select(i => i.Enabled));
+        }
+
+        [Fact]
+        public void ATreeNodeShowsTheObjectWithTheIconOfItsState()
+        {
+            using (new ModalWatcher())
+            {
+            var tree = new TreeView { ImageList = new ImageList() };
+            var done = NewTask("1.1.1.1", "Done");
+            var node = new WlmTreeNode(done, tree);
+            Assert.Equal("T1.1.1.1 Task 1.1.1.1", node.Text);
+            Assert.Same(done, node.Tag);
+            Assert.Equal(tree.ImageList.Images.IndexOfKey("SOLVETORPrg_Task_green"), node.ImageIndex);
+            Assert.Equal("TWS A", WlmTreeNode.ComputeName(new WlmWorkspace(new WlmTask("TWS")) { Description = "A" }));
+            }
+        }
+
+        [Fact]
+        public void TheOptionsServerAddressIsTheScmCredentialsDomain()
+        {
+            NetworkCredential credential = new ScmCredentialService(new Options()).GetCredential();
+            Assert.Equal("http://127.0.0.1:8123", credential.Domain);
+            Assert.Equal("", credential.UserName);
+        }
+
+        [Fact]
+        public void ASignInTheServerDoesNotAnswerLeavesTheUserSignedOut()
+        {
+            var data = new RflWebLegacyService();
+            var authoring = new AuthoringService(data);
+            var password = new SecureString();
+            password.AppendChar('p');
+            Assert.Throws<WebException>(() => authoring.ConnectAsync("ann", password, "http://127.0.0.1:1").GetAwaiter().GetResult());
+            Assert.Null(authoring.CurrentUserName);
+            Assert.Null(data.ServerAddress);
+        }
+
+        private sealed class Options : IMainOptions
+        {
+            public string ServerAddress => "http://127.0.0.1:8123";
+        }
+    }
+}
