@@ -110,5 +110,25 @@ namespace QuavaNex.VisualStudio.CATSCMBase
                 return process.ExitCode;
             }
         }
+
+        /// <summary>
+        /// The work item the current workspace works on, if any.
+        /// </summary>
+        public object CurrentIntent { get; set; }
+
+        /// <summary>
+        /// Sets up the toolkit environment of the session. With clean set, the variables of an
+        /// earlier toolkit profile are removed first; a non-empty name selects that profile.
+        /// </summary>
+        public void TckInit(string tckName, bool clean)
+        {
+            if (clean)
+            {
+                Environment.SetEnvironmentVariable("TCK_NAME", null);
+                Environment.SetEnvironmentVariable("ADL_USER_PATH", null);
+            }
+            if (!string.IsNullOrEmpty(tckName))
+                Environment.SetEnvironmentVariable("TCK_NAME", tckName);
+        }
     }
 }

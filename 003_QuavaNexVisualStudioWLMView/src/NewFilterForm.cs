@@ -72,23 +72,21 @@ namespace QuavaNex.VisualStudio.WLMView
                         case AttributeType.Date:
                             dateFilters.Add(wlmAttr);
                             break;
-                        case AttributeType.Numeric:
+                        case AttributeType.Int:
+                        case AttributeType.Float:
                             numFilters.Add(wlmAttr);
                             break;
                         case AttributeType.String:
                             stringFilters.Add(wlmAttr);
                             break;
-                        case AttributeType.Unknown:
-                            stringFilters.Add(wlmAttr);
-                            break;
                         default:
-                            MessageBox.Show(Name);
+                            MessageBox.Show(wlmAttr.InternalName);
                             break;
                     }
                 }
             }
 			// Add this control to the host
-            _filterControl = new NewFilterControl(dateFilters,numFilters,stringFilters, _usedFilters) ;
+            _filterControl = new NewFilterControl(dateFilters, stringFilters, numFilters, _usedFilters) ;
 			// The WPF panel is hosted inside this Windows Forms dialog.
 			_elementHost.Child = _filterControl;
         }
