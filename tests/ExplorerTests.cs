@@ -143,3 +143,74 @@ namespace QuavaNex.VisualStudio.Tests
         }
     }
 }
+
+namespace QuavaNex.VisualStudio.Tests
+{
+    /// <summary>
+    /// The explorer's jobs that reach the PLM server, against its replacement.
+    /// </summary>
+    public sealed class ExplorerServerTests : IDisposable
+    {
+        private readonly PlmServer.PlmServer _server = new PlmServer.PlmServer(0);
+
+        public ExplorerServerTests()
+        {
+            Assert.NotNull(TestEnvironment.TempFolder);
+            _server.Start();
+            ElveLia.ApplicationSettings.ServerName = _server.Address;
+        }
+
+        public void Dispose()
+        {
+            WlmConnection.Logout();
+            _server.Dispose();
+        }
+
+        private static SecureString Password(string text)
+        {
+            var password = new SecureString();
+            foreach (var c in text)
+                password.AppendChar(c);
+            return password;
+        }
+
+        [Fact]
+        public void TheUserSignsInAndOutThroughTheAuthoringService()
+        {
+            var data = new RflWebLegacyService();
+            var authoring = new AuthoringService(data);
+            Assert.Throws<System.Security.Authentication.AuthenticationException>(
+                () => authoring.ConnectAsync("jdoe", Password("wrong"), _server.Address).GetAwaiter().GetResult());
+            Assert.False(WlmCommands.IsConnected);
+
+            authoring.ConnectAsync("jdoe", Password("jdoe-pwd"), _server.Address).GetAwaiter().GetResult();
+            Assert.Equal("jdoe", authoring.CurrentUserName);
+            Assert.Equal(new Uri(_server.Address), data.ServerAddress);
+            Assert.True(WlmCommands.IsConnected);
+            Assert.True(data.About().IsSuccess);
+
+            authoring.DisconnectAsync().GetAwaiter().GetResult();
+            Assert.Null(authoring.CurrentUserName);
+            Assert.False(WlmCommands.IsConnected);
+        }
+
+        [Fact]
+        public void TheNativeCommandDialogsOkRunsTheActionWithItsParameters()
+        {
+            Assert.True(WlmConnection.Login2("jdoe", "jdoe-pwd", _server.Address).IsSuccess);
+            var task = new WlmObject { Type = "SOLVETORPrg_Task", Id = "21504.40330.1.101" };
+            task.SetAttribute("uri", "/enovia/rest/tasks/21504.40330.1.101");
+            task = WlmObjectManager.Instance.AddOrUpdateObject(task);
+            task.GetDetails(true);
+
+            using (new ModalWatcher())
+            using (var dialog = new NativeCommandDialog(WlmObjectActions.GetAction(task.UrlList.Single().Url)))
+            {
+                dialog.Show();
+                dialog.Controls.OfType<TextBox>().Single(t => t.Multiline).Text = "80";
+                dialog.Controls.OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
+            }
+            Assert.Equal("80", WlmObjectManager.Instance.GetObject("21504.40330.1.101").GetAttributeValue("percentComplete"));
+        }
+    }
+}
