@@ -7,7 +7,9 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
+using QuavaNex.VisualStudio.IDE.Business.Shell.Services;
 using QuavaNex.VisualStudio.IDE.Package.Shell.Services;
+using QuavaNex.VisualStudio.IDE.Package.Shell.Views.HelpViewer;
 
 namespace QuavaNex.VisualStudio.IDE.Package {
     /// <summary>
@@ -31,6 +33,7 @@ namespace QuavaNex.VisualStudio.IDE.Package {
     [Guid(GuidList.GuidIDEPkgString)]
     [ProvideMenuResource("Menus.ctmenu", 1)]
     [ProvideService(typeof(IWorkspaceShell))]
+    [ProvideToolWindow(typeof(HelpViewerToolWindow))]
     public sealed class IDEPackage : Microsoft.VisualStudio.Shell.Package {
 
         #region StringProperties
@@ -67,6 +70,8 @@ namespace QuavaNex.VisualStudio.IDE.Package {
         #region CommandHandler
 
         public void ShowHelpViewer() {
+            var window = FindToolWindow(typeof(HelpViewerToolWindow), 0, true);
+            ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window.Frame).Show());
         }
 
         private void OnShowHelpViewer(object sender, EventArgs e) {
@@ -85,7 +90,14 @@ namespace QuavaNex.VisualStudio.IDE.Package {
             menuCmdService.AddCommand(HelpViewerMenuItem);
         }
 
+        /// <summary>
+        /// Opens the object browser on the workspace service of the workspace shell's current
+        /// provider (the package of the open workspace).
+        /// </summary>
         public void ShowObjectBrowser() {
+            var workspaceShell = (WorkspaceShell)GetService(typeof(IWorkspaceShell));
+            var workspaceService = workspaceShell.CurrentServiceProvider?.GetService(typeof(IWorkspaceService)) as IWorkspaceService;
+            new Shell.Views.ObjectBrowser.ObjectBrowser(workspaceService).Show();
         }
 
         private void OnShowObjectBrowser(object sender, EventArgs e) {

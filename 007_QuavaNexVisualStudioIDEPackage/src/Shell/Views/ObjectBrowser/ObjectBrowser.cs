@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -257,10 +258,12 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
 
             LoadDataInfo();
 
-            // Nothing to load: the views show the current library contents as they are, and the
-            // areas are re-enabled here because no continuation will run.
+            // Nothing to load: the library is emptied, the timer stopped and the areas re-enabled
+            // here because no continuation will run.
             if (DataInfo.DictionaryFiles.Count() == 0)
             {
+                RefreshTimer.Stop();
+                DictionaryLibrary.ClearDocuments();
                 uxProgressValue.Visible = false;
                 uxProgressText.Text    = "No data to load";
                 View.Display();
@@ -412,14 +415,14 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
                         }
                     });
 
-                    // All external dictionaries are kept as is.
-                    var resultDictionaries = pathDictionaryPairList.Where(x => DictionaryLibrary.IsExternal(x.Item1)).ToList();
+                    // All external dictionaries, and in an internal workspace all dictionaries, are
+                    // kept as is.
+                    var resultDictionaries = pathDictionaryPairList.Where(x => WorkspaceService.CurrentWorkspace.IsInternal || DictionaryLibrary.IsExternal(x.Item1)).ToList();
 
-                    // Without an index, internal dictionaries are left out entirely rather than
-                    // shown unfiltered.
+                    // In an external workspace without an index, internal dictionaries are left
+                    // out entirely rather than shown unfiltered.
                     if (WorkspaceService.CurrentWorkspace.IsInternal || DataInfo.IndexFile == null)
                     {
-                        //only external dictionnaries
                         return resultDictionaries.AsEnumerable();
                     }
 
@@ -745,7 +748,7 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
             this.uxLayoutRoot.ColumnCount = 1;
             this.uxLayoutRoot.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.uxLayoutRoot.Controls.Add(this.uxActionsArea, 0, 0);
-            this.uxLayoutRoot.Controls.Add(this.uxDisplayArea, 2, 1);
+            this.uxLayoutRoot.Controls.Add(this.uxDisplayArea, 0, 1);
             this.uxLayoutRoot.Dock = System.Windows.Forms.DockStyle.Fill;
             this.uxLayoutRoot.Location = new System.Drawing.Point(0, 0);
             this.uxLayoutRoot.Name = "uxLayoutRoot";
