@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Microsoft.VisualStudio.Shell.Interop;
 
 namespace QuavaNex.VisualStudio.CATSCMBase
 {
@@ -43,5 +44,15 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         /// Error output of the command.
         /// </summary>
         public string Errtrace { get; internal set; } = "";
+
+        /// <summary>
+        /// Pane of the Output window that gets the command's output, if any.
+        /// </summary>
+        public IVsOutputWindowPane OutputPane { get; set; }
+
+        /// <summary>
+        /// Whether the command and its output go into the session's history.
+        /// </summary>
+        public bool RegisterTrace { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
+using ElveLia;
 
 namespace QuavaNex.VisualStudio.CATSCMBase
 {
@@ -107,9 +108,70 @@ namespace QuavaNex.VisualStudio.CATSCMBase
                 command.Trace.Append(process.StandardOutput.ReadToEnd());
                 command.Errtrace = errors.Result;
                 process.WaitForExit();
+                if (command.OutputPane != null)
+                    command.OutputPane.OutputString(command.Trace.ToString());
+                if (command.RegisterTrace)
+                {
+                    command.Summary = command.Trace.ToString();
+                    CommandList.Insert(0, command);
+                    if (QueueTreeView != null)
+                        QueueTreeView.Nodes[1].Nodes.Insert(0, new LogTreeNode(command.CommandText, command.UUId));
+                }
                 return process.ExitCode;
             }
         }
+
+        /// <summary>
+        /// Puts the command's trace, as it is now, into its entry of the history.
+        /// </summary>
+        public void ModifyLog(CatDosCommand command)
+        {
+            command.Summary = command.Trace.ToString();
+        }
+
+        /// <summary>
+        /// A new file name of the temp folder, starting with the prefix.
+        /// </summary>
+        public static string GetTempFile(string prefix)
+        {
+            return Utility.GetTempFileName(prefix, ".tmp");
+        }
+
+        /// <summary>
+        /// The path relative to the current workspace of a path inside it; other paths as given.
+        /// </summary>
+        public static string FromFullPathToRelative(string fullPath)
+        {
+            var root = Instance.CurrentWorkspacePath;
+            if (string.IsNullOrEmpty(root) || !fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                return fullPath;
+            return fullPath.Substring(root.Length).TrimStart('\\', '/');
+        }
+
+        /// <summary>
+        /// The environment last applied with OverWriteEnvironment.
+        /// </summary>
+        public string BuildEnv { get; private set; } = "";
+
+        /// <summary>
+        /// Applies to this process, and so to the commands it runs, the variables of an environment
+        /// listing ("NAME=value" lines, as SET prints them).
+        /// </summary>
+        public void OverWriteEnvironment(string environment)
+        {
+            BuildEnv = environment;
+            foreach (var line in environment.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var equal = line.IndexOf('=');
+                if (equal > 0)
+                    Environment.SetEnvironmentVariable(line.Substring(0, equal), line.Substring(equal + 1));
+            }
+        }
+
+        /// <summary>
+        /// The services of the host (Visual Studio), set by the package that hosts the tools.
+        /// </summary>
+        public IServiceProvider ServiceProvider { get; set; }
 
         /// <summary>
         /// The work item the current workspace works on, if any.
@@ -117,11 +179,17 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public object CurrentIntent { get; set; }
 
         /// <summary>
+        /// The profile of the toolkit set up by TckInit; null until it runs.
+        /// </summary>
+        public object PsiInit { get; private set; }
+
+        /// <summary>
         /// Sets up the toolkit environment of the session. With clean set, the variables of an
         /// earlier toolkit profile are removed first; a non-empty name selects that profile.
         /// </summary>
         public void TckInit(string tckName, bool clean)
         {
+            PsiInit = tckName;
             if (clean)
             {
                 Environment.SetEnvironmentVariable("TCK_NAME", null);

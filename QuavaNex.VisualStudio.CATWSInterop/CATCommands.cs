@@ -14,5 +14,9 @@ namespace QuavaNex.VisualStudio.CATWSInterop
         NEW_PRODUCT,
         OPEN_PROD,
         SYNC_FROM_DNAVIC,
+        CATNEWWORKSPACE,
+        CATOPENSOLUTION,
+        CATADDSUBSOLUTION,
+        CATCommandReOpen,
     }
 }

@@ -8,5 +8,15 @@ namespace QuavaNex.VisualStudio.IDE.Application.Shell.Services
     public interface IWorkspaceShell
     {
         event EventHandler<ServiceProviderChangedEventArgs> ServiceProviderChanged;
+
+        /// <summary>
+        /// The provider of the active services.
+        /// </summary>
+        IServiceProvider CurrentServiceProvider { get; set; }
+
+        /// <summary>
+        /// The provider added under the id.
+        /// </summary>
+        IServiceProvider GetServiceProvider(string providerId);
     }
 }

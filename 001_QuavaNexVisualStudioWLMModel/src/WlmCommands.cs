@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Web;
 using System.Xml;
 using QuavaNex.VisualStudio.Common.Foundation.Services;
+using QuavaNex.VisualStudio.CATSCMBase;
+using QuavaNex.VisualStudio.Wlm.Infrastructure.Services;
 using ElveLia;
 
 
@@ -68,6 +71,19 @@ namespace QuavaNex.VisualStudio.WLMModel
             else
             {
                 headers = "";
+                // A command of the WLM command-line client: it runs in the tool services' shell
+                // and writes its output file, whose body is the XML returned.
+                var outputFile = FileService.GetRandomFileName("xml");
+                var command = new CatDosCommand(CommandCategory, BuildCommandText(cmd, new string[0], outputFile), description);
+                var exitCode = CatToolServices.Instance.ExecuteDosCommand(command);
+                cmdTrace = command.Trace.ToString();
+                wlmClientOutput = new WlmClientOutput();
+                var read = wlmClientOutput.BuildFromFile(outputFile);
+                File.Delete(outputFile);
+                if (exitCode != 0 || !read)
+                    return null;
+                if (!string.IsNullOrEmpty(wlmClientOutput.InnerXml))
+                    xmlResult.LoadXml(wlmClientOutput.InnerXml);
             }
 
             return xmlResult;
@@ -393,6 +409,377 @@ namespace QuavaNex.VisualStudio.WLMModel
                 }
             }
             return true;
+        }
+
+        // ******************       WLM command-line client       ***********************
+
+        private static string Quote(string text)
+        {
+            return "\"" + text + "\"";
+        }
+
+        /// <summary>
+        /// Runs a command of the WLM client; the result tells whether it ran and what its output
+        /// file says.
+        /// </summary>
+        private static WlmClientResult Client(string description, string commandRoot, params string[] arguments)
+        {
+            var ran = generic_cmd(commandRoot + " " + string.Join(" ", arguments), out WlmClientOutput output, out string trace, description);
+            return new WlmClientResult(ran, output, trace);
+        }
+
+        /// <summary>
+        /// Starts the client through its init program at clientPath, and takes on the environment
+        /// it sets.
+        /// </summary>
+        public static PromptResult WlmInit(string clientPath)
+        {
+            var result = Client("Start the WLM client", Quote(clientPath));
+            if (result.IsSuccess)
+                CatToolServices.Instance.OverWriteEnvironment(result.Trace);
+            return new PromptResult(result);
+        }
+
+        public static WlmClientResults.WlmAboutResult WlmAbout()
+        {
+            return new WlmClientResults.WlmAboutResult(Client("About the WLM client", "wlm_about"));
+        }
+
+        /// <summary>
+        /// Opens the client's session on the server at domain; once it is open, the credential is
+        /// the current one.
+        /// </summary>
+        public static WlmClientResults.WlmConnectResult WlmConnect(string userName, string password, string domain)
+        {
+            var result = Client("Connect to " + domain, "wlm_connect", Quote(BuildAddress(userName, password, domain)));
+            if (result.IsSuccess)
+                CurrentCredential = new NetworkCredential(userName, password, domain);
+            return new WlmClientResults.WlmConnectResult(result);
+        }
+
+        public static WlmClientResults.WlmDisconnectResult WlmDisconnect()
+        {
+            var result = Client("Disconnect", "wlm_disconnect");
+            if (result.IsSuccess)
+                CurrentCredential = null;
+            return new WlmClientResults.WlmDisconnectResult(result);
+        }
+
+        public static WlmClientResults.WlmWorkspaceListResult WlmListWorkspace(string owner)
+        {
+            return new WlmClientResults.WlmWorkspaceListResult(Client("List workspaces", "wlm_ls_ws", "-owner", owner));
+        }
+
+        public static WlmClientResults.WlmWorkspaceDescribeResult WlmDescribeWorkspace(string workspaceId)
+        {
+            return new WlmClientResults.WlmWorkspaceDescribeResult(Client("Describe workspace", "wlm_ds_ws", workspaceId));
+        }
+
+        public static WlmClientResults.WlmTaskListResult WlmListTask(string owner)
+        {
+            return new WlmClientResults.WlmTaskListResult(Client("List tasks", "wlm_ls_task", "-owner", owner));
+        }
+
+        public static WlmClientResults.WlmTaskDescribeResult WlmDescribeTask(string taskId)
+        {
+            return new WlmClientResults.WlmTaskDescribeResult(Client("Describe task", "wlm_ds_task", taskId));
+        }
+
+        public static WlmClientResults.WlmOperationSetListResult WlmListOperationSets()
+        {
+            return new WlmClientResults.WlmOperationSetListResult(Client("List operation sets", "wlm_ls_opset"));
+        }
+
+        public static WlmClientResults.WlmOperationSetDescribeResult WlmDescribeOperationSet(string opsetId)
+        {
+            return new WlmClientResults.WlmOperationSetDescribeResult(Client("Describe operation set", "wlm_ds_opset", opsetId));
+        }
+
+        public static WlmClientResults.WlmOperationSetAddResult WlmAddOperationSet(string workspaceId, string taskId, string comment)
+        {
+            return new WlmClientResults.WlmOperationSetAddResult(Client("Add operation set", "wlm_mk_opset",
+                "-ws", workspaceId, "-task", taskId, "-comment", Quote(comment)));
+        }
+
+        public static WlmClientResults.WlmOperationSetUpdateResult WlmUpdateOperationSet(string opsetId, string workspaceId, string taskId, string comment)
+        {
+            return new WlmClientResults.WlmOperationSetUpdateResult(Client("Update operation set", "wlm_ch_opset", opsetId,
+                "-ws", workspaceId, "-task", taskId, "-comment", Quote(comment)));
+        }
+
+        public static WlmClientResults.WlmTransactionListResult WlmListTransactions(string workspaceId)
+        {
+            return new WlmClientResults.WlmTransactionListResult(Client("List transactions", "wlm_ls_trans", "-ws", workspaceId));
+        }
+
+        public static WlmClientResults.WlmValidationDescribeResult WlmDescribeValidation(string workspaceId, string validationId)
+        {
+            return new WlmClientResults.WlmValidationDescribeResult(Client("Describe validation", "wlm_ds_validation", validationId, "-ws", workspaceId));
+        }
+
+        public static WlmClientResults.WlmValidateStartResult WlmStartValidation(string workspaceId)
+        {
+            return new WlmClientResults.WlmValidateStartResult(Client("Start validation", "wlm_validate", "-ws", workspaceId, "-start"));
+        }
+
+        public static WlmClientResults.WlmValidateGetStatusResult WlmGetValidationStatus(string workspaceId)
+        {
+            return new WlmClientResults.WlmValidateGetStatusResult(Client("Validation status", "wlm_validate", "-ws", workspaceId, "-status"));
+        }
+
+        public static WlmClientResults.WlmValidateGetDetailsResult WlmGetValidationDetails(string workspaceId)
+        {
+            return new WlmClientResults.WlmValidateGetDetailsResult(Client("Validation details", "wlm_validate", "-ws", workspaceId, "-details"));
+        }
+
+        public static WlmClientResults.WlmReplicationListResult WlmListReplication()
+        {
+            return new WlmClientResults.WlmReplicationListResult(Client("List replications", "wlm_ls_repl"));
+        }
+
+        public static WlmClientResults.WlmReplicationStartResult WlmStartReplication(string workspaceId, string image, string path)
+        {
+            return new WlmClientResults.WlmReplicationStartResult(Client("Start replication", "wlm_repl", "-ws", workspaceId, "-start",
+                "-image", Quote(image), "-path", Quote(path)));
+        }
+
+        public static WlmClientResults.WlmReplicationRefreshResult WlmRefreshReplication(string workspaceId, RefreshMode mode)
+        {
+            return new WlmClientResults.WlmReplicationRefreshResult(Client("Refresh replication", "wlm_repl", "-ws", workspaceId, "-refresh", mode.ToString()));
+        }
+
+        public static WlmClientResults.WlmReplicationGetStatusResult WlmGetReplicationStatus(string workspaceId)
+        {
+            return new WlmClientResults.WlmReplicationGetStatusResult(Client("Replication status", "wlm_repl", "-ws", workspaceId, "-status"));
+        }
+
+        public static WlmClientResults.WlmReplicationDeployResult WlmDeployReplication(string workspaceId)
+        {
+            return new WlmClientResults.WlmReplicationDeployResult(Client("Deploy replication", "wlm_repl", "-ws", workspaceId, "-deploy"));
+        }
+
+        public static WlmClientResults.WlmElementAddResult WlmAddElement(string elementName)
+        {
+            return new WlmClientResults.WlmElementAddResult(Client("Declare element", "wlm_mk_elem", Quote(elementName)));
+        }
+
+        public static WlmClientResults.WlmElementMoveResult WlmMoveElement(string elementName, string destinationName, bool force)
+        {
+            return new WlmClientResults.WlmElementMoveResult(Client("Move element", "wlm_mv", Quote(elementName), Quote(destinationName), force ? "-force" : ""));
+        }
+
+        public static WlmClientResults.WlmElementRemoveResult WlmRemoveElement(string elementName, bool force)
+        {
+            return new WlmClientResults.WlmElementRemoveResult(Client("Remove element", "wlm_rm", Quote(elementName), force ? "-force" : ""));
+        }
+
+        public static WlmClientResults.WlmCheckoutResult WlmCheckout(string filePath, bool force)
+        {
+            return new WlmClientResults.WlmCheckoutResult(Client("Check out", "wlm_co", Quote(filePath), force ? "-force" : ""));
+        }
+
+        public static WlmClientResults.WlmMergeListResult WlmListMerges(string workspaceId)
+        {
+            return new WlmClientResults.WlmMergeListResult(Client("List merges", "wlm_ls_merge", "-ws", workspaceId));
+        }
+
+        /// <summary>
+        /// Writes to archivePath the two sides (mine, theirs) of a merge of the given kind.
+        /// </summary>
+        private static WlmClientResults.WlmMergeGetResult GetMerge(string kind, string workspaceId, string softwareObjectId, string archivePath)
+        {
+            return new WlmClientResults.WlmMergeGetResult(Client("Get merge", "wlm_get_merge", "-ws", workspaceId, "-so", softwareObjectId,
+                "-type", kind, "-archive", Quote(archivePath)));
+        }
+
+        public static WlmClientResults.WlmMergeGetResult WlmGetContentMerge(string workspaceId, string softwareObjectId, string archivePath)
+        {
+            return GetMerge("content", workspaceId, softwareObjectId, archivePath);
+        }
+
+        public static WlmClientResults.WlmMergeGetResult WlmGetMoveMerge(string workspaceId, string softwareObjectId, string archivePath)
+        {
+            return GetMerge("move", workspaceId, softwareObjectId, archivePath);
+        }
+
+        public static WlmClientResults.WlmMergeGetResult WlmGetAddRemoveMerge(string workspaceId, string softwareObjectId, string archivePath)
+        {
+            return GetMerge("addremove", workspaceId, softwareObjectId, archivePath);
+        }
+
+        /// <summary>
+        /// Solves a merge of the given kind with the solution (option and its value), recorded
+        /// against an intent (-intent) or a task (-task).
+        /// </summary>
+        private static WlmClientResults.WlmMergeSolveResult SolveMerge(string kind, string workspaceId, string softwareObjectId,
+            string option, string solution, string owner, string ownerId)
+        {
+            return new WlmClientResults.WlmMergeSolveResult(Client("Solve merge", "wlm_solve_merge", "-ws", workspaceId, "-so", softwareObjectId,
+                "-type", kind, option, Quote(solution), owner, ownerId));
+        }
+
+        public static WlmClientResults.WlmMergeSolveResult WlmSolveContentMergeWithIntent(string workspaceId, string softwareObjectId, string resultPath, string intentId)
+        {
+            return SolveMerge("content", workspaceId, softwareObjectId, "-result", resultPath, "-intent", intentId);
+        }
+
+        public static WlmClientResults.WlmMergeSolveResult WlmSolveContentMergeWithTask(string workspaceId, string softwareObjectId, string resultPath, string taskId)
+        {
+            return SolveMerge("content", workspaceId, softwareObjectId, "-result", resultPath, "-task", taskId);
+        }
+
+        public static WlmClientResults.WlmMergeSolveResult WlmSolveMoveMergeWithIntent(string workspaceId, string softwareObjectId, string pathToKeep, string intentId)
+        {
+            return SolveMerge("move", workspaceId, softwareObjectId, "-keep", pathToKeep, "-intent", intentId);
+        }
+
+        public static WlmClientResults.WlmMergeSolveResult WlmSolveMoveMergeWithTask(string workspaceId, string softwareObjectId, string pathToKeep, string taskId)
+        {
+            return SolveMerge("move", workspaceId, softwareObjectId, "-keep", pathToKeep, "-task", taskId);
+        }
+
+        public static WlmClientResults.WlmMergeSolveResult WlmSolveAddRemoveMergeWithIntent(string workspaceId, string softwareObjectId, bool keepFile, string intentId)
+        {
+            return SolveMerge("addremove", workspaceId, softwareObjectId, "-keep", keepFile ? "true" : "false", "-intent", intentId);
+        }
+
+        public static WlmClientResults.WlmMergeSolveResult WlmSolveAddRemoveMergeWithTask(string workspaceId, string softwareObjectId, bool keepFile, string taskId)
+        {
+            return SolveMerge("addremove", workspaceId, softwareObjectId, "-keep", keepFile ? "true" : "false", "-task", taskId);
+        }
+
+        public static WlmClientResults.WlmCheckinResult WlmSimulateCheckin(string workspaceId)
+        {
+            return new WlmClientResults.WlmCheckinResult(Client("Simulate check-in", "wlm_checkin", "-ws", workspaceId, "-simul"));
+        }
+
+        public static WlmClientResults.WlmCheckinResult WlmCheckin(string workspaceId)
+        {
+            return new WlmClientResults.WlmCheckinResult(Client("Check in", "wlm_checkin", "-ws", workspaceId));
+        }
+
+        public static WlmClientResults.WlmPromoteResult WlmSimulatePromote(string workspaceId)
+        {
+            return new WlmClientResults.WlmPromoteResult(Client("Simulate promotion", "wlm_promote", "-ws", workspaceId, "-simul"));
+        }
+
+        public static WlmClientResults.WlmPromoteResult WlmPromote(string workspaceId)
+        {
+            return new WlmClientResults.WlmPromoteResult(Client("Promote", "wlm_promote", "-ws", workspaceId));
+        }
+
+        public static WlmClientResults.WlmSynchronizeResult WlmSynchronize(string workspaceId)
+        {
+            return new WlmClientResults.WlmSynchronizeResult(Client("Synchronize", "wlm_sync", "-ws", workspaceId));
+        }
+
+        public static WlmClientResults.WlmCheckResult WlmCheck(string workspaceId)
+        {
+            return new WlmClientResults.WlmCheckResult(Client("Check workspace", "wlm_chk", "-ws", workspaceId));
+        }
+
+        /// <summary>
+        /// Writes to zipPath the archive of the versions of the file, with its description.xml.
+        /// </summary>
+        public static WlmClientResults.WlmFileVersionsResult WlmFileVersions(string fileName, string zipPath)
+        {
+            return new WlmClientResults.WlmFileVersionsResult(Client("File versions", "wlm_file_versions", Quote(fileName), "-archive", Quote(zipPath)));
+        }
+
+        public static WlmClientResults.WlmBoundTaskAddResult WlmAddBoundTask(string workspaceId, string taskId)
+        {
+            return new WlmClientResults.WlmBoundTaskAddResult(Client("Bind task", "wlm_bind_task", "-ws", workspaceId, "-task", taskId));
+        }
+
+        public static WlmClientResults.WlmBoundTaskRemoveResult WlmRemoveBoundTask(string workspaceId, string taskId)
+        {
+            return new WlmClientResults.WlmBoundTaskRemoveResult(Client("Unbind task", "wlm_bind_task", "-ws", workspaceId, "-task", taskId, "-remove"));
+        }
+
+        public static WlmClientResults.WlmBoundTaskListResult WlmListBoundTasks(string workspaceId)
+        {
+            return new WlmClientResults.WlmBoundTaskListResult(Client("List bound tasks", "wlm_ls_bound_task", "-ws", workspaceId));
+        }
+
+        /// <summary>
+        /// Promotes the workspace (args "-simul" only lists what would be promoted); result is the
+        /// client's WLMResponse, progress gets what the client printed. Returns 0 on success.
+        /// </summary>
+        public static int wlm_promote(WlmWorkspace workspace, string args, IProgress<string> progress, out string result)
+        {
+            var res = Client("Promote workspace", "wlm_promote", "-ws", workspace.Id, args);
+            if (progress != null)
+                progress.Report(res.Trace);
+            result = res.Output == null ? "" : res.Output.InnerXml;
+            return res.IsSuccess ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Makes an intent of the task in the workspace; intent takes the server's attributes and
+        /// becomes the object manager's object, a child of its task. Returns 0 on success.
+        /// </summary>
+        public static int wlm_mk_intent(string taskId, string workspaceId, string title, ref WlmIntent intent)
+        {
+            var cmd = "wlm_mk_intent -task " + taskId + " -ws " + workspaceId + " -title " + Quote(title);
+            if (!generic_cmd_getAttributes(cmd, intent, out WlmClientOutput output) || output.ReturnCode != 0)
+                return 1;
+            intent = (WlmIntent)WlmObjectManager.Instance.AddOrUpdateObject(intent);
+            var task = intent.RelatedTask;
+            if (task != null && !task.Children.Contains(intent))
+                task.Children.Add(intent);
+            return 0;
+        }
+
+        /// <summary>
+        /// Binds to the current workspace the tasks the server binds to it; progress gets the title
+        /// of each.
+        /// </summary>
+        public static void PopulateBoundTasks(IProgress<string> progress)
+        {
+            var workspace = WsManager.Instance.CurrentWorkspace;
+            if (workspace == null)
+                return;
+            foreach (var boundTask in WlmListBoundTasks(workspace.Id).Tasks)
+            {
+                var obj = new WlmObject { Type = boundTask.type, Id = boundTask.id, Title = boundTask.title };
+                var task = WlmObjectManager.Instance.AddOrUpdateObject(obj) as WlmGenericTask;
+                if (task == null)
+                    continue;
+                WsManager.Instance.AddNewTaskToCurrentWs(task);
+                if (progress != null)
+                    progress.Report(task.Title);
+            }
+        }
+
+        /// <summary>
+        /// The findings of the workspace check (WLMChkObject elements, with code, path and expl
+        /// attributes); null when the check fails.
+        /// </summary>
+        public static XmlNodeList CheckWorkspace(WlmWorkspace workspace)
+        {
+            var doc = XmlDoc("wlm_chk -ws " + workspace.Id, out _, out _, out _, "Check workspace");
+            return doc == null || doc.DocumentElement == null ? null : doc.DocumentElement.ChildNodes;
+        }
+
+        /// <summary>
+        /// The changes of the workspace that a check-in would take: as XML, the WLMClientCheckins;
+        /// otherwise what the client printed.
+        /// </summary>
+        public static string CheckInWorkingFolder(WlmWorkspace workspace, bool asXml)
+        {
+            var result = WlmSimulateCheckin(workspace.Id);
+            if (!asXml)
+                return result.Trace;
+            return result.Output == null ? null : result.Output.InnerXml;
+        }
+
+        /// <summary>
+        /// The archive of the versions of the file, in a new temp file; null when there is none.
+        /// </summary>
+        public static string wlm_file_versions(string filePath)
+        {
+            var zipPath = FileService.GetRandomFileName("zip");
+            return WlmFileVersions(filePath, zipPath).IsSuccess ? zipPath : null;
         }
     }
 }

@@ -182,6 +182,10 @@ namespace QuavaNex.VisualStudio.WLMModel
             {
                 return new WlmFamily(wlmObject);
             }
+            if (WlmIntent.Typename.Equals(type))
+            {
+                return new WlmIntent(wlmObject);
+            }
             return wlmObject;
         }
 
@@ -302,6 +306,7 @@ namespace QuavaNex.VisualStudio.WLMModel
       if (type == typeof(WlmDelivery)) typenames = new[] { "SOLVETORDel_AdeleInfo" };
       if (type == typeof(WlmSystemObject)) typenames = new[] { "System" };
       if (type == typeof(WlmFamily)) typenames = new[] { "DSXECR_ECR" };
+      if (type == typeof(WlmIntent)) typenames = new[] { WlmIntent.Typename };
       IEnumerable<T> comp = GetObjectsByTypes(typenames).Cast<T>();
       return comp;
 

@@ -9,6 +9,7 @@ using QuavaNex.VisualStudio.CATWSDialog;
 using QuavaNex.VisualStudio.CATWSViewBase;
 using QuavaNex.VisualStudio.Wlm.Infrastructure.Dto;
 using QuavaNex.VisualStudio.WLMModel;
+using QuavaNex.VisualStudio.WLMProvider.Properties;
 using EnvDTE;
 using EnvDTE80;
 using Microsoft.VisualStudio;
@@ -100,12 +101,13 @@ namespace QuavaNex.VisualStudio.WLMProvider
             // switch, so the trace captured below holds the variables of the new workspace.
             var args = string.Format("wlm_ch_ws {0} -o \"{1}\" -xml  && SET ", wlmWorkspace.Id, logFilePath);
 
-            var execCmd = new CatDosCommand("3DS ALM", args, ALMEngineServices_Resources.Change_Workspace)
+            var execCmd = new CatDosCommand("3DS ALM", args, WLMProvider_Resources.Change_Workspace)
             {
                 OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("ALM")
             };
 
-            CatToolServices.Instance.ExecuteDosCommand(execCmd);
+            if (CatToolServices.Instance.ExecuteDosCommand(execCmd) != 0)
+                return 1;
             // The whole command trace, environment listing included, is kept as the workspace
             // environment and applied to this process.
             WSEnv = execCmd.Trace.ToString();
@@ -140,7 +142,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
                 var args = string.Format("wlm_checkin -xml");
 
-                var execCmd = new CatDosCommand("ALM", args, ALMEngineServices_Resources.Commit)
+                var execCmd = new CatDosCommand("ALM", args, WLMProvider_Resources.Commit)
                 {
                     OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("ALM")
                 };
@@ -172,6 +174,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             catch (Exception e)
             {
                 CatLogManager.SendMail(e, null);
+                return 1;
             }
 
             return 0;
@@ -212,7 +215,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 if (_almWindow == null)
                     return;
 
-                _almWindow.Caption = ALMEngineServices_Resources._3DS_ALM_Helper;
+                _almWindow.Caption = WLMProvider_Resources._FENDELOR_ALM_Helper;
             }
             catch
             {
@@ -238,7 +241,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             {
                 var args = string.Format("wlm_ls_out -o \"{0}\" -xml", tempFile);
 
-                var execCmd = new WlmDosCommand("ALM", args, ALMEngineServices_Resources.Get_elements_status,
+                var execCmd = new WlmDosCommand("ALM", args, WLMProvider_Resources.Get_elements_status,
                     tempFile) {RegisterTrace = CatToolServices.DebugMode > 0};
 
                 CatToolServices.Instance.ExecuteDosCommand(execCmd);
@@ -270,7 +273,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             var args = "wlm_ls_co";
 
-            var execCmd = new WlmDosCommand("ALM", args, ALMEngineServices_Resources.List_check_outed_files, tempFile)
+            var execCmd = new WlmDosCommand("ALM", args, WLMProvider_Resources.List_check_outed_files, tempFile)
 
             {RegisterTrace = CatToolServices.DebugMode > 0};
 
@@ -331,7 +334,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     _ALMDico[fullPath] = ALMSourceControlStatus.scsCheckedIn;
                     var wlmSoftwareObject = new WlmSoftwareObject(fullPath) {Id = softwareObject.id};
 
-                    WlmObjectManager.Instance.AddObject(wlmSoftwareObject);
+                    WlmObjectManager.Instance.AddOrUpdateObject(wlmSoftwareObject);
                 }
             }
         }

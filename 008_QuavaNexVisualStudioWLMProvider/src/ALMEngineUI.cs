@@ -16,7 +16,6 @@ namespace QuavaNex.VisualStudio.WLMProvider
     using QuavaNex.VisualStudio.Common.Package.Resources.Dictionaries;
     using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
     using QuavaNex.VisualStudio.Wlm.Application.Services;
-    using QuavaNex.VisualStudio.Wlm.Business.IRepositories;
     using QuavaNex.VisualStudio.Wlm.Business.Model;
     using QuavaNex.VisualStudio.WLMModel;
     using QuavaNex.VisualStudio.WLMProvider.Model;
@@ -204,11 +203,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
                              };
             var output = CatToolServices.Instance.ExecuteDosCommand(lmkelemdos);
             // The move counts as successful only if the command returns 0 and its error trace
-            // holds no "#ERR#" marker; a zero return with that marker is still passed back as 0,
-            // which the caller treats as failure.
-            if (output == 0 && !lmkelemdos.Errtrace.Contains("#ERR#"))
-                output = 1;
-            return output;
+            // holds no "#ERR#" marker; any other outcome is passed back as 0, which the caller
+            // treats as failure.
+            return output == 0 && !lmkelemdos.Errtrace.Contains("#ERR#") ? 1 : 0;
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ namespace QuavaNex.VisualStudio.CATWSViewBase.Model
             : base(null, imageIndex, selectedImageIndex)
         {
             AssocObject = assocObject;
+            Name = Text = assocObject.Name;
         }
 
         public CatWsViewObject AssocObject { get; private set; }

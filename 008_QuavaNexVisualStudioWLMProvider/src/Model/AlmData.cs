@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATWSViewBase.Model;
+using QuavaNex.VisualStudio.WLMProvider.Properties;
 
 namespace QuavaNex.VisualStudio.WLMProvider.Model
 {
@@ -64,7 +65,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 		    // uncontrolled ones use the base deletion.
 		    if (ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
 		    {
-		        string warning = String.Format(ALMData_Resources.Are_You_Sure_You_Want_To_Delete_This);
+		        string warning = String.Format(WLMProvider_Resources.Are_You_Sure_You_Want_To_Delete_This);
 
 		        // The default button is No, so pressing Enter does not delete.
 		        var answer = MessageBox.Show(warning, Resources._Confirm_Deletion, MessageBoxButtons.YesNo,
@@ -74,7 +75,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 		            string strCommand = "Adl_Remove \"" + Name + "\"";
 		            // The command runs in the item's own folder because only the bare name is
 		            // passed.
-		            CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, ALMData_Resources.Remove_element)
+		            CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, WLMProvider_Resources.Remove_Element)
 		            {
 		                WorkingPath = System.IO.Path.GetDirectoryName(FullPath)
 		            };

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Resources;
 using QuavaNex.VisualStudio.CATWSViewBase.Model;
 using QuavaNex.VisualStudio.CATSCMBase;
+using QuavaNex.VisualStudio.WLMProvider.Properties;
 
 namespace QuavaNex.VisualStudio.WLMProvider.Model
 {
@@ -118,7 +119,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 		{
 			if (ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
 			{
-				string warning = String.Format(ALMFramework_Resources.Are_You_Sure_You_Want_To_Delete_This);
+				string warning = String.Format(WLMProvider_Resources.Are_You_Sure_You_Want_To_Delete_This);
 
 				// The default button is No, as in the data deletion prompt.
 				DialogResult answer = MessageBox.Show(warning, Resources._Confirm_Deletion, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
@@ -127,7 +128,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 					// The name is quoted so names with spaces stay one argument; the working
 					// folder is the framework's parent directory.
 					string strCommand = string.Format("wlm_rm \"{0}\"", Name);
-					CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, ALMFramework_Resources.Remove_Element)
+					CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, WLMProvider_Resources.Remove_Element)
 					{
 					    WorkingPath = System.IO.Path.GetDirectoryName(FullPath)
 					};

@@ -8,9 +8,6 @@ using QuavaNex.VisualStudio.WLMModel;
 using System.IO;
 using System.Xml.Serialization;
 using QuavaNex.VisualStudio.Common.Foundation.Services;
-using QuavaNex.VisualStudio.IDE.Business.Serialization;
-using QuavaNex.VisualStudio.Rfl.Business.Reports.ViewModels;
-using QuavaNex.VisualStudio.WLMView.ToolWindows;
 using QuavaNex.VisualStudio.Wlm.Infrastructure.Dto;
 using QuavaNex.VisualStudio.Wlm.Infrastructure.Services;
 using Tuple = System.Tuple;
@@ -199,7 +196,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
 			// Cache key for a workspace description, hashed to a string. A failed describe throws
 			// before Cache.Set, so failures are never cached and the next call asks the client
 			// again.
-			string key = new Tuple<string, Type>(id, typeof(task)).GetHashCode().ToString();
+			string key = new Tuple<string, Type>(id, typeof(WLMClientWorkspaceDetails)).GetHashCode().ToString();
             var res = (WlmClientResults.WlmWorkspaceDescribeResult)Cache.Get(key);
 
 			if (res == null)
@@ -759,7 +756,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
 
         public WlmClientResults.WlmPromoteResult SimulatePromote(string workspaceId)
         {
-            return Promote(workspaceId, new Progress<string>());
+            return SimulatePromote(workspaceId, new Progress<string>());
         }
 
         public WlmClientResults.WlmPromoteResult SimulatePromote(string workspaceId, IProgress<string> progress)
@@ -780,7 +777,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
             if (workspaceId == null) throw new ArgumentNullException("workspaceId");
             if (progress == null) throw new ArgumentNullException("progress");
 
-            return WlmCommands.WlmSimulatePromote(workspaceId);
+            return WlmCommands.WlmPromote(workspaceId);
         }
 
         public WlmClientResults.WlmSynchronizeResult Synchronize(string workspaceId)

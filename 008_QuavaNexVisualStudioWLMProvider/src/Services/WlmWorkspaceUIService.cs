@@ -458,7 +458,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
             if (simul)
                 args = " -simul";
 
-            int ret = WLM.WlmCommands.wlm_promote(WLM.WsManager.Instance.CurrentWorkspace, args, null, ref result);
+            int ret = WLM.WlmCommands.wlm_promote(WLM.WsManager.Instance.CurrentWorkspace, args, null, out result);
 
             if (IsUIModal)
             {

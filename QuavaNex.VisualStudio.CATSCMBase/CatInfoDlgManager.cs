@@ -1,0 +1,30 @@
+using Microsoft.VisualStudio.Shell.Interop;
+
+namespace QuavaNex.VisualStudio.CATSCMBase
+{
+    /// <summary>
+    /// The status bar of the host, where the tools tell what they are doing.
+    /// </summary>
+    public static class CatInfoDlgManager
+    {
+        /// <summary>
+        /// The host's status bar; null without a host.
+        /// </summary>
+        public static CatStatusBar StatusBar
+        {
+            get
+            {
+                var provider = CatToolServices.Instance.ServiceProvider;
+                var statusbar = provider == null ? null : provider.GetService(typeof(SVsStatusbar)) as IVsStatusbar;
+                return statusbar == null ? null : new CatStatusBar(statusbar);
+            }
+        }
+
+        public static void ClearStatusBar()
+        {
+            var statusBar = StatusBar;
+            if (statusBar != null)
+                statusBar.Clear();
+        }
+    }
+}
