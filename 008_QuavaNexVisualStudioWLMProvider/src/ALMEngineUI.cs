@@ -16,6 +16,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
     using QuavaNex.VisualStudio.Common.Package.Resources.Dictionaries;
     using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
     using QuavaNex.VisualStudio.Wlm.Application.Services;
+    using IWorkspaceUIService = QuavaNex.VisualStudio.Wlm.Application.Services.IWorkspaceUIService;
     using QuavaNex.VisualStudio.Wlm.Business.Model;
     using QuavaNex.VisualStudio.WLMModel;
     using QuavaNex.VisualStudio.WLMProvider.Model;

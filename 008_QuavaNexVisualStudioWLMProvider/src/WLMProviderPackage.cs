@@ -12,6 +12,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
     using QuavaNex.VisualStudio.CATWSViewBase;
     using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
     using QuavaNex.VisualStudio.Wlm.Application.Services;
+    using IWorkspaceUIService = QuavaNex.VisualStudio.Wlm.Application.Services.IWorkspaceUIService;
     using Microsoft.VisualStudio;
     using Microsoft.VisualStudio.OLE.Interop;
     using Microsoft.VisualStudio.Shell;
