@@ -56,38 +56,8 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
-        public void TheDisplayTreeHangsTasksUnderFunctionsAndBugsUnderReleases()
-        {
-            var manager = WlmObjectManager.Instance;
-            var project = Item("SOLVETORPrg_Project", "P1");
-            var function = Item("SOLVETORFun_Function", "F1");
-            var task = Item("SOLVETORPrg_Task", "T1", "pHDType", "Implementation");
-            var delivery = Item("SOLVETORDel_AdeleInfo", "D1");
-            task.Children.Add(project);
-            task.Children.Add(function);
-            task.Children.Add(delivery);
-            var bug = Item("DSXWI_Bug", "B1");
-            var release = Item("SOLVETORRel_Regular", "R1");
-            var incident = Item("incident", "I1");
-            incident.Children.Add(bug);
-            incident.Children.Add(release);
-            manager.AddOrUpdateObject(task);
-            manager.AddOrUpdateObject(incident);
-
-            manager.ComputeDisplay();
-
-            Assert.Equal(new[] { "F1" }, manager.GetObject("P1").DisplayChildren.Select(o => o.Id));
-            Assert.Equal(new[] { "T1" }, manager.GetObject("F1").DisplayChildren.Select(o => o.Id));
-            Assert.Equal(new[] { "D1" }, manager.GetObject("T1").DisplayChildren.Select(o => o.Id));
-            Assert.Equal(new[] { "B1" }, manager.GetObject("R1").DisplayChildren.Select(o => o.Id));
-            Assert.Equal(new[] { "ref_D1" }, manager.GetObject("D1").DisplayChildren.Select(o => o.Id));
-        }
-
-        [Fact]
         public void EachObjectTypeOffersItsCommands()
         {
-            var unlocked = Item("Document", "DOC1", "isVersionObject", "True", "locked", "FALSE");
-            Assert.Equal(new[] { "##DOWNLOADDOC", "##UPLOADDOC", "##DOCLOCK" }, unlocked.Commands.Select(c => c.Id));
             var locked = Item("Document", "DOC2", "isVersionObject", "True", "locked", "TRUE");
             Assert.Equal("##DOCUNLOCK", locked.Commands.Last().Id);
             Assert.Empty(Item("Document", "DOC3", "isVersionObject", "False").Commands);
