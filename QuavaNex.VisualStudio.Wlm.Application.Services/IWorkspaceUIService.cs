@@ -16,5 +16,11 @@ namespace QuavaNex.VisualStudio.Wlm.Application.Services
         void OpenWorkspace(Workspace workspace);
 
         void Refresh(RefreshMode mode);
+
+        void CheckoutFile(string fileName);
+
+        void Synchronize();
+
+        void Promote();
     }
 }

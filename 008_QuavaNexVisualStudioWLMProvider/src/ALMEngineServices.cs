@@ -194,9 +194,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 var almGuid = Guid.Parse("{14C49BB9-4E2F-48FB-BF74-7D968F8A164C}");
                 IVsWindowFrame pFrame;
                 
-                // The tool window is only looked up, never created, so if it is not open the
-                // fields stay null and each property read tries again.
-                var found = uiShell.FindToolWindow((uint) __VSFINDTOOLWIN.FTW_fFindFirst,
+                // The tool window is created when it does not exist yet.
+                var found = uiShell.FindToolWindow((uint) __VSFINDTOOLWIN.FTW_fForceCreate,
                     ref almGuid, out pFrame);
                 if (found != VSConstants.S_OK)
                     return;

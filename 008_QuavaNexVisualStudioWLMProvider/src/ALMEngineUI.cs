@@ -304,6 +304,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
             var output = false;
             try
             {
+                // A name relative to the workspace, as the pane gives, is taken in the workspace.
+                if (!File.Exists(filename))
+                    filename = Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, filename);
                 // The status bar is cleared whether or not the removal succeeded, unlike the other
                 // wrappers.
                 if (ALMrm(filename, unrm) == 0)
@@ -479,14 +482,15 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     AlmEventManager.Instance().SendAfterEvent(new AlmActionEventArgs("", AlmCommands.ALMOPENWS, lWorkspace.Name, 0));
                     RefreshTreeView();
                  }
+                else
+                {
+                    if (CatToolServices.DebugMode > 0)
+                        MessageBox.Show(Resources._Switch_to_new_workspace_failed);
+                    return -1;
+                }
             }
-            else
-            {
-                if (CatToolServices.DebugMode > 0)
-                    MessageBox.Show(Resources._Switch_to_new_workspace_failed);
-            }
-            // Returns 0 even when the backend refused the workspace change; -1 is returned only
-            // when no workspace is found or closing the previous solution fails.
+            // -1 is returned when no workspace is found, closing the previous solution fails or
+            // the backend refuses the workspace change.
             return 0;
         }
 

@@ -20,7 +20,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
 	public class ALMInfoPane :  ToolWindowPane
 	{
 		#region Fields
-		private Views.AlmInfoPaneControl _control;
+		// The pane's view (Views.AlmInfoPaneControl), known here as the control it is.
+		private Control _control;
 		private IVsOutputWindowPane _outputWindowPane = null;
 		#endregion
 
@@ -49,7 +50,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 			}
 			try
 			{
-				_control = (Views.AlmInfoPaneControl)workspaceUIService.View;
+				_control = (Control)workspaceUIService.View;
 			}
 			catch (Exception e)
 			{

@@ -12,9 +12,11 @@ namespace QuavaNex.VisualStudio.WLMProvider
     using QuavaNex.VisualStudio.CATWSViewBase;
     using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
     using QuavaNex.VisualStudio.Wlm.Application.Services;
+    using QuavaNex.VisualStudio.WLMProvider.Properties;
     using IWorkspaceUIService = QuavaNex.VisualStudio.Wlm.Application.Services.IWorkspaceUIService;
     using Microsoft.VisualStudio;
     using Microsoft.VisualStudio.OLE.Interop;
+    using OLECMDERR = Microsoft.VisualStudio.OLE.Interop.Constants;
     using Microsoft.VisualStudio.Shell;
     using Microsoft.VisualStudio.Shell.Interop;
 
@@ -30,6 +32,10 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
     // The service that provides source control services.
     [ProvideService(typeof(AlmProviderService), ServiceName = "FENDELOR ALM Provider Service")]
+
+    // Register the source control provider, whose service is the AlmProviderService.
+    [ProvideSourceControlProvider("FENDELOR ALM Provider", "FENDELOR ALM Provider", "{" + GuidList.GuidAlmProviderString + "}",
+        "{" + GuidList.GuidWlmProviderPkgString + "}", "{" + GuidList.GuidAlmProviderServiceString + "}")]
 
     // Register the GUID of our package.
     [Guid("4ee92b23-975d-4711-9528-054ce8711384")]
@@ -328,19 +334,19 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 }
                 else
                 {
-                    //Snippet to get the qualified name of a project from a solution folder item.
-                    var dte = (EnvDTE80.DTE2)QuavaNex.VisualStudio.CATSCMBase.CatToolServices.Instance.ServiceProvider.GetService(typeof(EnvDTE.DTE));
-                    var solutionWindow = dte.ToolWindows.SolutionExplorer;
-
-                    var selectedItem = (EnvDTE.UIHierarchyItem)((Array)solutionWindow.SelectedItems).GetValue(0);
-                    var projectItem = selectedItem.Object as EnvDTE.ProjectItem;
+                    //Snippet to get the qualified name of a project from a solution folder item:
+                    //the automation object of this node.
+                    object selectedItem;
+                    vsItemSel.pHier.GetProperty(vsItemSel.itemid, (int)__VSHPROPID.VSHPROPID_ExtObject, out selectedItem);
+                    var projectItem = selectedItem as EnvDTE.ProjectItem;
 
                     if (projectItem != null && projectItem.Kind == "{6BB5F8F0-4483-11D3-8BCF-00C04F8EC28C}")
                         //Solution folder item
                     {
                         string path = "";
                         // For a solution folder, the directory of its first existing file is used;
-                        // if none of its files exist, the path of the last file examined is used.
+                        // if none of its files exist, the path of the last file examined is used,
+                        // and a folder without files gives none.
                         if (projectItem.FileCount > 0)
                         {
                             foreach (EnvDTE.ProjectItem item in projectItem.ProjectItems)
@@ -353,8 +359,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
                             }
                         }
 
-                        path = System.IO.Path.GetDirectoryName(path);
-                        paths.Add(path);
+                        if (path.Length > 0)
+                            paths.Add(System.IO.Path.GetDirectoryName(path));
                     }
                     else
                     {
@@ -704,7 +710,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             Guid g = guidSolutionFolderProject;
             IEnumHierarchies pEnum;
             ErrorHandler.ThrowOnFailure(pService.GetProjectEnum(
-                /* [in]  */(uint)__VSENUMPROJFLAGS.EPF_LOADEDINSOLUTION,
+                /* [in]  */(uint)(__VSENUMPROJFLAGS.EPF_LOADEDINSOLUTION | __VSENUMPROJFLAGS.EPF_MATCHTYPE),
                 /* [ref] */ref g,
                 /* [out] */out pEnum));
 
@@ -838,8 +844,11 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 if (!file.StartsWith(workspacePath, StringComparison.InvariantCultureIgnoreCase))
                     continue;
 
-                ALMEngineUI.ALMmkelem_UI(file);
+                // Declaring the solution file binds the solution: the next save writes the binding.
+                if (ALMEngineUI.ALMmkelem_UI(file) && string.Equals(file, GetSolutionFileName(), StringComparison.OrdinalIgnoreCase))
+                    SolutionHasDirtyProps = true;
             }
+            ALMEngineServices.Instance.RefreshLsOutDictionary();
 
             //Refresh icons state
             selectedFiles = GetSelectedFilesInControlledProjects(out selectedNodes);
@@ -854,7 +863,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             if (!QuavaNex.VisualStudio.WLMModel.WlmCommands.IsConnected)
             {
                 System.Windows.Forms.MessageBox.Show(
-                    WLMProviderPackage_Resources.You_are_not_connected_to_the_information_system_Please_connect,
+                    WLMProvider_Resources.Please_connect_before_using_this_command,
                     " FENDELOR command", System.Windows.Forms.MessageBoxButtons.OK,
                     System.Windows.Forms.MessageBoxIcon.Warning);
                 AlmProviderService.RequestConnection();
@@ -883,7 +892,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             if (!QuavaNex.VisualStudio.WLMModel.WlmCommands.IsConnected)
             {
                 System.Windows.Forms.MessageBox.Show(
-                    WLMProviderPackage_Resources.You_are_not_connected_to_the_information_system_Please_connect,
+                    WLMProvider_Resources.Please_connect_before_using_this_command,
                     " FENDELOR command", System.Windows.Forms.MessageBoxButtons.OK,
                     System.Windows.Forms.MessageBoxIcon.Warning);
                 AlmProviderService.RequestConnection();
@@ -970,6 +979,34 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             // display the glyph nodes with the right decorators (isdirty, isZero...)
             selectedFiles = GetSelectedFilesInControlledProjects(out selectedNodes);
+            RefreshNodesGlyphs(selectedNodes);
+        }
+
+        // Source Control menu -> Remove: the checked-in files are removed from the workspace
+        private void Exec_icmdRmv(object sender, EventArgs e)
+        {
+            if (!IsThereASolution()) return;
+
+            IList<VSITEMSELECTION> selectedNodes;
+            foreach (string file in GetAdlSelectionFiles())
+                if (_almServiceProvider.GetFileStatus(file) == ALMSourceControlStatus.scsCheckedIn)
+                    _almServiceProvider.RemoveFile(file);
+
+            GetSelectedFilesInControlledProjects(out selectedNodes);
+            RefreshNodesGlyphs(selectedNodes);
+        }
+
+        // Source Control menu -> Move PPR: each controlled file is moved where the move dialog says
+        private void Exec_icmdMove(object sender, EventArgs e)
+        {
+            if (!IsThereASolution()) return;
+
+            IList<VSITEMSELECTION> selectedNodes;
+            foreach (string file in GetAdlSelectionFiles())
+                if (_almServiceProvider.GetFileStatus(file) != ALMSourceControlStatus.scsUncontrolled)
+                    _almServiceProvider.MoveFile(file);
+
+            GetSelectedFilesInControlledProjects(out selectedNodes);
             RefreshNodesGlyphs(selectedNodes);
         }
 
@@ -1092,6 +1129,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
             Trace.WriteLine(String.Format(ci, "Entering Initialize() of: {0}", this.ToString()));
 
             base.Initialize();
+            // The tools reach the host's services through CatToolServices.
+            if (CatToolServices.Instance.ServiceProvider == null)
+                CatToolServices.Instance.ServiceProvider = this;
             // Package implements IServiceContainer, so services are added to the package itself.
             IServiceContainer sc = this;
 
@@ -1140,7 +1180,11 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 272);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdSCMChecker), menuCommandID);
                     mcs.AddCommand(menuItem);
-                    
+
+                    // View tool window: the same ALM helper window
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdViewToolWindow);
+                    menuItem = new MenuCommand(new EventHandler(Exec_icmdSCMChecker), menuCommandID);
+                    mcs.AddCommand(menuItem);
 
                     // Synchronize
                     menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 276);
@@ -1406,8 +1450,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
             string isControlled = true.ToString();
             object value = (object)isControlled;
             pPropBag.Write(WLMProviderPackage._strSolutionControlledProperty, ref value);
-            // The bindings property always receives this literal text.
-            value = (object) "<Solution Location In Database>";
+            // The binding: the location of the solution in the database.
+            value = (object) _almServiceProvider.SolutionLocation;
             pPropBag.Write(_strSolutionBindingsProperty, ref value);
             return VSConstants.S_OK;
         }

@@ -82,12 +82,9 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                 ALMEngineUI.ALMmkelem_UI(localfilepath);
             else
             {
-                string rootdir = localpath;
-                int pos = rootdir.IndexOf(Path.DirectorySeparatorChar);
-                for (int i = pos; i > 0; i = rootdir.IndexOf(Path.DirectorySeparatorChar, i + 1))
-                {
-                }
-                ALMEngineUI.ALMmkelem_UI(localfilepath);
+                // A framework or module is a directory: each of its files is declared.
+                foreach (string file in Directory.GetFiles(localfilepath, "*", SearchOption.AllDirectories))
+                    ALMEngineUI.ALMmkelem_UI(file);
             }
         }
 
