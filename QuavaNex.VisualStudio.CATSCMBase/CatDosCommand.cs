@@ -19,6 +19,17 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public string CommandText { get; private set; }
 
         /// <summary>
+        /// The tool the command is run for (ALM, OTHER...).
+        /// </summary>
+        public string Category { get; set; }
+
+        /// <summary>
+        /// Whether the caller waits for the command to end; the commands run here always end before
+        /// ExecuteDosCommand returns.
+        /// </summary>
+        public bool IsModal { get; set; }
+
+        /// <summary>
         /// Identifies the command in the history tree.
         /// </summary>
         public string UUId { get; private set; }

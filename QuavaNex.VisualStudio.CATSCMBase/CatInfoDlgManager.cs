@@ -20,6 +20,16 @@ namespace QuavaNex.VisualStudio.CATSCMBase
             }
         }
 
+        /// <summary>
+        /// Shows the text in the host's status bar, if there is a host.
+        /// </summary>
+        public static void UpdateStatusBar(string text)
+        {
+            var statusBar = StatusBar;
+            if (statusBar != null)
+                statusBar.SetText(text);
+        }
+
         public static void ClearStatusBar()
         {
             var statusBar = StatusBar;

@@ -23,6 +23,11 @@ namespace QuavaNex.VisualStudio.CATSCMBase
             _statusbar.Progress(ref _progressCookie, inProgress ? 1 : 0, label, (uint)complete, (uint)total);
         }
 
+        public void SetText(string text)
+        {
+            _statusbar.SetText(text);
+        }
+
         public void Clear()
         {
             _statusbar.Clear();

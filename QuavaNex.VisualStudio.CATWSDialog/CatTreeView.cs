@@ -32,6 +32,15 @@ namespace QuavaNex.VisualStudio.CATWSDialog
             }
         }
 
+        /// <summary>
+        /// Nodes are drawn as a plain tree draws them, whatever the draw mode.
+        /// </summary>
+        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+        {
+            e.DrawDefault = true;
+            base.OnDrawNode(e);
+        }
+
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {
             if ((ModifierKeys & Keys.Control) == 0)

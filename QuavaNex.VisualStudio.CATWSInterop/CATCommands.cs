@@ -18,5 +18,6 @@ namespace QuavaNex.VisualStudio.CATWSInterop
         CATOPENSOLUTION,
         CATADDSUBSOLUTION,
         CATCommandReOpen,
+        CloseSolution,
     }
 }

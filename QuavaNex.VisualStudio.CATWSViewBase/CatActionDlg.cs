@@ -25,6 +25,14 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
             set { _label.Text = value; }
         }
 
+        /// <summary>
+        /// Tells the action and the step of it running now.
+        /// </summary>
+        public void FillTexts(string action, string step)
+        {
+            _label.Text = action + ": " + step;
+        }
+
         public void NoShow()
         {
             Hide();

@@ -55,6 +55,17 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
         }
 
         /// <summary>
+        /// Opens the file in the host's editor, if there is a host.
+        /// </summary>
+        public void OpenDoc(string fileName)
+        {
+            var provider = CatToolServices.Instance.ServiceProvider;
+            var dte = provider == null ? null : provider.GetService(typeof(DTE)) as DTE;
+            if (dte != null)
+                dte.ItemOperations.OpenFile(fileName, EnvDTE.Constants.vsViewKindPrimary);
+        }
+
+        /// <summary>
         /// Opens in the host the solution of the workspace object's folder, if it has one.
         /// </summary>
         public void LoadSolution(CatWsViewObject viewObject)

@@ -38,5 +38,37 @@ namespace QuavaNex.VisualStudio.Common.Package.Resources.Dictionaries
         {
             get { return _emptyImage ?? (_emptyImage = new Bitmap(16, 16)); }
         }
+
+        // The ALM helper pane and the workspace operations.
+        public static string CheckWorkspace { get { return "Check the workspace"; } }
+
+        public static string CheckedWorkspace { get { return "Checked workspace"; } }
+
+        public static string UndeclaredElements { get { return "Undeclared elements"; } }
+
+        public static string FileWitableForThePlatformAndNotForSCM { get { return "Files writable but not checked out"; } }
+
+        public static string OtherErrors { get { return "Other errors"; } }
+
+        public static string SimulateASynchronization { get { return "Simulate a synchronization"; } }
+
+        public static string NothingToPromote { get { return "Nothing to promote"; } }
+
+        public static string CheckingIn { get { return "Checking in..."; } }
+
+        public static string FileCheckedIn { get { return "Files checked in"; } }
+
+        public static string PromotingWorkspace { get { return "Promoting the workspace..."; } }
+
+        public static string WorkspacePromoted { get { return "Workspace promoted"; } }
+
+        public static string SynchronizeWorkspace { get { return "Synchronize the workspace"; } }
+
+        // Blank placeholders of the pane's images.
+        public static Image WSCheck { get { return I_PLMEmpty; } }
+
+        public static Image Synchro { get { return I_PLMEmpty; } }
+
+        public static Image PromoteHS { get { return I_PLMEmpty; } }
     }
 }

@@ -16,5 +16,25 @@ namespace QuavaNex.VisualStudio.Wlm.Application.Services
         void OpenWorkspace(Workspace workspace);
 
         void Refresh(RefreshMode mode);
+
+        /// <summary>
+        /// Checks the file out for editing.
+        /// </summary>
+        void CheckoutFile(string fileName);
+
+        /// <summary>
+        /// Checks the workspace's changes in.
+        /// </summary>
+        void Commit();
+
+        /// <summary>
+        /// Brings the changes of the parent workspace.
+        /// </summary>
+        void Synchronize();
+
+        /// <summary>
+        /// Delivers the workspace's changes to its parent.
+        /// </summary>
+        void Promote();
     }
 }

@@ -324,7 +324,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
         private static int ALMrm(string filename, bool unrm)
         {
             if (filename == null) throw new ArgumentNullException("filename");
-            if (!File.Exists(filename)) throw new FileNotFoundException(filename);
+            // A file to restore may be missing: it was deleted outside the client.
+            if (!unrm && !File.Exists(filename)) throw new FileNotFoundException(filename);
 
             // With unrm set, the "-unrm" option is passed; otherwise the option slot is left
             // empty.

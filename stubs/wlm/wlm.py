@@ -346,7 +346,8 @@ def wlm_rm(st, pos, opts):
     ws, rel = locate(st, pos[0])
     elem = element(ws, rel)
     if opts.get("-unrm"):
-        if elem["change"] != "delete":
+        # Brings back a removed element, or one deleted outside the client.
+        if elem["change"] != "delete" and os.path.exists(os.path.join(ws["path"], rel)):
             raise Failure("0307", "%s is not removed" % rel)
         elem["change"] = None
         restore(ws, rel)
@@ -360,7 +361,8 @@ def wlm_forget_chg(st, pos, opts):
     if elem["change"] == "add":
         del ws["elements"][rel]
         return
-    if elem["state"] != "out":
+    # With -force, an element changed without check-out gets its checked-in content back too.
+    if elem["state"] != "out" and not opts.get("-force"):
         raise Failure("0308", "%s is not checked out" % rel)
     elem["state"], elem["change"] = "in", None
     restore(ws, rel)
@@ -400,12 +402,13 @@ def wlm_ls_type(st, pos, opts):
 
 def wlm_file_versions(st, pos, opts):
     ws, rel = locate(st, pos[0])
-    soid, name = element(ws, rel)["id"], os.path.basename(rel)
+    soid, (root, ext) = element(ws, rel)["id"], os.path.splitext(os.path.basename(rel))
     with zipfile.ZipFile(opts["-archive"], "w") as z:
         description = ""
         for n in versions(soid):
-            z.write(path_of("versions", soid, str(n)), "v%d/%s" % (n, name))
-            description += xml("FileVersion", name="v%d/%s" % (n, name), version=n)
+            name = "%s_v%d%s" % (root, n, ext)
+            z.write(path_of("versions", soid, str(n)), name)
+            description += xml("FileVersion", name=name, version=n)
         z.writestr("description.xml", "<WLMClientFileVersions>%s</WLMClientFileVersions>" % description)
 
 
@@ -497,9 +500,16 @@ def wlm_sync(st, pos, opts):
     ws = workspace(st, opts.get("-ws"))
     if not ws["parent"]:
         raise Failure("0801", "%s has no parent workspace" % ws["name"])
-    changes = ""
+    changes, parent = "", workspace(st, ws["parent"])
     mine = {e["id"]: rel for rel, e in ws["elements"].items()}
-    for rel, e in workspace(st, ws["parent"])["elements"].items():
+    theirs = {e["id"] for e in parent["elements"].values()} | {d["id"] for d in ws["delivered"]}
+    for rel, e in ws["elements"].items():
+        # Changed here and removed there (neither in the parent nor waiting for promotion): an
+        # add/remove merge.
+        waiting = any(m["soId"] == e["id"] and m["workspace"] == ws["name"] for m in st["merges"])
+        if e["id"] not in theirs and e["change"] not in (None, "add") and not waiting:
+            st["merges"].append({"workspace": ws["name"], "soId": e["id"], "type": "addremove", "path": rel, "version": e["version"]})
+    for rel, e in parent["elements"].items():
         local = mine.get(e["id"])
         if local is None:
             ws["elements"][rel] = {"id": e["id"], "state": "in", "change": None, "version": e["version"]}

@@ -11,6 +11,7 @@ using global::QuavaNex.VisualStudio.CATWSInterop;
 using global::QuavaNex.VisualStudio.CATWSDialog;
 using WLM = global::QuavaNex.VisualStudio.WLMModel;
 using global::QuavaNex.VisualStudio.Common.Application.Services;
+using global::QuavaNex.VisualStudio.Common.Application.ProgressViewModel;
 using global::QuavaNex.VisualStudio.IDE.Business.Shell.Services;
 using global::QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser;
 using global::QuavaNex.VisualStudio.WLMView;
@@ -248,12 +249,11 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
                 if (null == item)
                     continue;
 
-                // An item whose id resolves to something other than a WlmIntent makes cr null, and
-                // reading cr.RelatedTask then throws.
+                // Only items whose id resolves to a WlmIntent are recorded.
                 WLM.WlmObject wo = WLM.WlmObjectManager.Instance.GetObject(item.wlmDeliveryId);
-                WLM.WlmIntent cr = WLM.WlmObjectManager.GetSpecializedObject(wo) as WLM.WlmIntent;
+                WLM.WlmIntent cr = wo == null ? null : WLM.WlmObjectManager.GetSpecializedObject(wo) as WLM.WlmIntent;
                 
-                if (null == cr.RelatedTask)
+                if (null == cr || null == cr.RelatedTask)
                     continue;
 
                 WLM.WlmGenericTask tk = cr.RelatedTask as WLM.WlmGenericTask;
@@ -806,6 +806,12 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         /// <inheritdoc />
         public void ShowHelpViewer()
         {
+            // The help viewer is the tool window of the IDE package, which shows it.
+            var shell = (global::Microsoft.VisualStudio.Shell.Interop.IVsShell)global::Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(global::Microsoft.VisualStudio.Shell.Interop.SVsShell));
+            Guid packageGuid = typeof(global::QuavaNex.VisualStudio.IDE.Package.IDEPackage).GUID;
+            global::Microsoft.VisualStudio.Shell.Interop.IVsPackage package;
+            if (shell.LoadPackage(ref packageGuid, out package) == 0)
+                ((global::QuavaNex.VisualStudio.IDE.Package.IDEPackage)package).ShowHelpViewer();
         }
 
         /// <inheritdoc />
@@ -833,13 +839,6 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         object global::QuavaNex.VisualStudio.IDE.Application.Shell.Services.IExplorerUIService.ExplorerView
         {
             get { return this.ExplorerView; }
-        }
-
-        /// <inheritdoc />
-        global::QuavaNex.VisualStudio.IDE.Application.Shell.Services.OpenWorkspaceDialogResult global::QuavaNex.VisualStudio.IDE.Application.Shell.Services.IExplorerUIService.ShowOpenWorkspaceDialog()
-        {
-            // Returns the default value of OpenWorkspaceDialogResult without showing any dialog.
-            return default(global::QuavaNex.VisualStudio.IDE.Application.Shell.Services.OpenWorkspaceDialogResult);
         }
 
         #endregion

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using QuavaNex.VisualStudio.Common.Application.Services;
 using QuavaNex.VisualStudio.Wlm.Business.Model;
+using QuavaNex.VisualStudio.Wlm.Business.Services;
 
 namespace QuavaNex.VisualStudio.WLMProvider.Views
 {
@@ -12,9 +14,15 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
     {
         private readonly ListBox _list = new ListBox { Dock = DockStyle.Fill, DisplayMember = "Name" };
 
-        public ALMOpenFrame()
+        /// <summary>
+        /// Lists the workspaces of the user that the credential names.
+        /// </summary>
+        public ALMOpenFrame(ICredentialService credentialService, IForgeService forgeService)
         {
             Controls.Add(_list);
+            var credential = credentialService.GetCredential();
+            if (credential != null)
+                Workspaces = forgeService.ListWorkspacesAsync(credential.UserName).Result;
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -14,19 +15,15 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using QuavaNex.VisualStudio.Common.Application.ProgressViewModel;
-using QuavaNex.VisualStudio.Common.Application.ViewModels.TreeView;
-using QuavaNex.VisualStudio.Common.Business.Diagnostics;
 using QuavaNex.VisualStudio.Common.Business.Services;
 using QuavaNex.VisualStudio.Common.Package.Resources.Dictionaries;
 using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATWSDialog;
 using QuavaNex.VisualStudio.CATWSInterop;
 using QuavaNex.VisualStudio.CATWSViewBase;
-using QuavaNex.VisualStudio.IDE.Application.Services;
 using QuavaNex.VisualStudio.Wlm.Application.Services;
 using QuavaNex.VisualStudio.Wlm.Application.ViewModels.SourceCodeManagement.Conflict;
 using QuavaNex.VisualStudio.Wlm.Application.ViewModels.SourceCodeManagement.Validation;
-using QuavaNex.VisualStudio.Wlm.Business.Caching;
 using QuavaNex.VisualStudio.Wlm.Business.Model;
 using QuavaNex.VisualStudio.Wlm.Business.Model.Conflict;
 using QuavaNex.VisualStudio.Wlm.Business.Model.Validation;
@@ -40,7 +37,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
 {
   using EnvDTE;
   using EnvDTE80;
-  using Resources = QuavaNex.VisualStudio.Wlm.Application.ViewModels.Resources.Resources;
+  using Resources = QuavaNex.VisualStudio.WLMProvider.Resources;
 
   /// <summary>
   /// Represents the Alm window control
@@ -206,6 +203,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
           MessageBox.Show(@"No historic found for this file", @"File History", MessageBoxButtons.OK, MessageBoxIcon.Information);
           break;
         case 1: // only one history file is found. no need to bother the customer with a useless selection dialogue
+          ShowVersion(fNames1.First());
           break;
         case 2:
           var selectionDlg = new SelectionDlg();
@@ -213,6 +211,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
           if (selectionDlg.ShowDialog() == DialogResult.OK)
           {
             var file = selectionDlg.GetSelection();
+            ShowVersion(file);
           }
           break;
       }
@@ -222,6 +221,16 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       File.Delete(wsFile);
       Directory.Delete(sDir, true);
       return 0;
+    }
+
+    /// <summary>
+    /// Opens a copy of the version in the editor; the copy outlives the extracted folder.
+    /// </summary>
+    private static void ShowVersion(string file)
+    {
+      var copy = Path.Combine(Path.GetTempPath(), Path.GetFileName(file));
+      File.Copy(file, copy, true);
+      CatwsViewTools.Instance().OpenDoc(copy);
     }
 
     /// <summary>
@@ -292,7 +301,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
               var so = sosoChg.SoftObj;
               if (so == null) continue;
               var object2 = WlmObjectManager.Instance.GetObject(so.soId);
-              var icon = "WLMObject.png";
+              var icon = "WLMObject";
               // Only the first change of each object picks the icon; content, add and delete each
               // have their own image, and any other type keeps the generic object icon.
               if (sosoChg.SoftObjChange.Length > 0)
@@ -430,7 +439,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       {
         var node = nodes[i] as TreeNode;
         if (node == null) continue;
-        var file = node.Text;
+        var file = Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, node.Text);
         ALMEngineUI.ALMrm_UI(file, true);
       }
       this.CheckBtn_Click(sender, e);
@@ -442,6 +451,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
                           MessageBoxButtons.OKCancel) == DialogResult.OK)
       {
         // Runs only after the user confirms, because changes made outside ALM are discarded.
+        foreach (TreeNode node in new ArrayList(this.MainTreeView.SelectedNodes))
+          ALMEngineUI.ALMforgetchange_UI(Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, node.Tag.ToString()), "-force");
         ALMEngineServices.Instance.UpdateElementStatus(null);
       }
     }
@@ -1256,7 +1267,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
         TaskScheduler.FromCurrentSynchronizationContext());
     }
 
-    private void SolveConflict(ContentConflictViewModel conflict)
+    private void SolveConflict(ConflictViewModel conflict)
     {
       if (conflict == null)
         throw new ArgumentNullException("conflict");
@@ -1296,7 +1307,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
           if (t.Result == null)
             return false;
           var solveConflictResult = ForgeService.SolveConflictAsync(t.Result).Result;
-          return true;
+          return solveConflictResult.IsSuccess;
         }, 
         CancellationToken.None,
         TaskCreationOptions.None, 
@@ -1352,7 +1363,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       var conflict = item.Tag as AddRemoveConflictViewModel;
       if (conflict == null)
         return;
-      this.SolveConflict();
+      this.SolveConflict(conflict);
     }
 
     /// <summary>
@@ -1369,6 +1380,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       {
         case AlmCommands.NewWorkspace:
         case AlmCommands.OpenWorkspace:
+        case AlmCommands.ALMOPENWS:
           {
           var hasWorkspace = WsManager.Instance.CurrentWorkspace != null;
           this.ToolStrip.Enabled = true;
@@ -1410,12 +1422,14 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       switch(args.AlmCmdId)
       {
           case AlmCommands.Deliver:
+          case AlmCommands.CheckIn:
               if (args.ReturnCode == 0)
               {
                   this.CommitRootTreeNode.Nodes.Clear();
               }
               break;
           case AlmCommands.Promote:
+          case AlmCommands.Promotion:
               if (args.ReturnCode == 0)
               {
                   this.PromoteRootTreeNode.Nodes.Clear();
@@ -1433,14 +1447,14 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
 
       try
       {
-        // The file is taken from Tag unless it is missing or a model object's type name, in which
-        // case the node text is used. Relative paths are resolved against the current workspace.
+        // The file is taken from Tag unless it is missing or a model object, in which case the node
+        // text is used. Relative paths are resolved against the current workspace.
         string fileName = "";
         if (e.Node != null)
         {
           if (e.Node.Tag != null)
             fileName = e.Node.Tag.ToString();
-          if(fileName.StartsWith("WLMModel."))
+          if(e.Node.Tag is WlmObject || fileName.StartsWith("WLMModel."))
             fileName = "";
           if (string.IsNullOrEmpty(fileName))
             fileName = e.Node.Text;
@@ -1449,10 +1463,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
 
           if (Directory.Exists(fileName))
           {
-            var ide=(DTE2)CatToolServices.Instance.ServiceProvider.GetService(typeof(DTE));
-            // Opens Explorer on the active document's folder, not on the double-clicked folder,
-            // and throws if no document is active.
-            var dosCmd="Explorer \"" + ide.ActiveDocument.Path + "\"";
+            var dosCmd="Explorer \"" + fileName + "\"";
             var cmd=new CatDosCommand("OTHER",dosCmd, "Explore"){RegisterTrace = false};
             CatToolServices.Instance.ExecuteDosCommand(cmd);
             return;

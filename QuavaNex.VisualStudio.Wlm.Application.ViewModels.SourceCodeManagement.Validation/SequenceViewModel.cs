@@ -1,0 +1,6 @@
+namespace QuavaNex.VisualStudio.Wlm.Application.ViewModels.SourceCodeManagement.Validation
+{
+    public class SequenceViewModel : ValidationItemViewModelBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace QuavaNex.VisualStudio.Wlm.Business.Model.Validation
+{
+    public enum ValidationItemStatus
+    {
+        None,
+        Unknown,
+        Success,
+        Error
+    }
+}
