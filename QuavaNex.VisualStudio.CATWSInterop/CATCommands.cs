@@ -19,5 +19,6 @@ namespace QuavaNex.VisualStudio.CATWSInterop
         CATADDSUBSOLUTION,
         CATCommandReOpen,
         cmdIRChangeStatus,
+        CloseSolution,
     }
 }

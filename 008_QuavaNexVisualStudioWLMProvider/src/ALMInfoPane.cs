@@ -20,8 +20,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 	public class ALMInfoPane :  ToolWindowPane
 	{
 		#region Fields
-		// The pane's view (Views.AlmInfoPaneControl), known here as the control it is.
-		private Control _control;
+		private Views.AlmInfoPaneControl _control;
 		private IVsOutputWindowPane _outputWindowPane = null;
 		#endregion
 
@@ -50,7 +49,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 			}
 			try
 			{
-				_control = (Control)workspaceUIService.View;
+				_control = (Views.AlmInfoPaneControl)workspaceUIService.View;
 			}
 			catch (Exception e)
 			{
