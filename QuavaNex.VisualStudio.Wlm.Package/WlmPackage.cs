@@ -2,6 +2,7 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.Shell;
+using QuavaNex.VisualStudio.CATWSViewBase;
 using QuavaNex.VisualStudio.Common.Foundation.Services;
 using QuavaNex.VisualStudio.Common.Package.Services;
 using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
@@ -10,6 +11,7 @@ using QuavaNex.VisualStudio.IDE.Package.Shell.Services;
 using QuavaNex.VisualStudio.Wlm.Application.Services;
 using QuavaNex.VisualStudio.Wlm.Business.Services;
 using QuavaNex.VisualStudio.Wlm.Package.Services;
+using QuavaNex.VisualStudio.WLMProvider;
 using QuavaNex.VisualStudio.WLMProvider.Services;
 
 namespace QuavaNex.VisualStudio.Wlm.Package
@@ -18,7 +20,7 @@ namespace QuavaNex.VisualStudio.Wlm.Package
     /// The package of the WLM workspaces: its GUID names the provider of their services in the
     /// workspace shell. It offers the workspace UI service to the whole IDE (the ALM helper pane,
     /// the source-control provider's commands) and, to the workspace shell, the workspace service
-    /// that the object browser reads.
+    /// that the object browser reads. Its explorer view is the workspace explorer's panel.
     /// </summary>
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [ProvideService(typeof(Wlm.Application.Services.IWorkspaceUIService))]
@@ -49,6 +51,11 @@ namespace QuavaNex.VisualStudio.Wlm.Package
                 Trace.WriteLine(string.Format("Cannot get service: {0}.", typeof(IWorkspaceShell)));
                 return;
             }
+            // The workspace explorer's panel, with the ALM tool on its tree.
+            var explorer = new WSExplorerPane();
+            explorer.AddTool(new ALMEngineUI());
+            uiService.ExplorerView = explorer;
+
             IServiceContainer workspaceServices = new ServiceContainer();
             workspaceServices.AddService(typeof(IWorkspaceService), forgeService);
             workspaceServices.AddService(typeof(IDE.Application.Shell.Services.IWorkspaceUIService), uiService);

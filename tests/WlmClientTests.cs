@@ -324,7 +324,8 @@ namespace QuavaNex.VisualStudio.Tests
             var statuses = ALMEngineServices.Instance._ALMDico;
             Assert.Equal(ALMSourceControlStatus.scsCheckedIn, statuses[@"Fw\readme.txt"]);
             Assert.Equal(ALMSourceControlStatus.scsCheckedOut, statuses[@"Fw\src\Parser.cs"]);
-            Assert.Equal(2, statuses.Count);
+            // The two files, and the folders Fw and Fw\src that hold them.
+            Assert.Equal(4, statuses.Count);
             Assert.IsType<WlmSoftwareObject>(WlmObjectManager.Instance.GetObject(Pending().Single().id));
         }
 

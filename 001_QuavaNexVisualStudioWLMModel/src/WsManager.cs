@@ -67,6 +67,22 @@ namespace QuavaNex.VisualStudio.WLMModel
             }
         }
 
+        /// <summary>
+        /// The workspace opened, as the server gives it (its id and projection folder): it becomes
+        /// the current workspace, which keeps them.
+        /// </summary>
+        public WlmWorkspace Workspace
+        {
+            set
+            {
+                _workspace = value;
+                ReadFromFile();
+                WorkspaceName = value.Name;
+            }
+        }
+
+        private WlmWorkspace _workspace;
+
         private int _currentWsIdx = -1;
 
         private String _wsName;
@@ -197,7 +213,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             if (null == wsName) return null;
             if (!_wsHash.ContainsKey(wsName))
             {
-                var scmws = new WlmWorkspace(wsName) {Id = wsName};
+                var scmws = NewWs(wsName);
                 _wsHash[wsName] = scmws;
             }
             return (WlmWorkspace) _wsHash[wsName];
@@ -207,6 +223,17 @@ namespace QuavaNex.VisualStudio.WLMModel
         {
             var wsName = (string) _idHash[task.Id];
             return GetScmWs(wsName);
+        }
+
+        /// <summary>
+        /// The workspace opened keeps its server id and projection folder; any other is known by its
+        /// name only.
+        /// </summary>
+        private WlmWorkspace NewWs(string wsName)
+        {
+            if (_workspace != null && _workspace.Name == wsName)
+                return new WlmWorkspace(wsName) {Id = _workspace.Id, ProjectionDirectory = _workspace.ProjectionDirectory};
+            return new WlmWorkspace(wsName) {Id = wsName};
         }
 
         private void ReadFromFile()
@@ -221,7 +248,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             foreach (WsInfo wsInfo in _listOfWsInfo)
             {
-                var ws = new WlmWorkspace(wsInfo.WsName) {Id = wsInfo.WsName};
+                var ws = NewWs(wsInfo.WsName);
                 // Replaces any existing workspace object with the same key so task links are
                 // rebuilt from scratch.
                 if (WlmObjectManager.Instance.Contains(ws.Key))

@@ -114,7 +114,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             CatToolServices.Instance.OverWriteEnvironment(WSEnv);
             CatToolServices.Instance.CurrentWorkspacePath = wlmWorkspace.ProjectionDirectory;
             CatToolServices.Instance.WorkspaceName = wlmWorkspace.Name;
-            WsManager.Instance.WorkspaceName = wlmWorkspace.Name;
+            WsManager.Instance.Workspace = wlmWorkspace;
 
             // An empty projection directory returns 1 before the status table is refreshed and
             // before the log file is deleted.

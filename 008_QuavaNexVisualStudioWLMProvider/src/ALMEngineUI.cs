@@ -561,6 +561,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
             // The new button is hidden because this tool has no creation dialog.
             if (NewButton != null) NewButton.Visible = false;
             AlmMenu.Instance().Initialize(this);
+            // Resources modified outside the plugin: their nodes are selected and read again.
+            AlmEventManager.Instance().AfterAlmCommand -= AlmMenu.Instance().AfterAlmEvent;
+            AlmEventManager.Instance().AfterAlmCommand += AlmMenu.Instance().AfterAlmEvent;
 
             //Create specific ALM event interception
             AlmEventManager.Instance().RequestAlmCommand += OnAlmEventRequest3;

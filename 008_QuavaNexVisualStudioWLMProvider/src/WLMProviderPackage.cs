@@ -29,6 +29,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
     // Declare our InfoPane as a ToolWindow.
     [ProvideToolWindow(typeof(ALMInfoPane))]
+    [ProvideToolWindow(typeof(WorkspaceExplorerToolWindow))]
 
     // The service that provides source control services.
     [ProvideService(typeof(AlmProviderService), ServiceName = "FENDELOR ALM Provider Service")]
@@ -925,6 +926,13 @@ namespace QuavaNex.VisualStudio.WLMProvider
             wfmgr.ShowDialog();
         }
 
+        // View -> Workspace Explorer (View.WorkspaceExplorer3DS)
+        private void Exec_icmdWorkspaceExplorer(object sender, EventArgs e)
+        {
+            var window = FindToolWindow(typeof(WorkspaceExplorerToolWindow), 0, true);
+            ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window.Frame).Show());
+        }
+
         // Source Control menu -> (uf7) checkout
         private void Exec_icmdCheckout(object sender, EventArgs e)
         {
@@ -1210,6 +1218,11 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 278);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdMove), menuCommandID);
                     mcs.AddCommand(menuItem);
+
+                    // Workspace explorer
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 281);
+                    menuItem = new MenuCommand(new EventHandler(Exec_icmdWorkspaceExplorer), menuCommandID);
+                    mcs.AddCommand(menuItem);
                 }
 
                 // Then register the provider
@@ -1365,6 +1378,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     break;
 
                 case 259:
+                case 281: // Workspace explorer
                     status |= OLECMDF.OLECMDF_ENABLED;
                     break;
 

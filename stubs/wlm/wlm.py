@@ -343,6 +343,13 @@ def wlm_mv(st, pos, opts):
 
 
 def wlm_rm(st, pos, opts):
+    ws, rel = locate(st, pos[0], False)
+    inside = [e for r, e in ws["elements"].items() if r.startswith(rel + os.sep)]
+    if inside and not opts.get("-unrm"):
+        # A folder is removed with the elements it holds.
+        for elem in inside:
+            elem["change"], elem["intent"] = "delete", ws["intent"]
+        return
     ws, rel = locate(st, pos[0])
     elem = element(ws, rel)
     if opts.get("-unrm"):
@@ -386,9 +393,15 @@ def wlm_rm_priv(st, pos, opts):
 
 def wlm_ls_out(st, pos, opts):
     ws = workspace(st, None)
+    live = {rel: e["id"] for rel, e in ws["elements"].items() if e["change"] != "delete"}
+    # The folders holding elements (frameworks, modules) are listed too, named by their path.
+    for rel in list(live):
+        folder = os.path.dirname(rel)
+        while folder:
+            live.setdefault(folder, "DIR:" + folder)
+            folder = os.path.dirname(folder)
     return "<WLMLsOut>%s</WLMLsOut>" % "".join(
-        xml("SoftwareObject", xml("FileSystemEntity", path=rel), id=e["id"]) for rel, e in sorted(ws["elements"].items())
-        if e["change"] != "delete")
+        xml("SoftwareObject", xml("FileSystemEntity", path=rel), id=soid) for rel, soid in sorted(live.items()))
 
 
 def wlm_ls_co(st, pos, opts):

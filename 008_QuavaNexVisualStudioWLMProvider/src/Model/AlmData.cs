@@ -48,12 +48,14 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 			var b = new ToolStripSeparator();
 			ctxMenu.Items.Add(b);
 
-			// The declare entry is offered only for items not yet in the dictionary, after the
-			// separator and the base items.
+			// The declare entry is offered for items not yet in the dictionary, the remove entry
+			// for the others, after the separator and the base items.
 			if (!ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
 			{
 				ctxMenu.Items.Add(AlmMenu.Instance().GetAlmDeclareWE());
 			}
+			else
+				ctxMenu.Items.Add(AlmMenu.Instance().GetAlmRemoveItem());
 		}
 		#endregion
 
@@ -72,7 +74,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 		            MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
 		        if (answer == DialogResult.Yes)
 		        {
-		            string strCommand = "Adl_Remove \"" + Name + "\"";
+		            string strCommand = "wlm_rm \"" + Name + "\"";
 		            // The command runs in the item's own folder because only the bare name is
 		            // passed.
 		            CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, WLMProvider_Resources.Remove_Element)

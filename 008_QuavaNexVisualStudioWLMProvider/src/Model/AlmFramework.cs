@@ -54,6 +54,14 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 		}
 		private string _assocTree = "";
 		private string _owner = "";
+
+		/// <summary>
+		/// The owner and the associated tree that RefreshPropertyPane reads, shown with the
+		/// framework's properties.
+		/// </summary>
+		public string Owner { get { return _owner; } }
+
+		public string AssocTree { get { return _assocTree; } }
 		#endregion
 
 		#region Override Framework Implementation
@@ -70,6 +78,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 			{
 				ctxMenu.Items.Add(AlmMenu.Instance().GetAlmDeclareWE());
 			}
+			else
+				ctxMenu.Items.Add(AlmMenu.Instance().GetAlmRemoveItem());
 		}
 
 		public override bool GetTreeNode(int expandLevel, out CatwsViewTreeNode fwnode)

@@ -208,7 +208,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
         /// path reselects its module and framework nodes, and then the framework extraction is
         /// rerun.
         /// </summary>
-        public void AfterAlmEvent(object sender, AlmActionEventArgs args)
+        public void AfterAlmEvent(object sender, AlmAfterEventArgs args)
         {
             AlmActionEventArgs evt = args as AlmActionEventArgs;
             if (evt == null)return;            

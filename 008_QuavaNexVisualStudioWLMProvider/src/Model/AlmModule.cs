@@ -34,9 +34,11 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                 throw new ArgumentNullException("ctxtMenu");
             base.FillContextualMenu(ref ctxMenu);
             ctxMenu.Items.Add(new ToolStripSeparator());
-            // "Declare" is offered only for modules not yet in the dictionary.
+            // "Declare" is offered for modules not yet in the dictionary, "Remove" for the others.
             if (!ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
                 ctxMenu.Items.Add(AlmMenu.Instance().GetAlmDeclareWE());
+            else
+                ctxMenu.Items.Add(AlmMenu.Instance().GetAlmRemoveItem());
         }
 
         public override void Delete()
@@ -48,7 +50,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                 {
                     // Double quotes are stripped from the name so it cannot close the quoted
                     // argument early. The command runs in the module's parent directory.
-                    string cmd = "Adl_Remove \"" + Name.Replace("\"", string.Empty) + "\"";
+                    string cmd = "wlm_rm \"" + Name.Replace("\"", string.Empty) + "\"";
                     CatDosCommand dosCmd = new CatDosCommand("ALM", cmd, "Remove Element");
                     dosCmd.WorkingPath = Path.GetDirectoryName(FullPath);                    
                     CatToolServices.Instance.ExecuteDosCommand(dosCmd);

@@ -733,13 +733,14 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
             CatwsViewTools.CurActionDlg.Show();
 
 
-            // Blocks until the refresh ends; the task result is not checked, so the dialog is
-            // hidden even when the refresh fails.
+            // Blocks until the refresh ends; a failed refresh is told to the user.
             Common.Business.Services.TaskResult taskR = ForgeService.RefreshAsync(mode).Result;
 
 
             CatInfoDlgManager.ClearStatusBar();
             CatwsViewTools.CurActionDlg.NoShow();
+            if (!taskR.IsSuccess)
+                MessageServiceExtensions.ShowWarning(MessageService, taskR.Message);
         }
 
 
