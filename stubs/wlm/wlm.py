@@ -362,6 +362,10 @@ def wlm_rm(st, pos, opts):
         elem["change"], elem["intent"] = "delete", ws["intent"]
 
 
+# The removal command that the module and data items of the workspace tool run.
+Adl_Remove = wlm_rm
+
+
 def wlm_forget_chg(st, pos, opts):
     ws, rel = locate(st, pos[0])
     elem = element(ws, rel)

@@ -74,7 +74,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 		            MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
 		        if (answer == DialogResult.Yes)
 		        {
-		            string strCommand = "wlm_rm \"" + Name + "\"";
+		            string strCommand = "Adl_Remove \"" + Name + "\"";
 		            // The command runs in the item's own folder because only the bare name is
 		            // passed.
 		            CatDosCommand reqCommand = new CatDosCommand("ALM", strCommand, WLMProvider_Resources.Remove_Element)

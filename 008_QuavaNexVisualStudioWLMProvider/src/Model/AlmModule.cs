@@ -50,7 +50,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                 {
                     // Double quotes are stripped from the name so it cannot close the quoted
                     // argument early. The command runs in the module's parent directory.
-                    string cmd = "wlm_rm \"" + Name.Replace("\"", string.Empty) + "\"";
+                    string cmd = "Adl_Remove \"" + Name.Replace("\"", string.Empty) + "\"";
                     CatDosCommand dosCmd = new CatDosCommand("ALM", cmd, "Remove Element");
                     dosCmd.WorkingPath = Path.GetDirectoryName(FullPath);                    
                     CatToolServices.Instance.ExecuteDosCommand(dosCmd);
