@@ -34,9 +34,11 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                 throw new ArgumentNullException("ctxtMenu");
             base.FillContextualMenu(ref ctxMenu);
             ctxMenu.Items.Add(new ToolStripSeparator());
-            // "Declare" is offered only for modules not yet in the dictionary.
+            // "Declare" is offered for modules not yet in the dictionary, "Remove" for the others.
             if (!ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
                 ctxMenu.Items.Add(AlmMenu.Instance().GetAlmDeclareWE());
+            else
+                ctxMenu.Items.Add(AlmMenu.Instance().GetAlmRemoveItem());
         }
 
         public override void Delete()
