@@ -89,10 +89,7 @@ namespace QuavaNex.VisualStudio.Tests
 
         static AlmPaneTests()
         {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "stubs", "wlm")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(folder, "stubs", "wlm", "tools") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            TestEnvironment.Stub("wlm");
         }
 
         public AlmPaneTests()

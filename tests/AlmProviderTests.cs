@@ -28,12 +28,7 @@ namespace QuavaNex.VisualStudio.Tests
 
         static AlmProviderTests()
         {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "stubs", "wlm")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-            var tools = Path.Combine(folder, "stubs", "wlm", "tools");
-            if (!Environment.GetEnvironmentVariable("PATH").Contains(tools))
-                Environment.SetEnvironmentVariable("PATH", tools + ":" + Environment.GetEnvironmentVariable("PATH"));
+            TestEnvironment.Stub("wlm");
         }
 
         public AlmProviderTests()

@@ -19,12 +19,11 @@ namespace QuavaNex.VisualStudio.Tests
     /// </summary>
     public class GarmeNoTests
     {
-        private static readonly string Stubs = FindStubs();
+        private static readonly string Stubs = TestEnvironment.Stub("adl");
         private static readonly string DiffScript = Path.Combine(TestEnvironment.Root, "diff.sh");
 
         static GarmeNoTests()
         {
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(Stubs, "tools") + ":" + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("TCK_NAME", "LOCAL");
             var adlUserPath = TestEnvironment.NewFolder("adl_user");
             Directory.CreateDirectory(Path.Combine(adlUserPath, "admin"));
@@ -38,14 +37,6 @@ namespace QuavaNex.VisualStudio.Tests
         {
             Assert.Equal("%MOD% %ORIG%", ApplicationSettings.DiffToolOption);
             ApplicationSettings.DiffTool = DiffScript;
-        }
-
-        private static string FindStubs()
-        {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "stubs", "adl")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-            return Path.Combine(folder, "stubs", "adl");
         }
 
         private static T Add<T>(string type, string id, params string[] attributes) where T : WlmObject

@@ -32,6 +32,21 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         /// <summary>
+        /// The folder of a stand-in of stubs/, whose tools are put first on PATH once.
+        /// </summary>
+        public static string Stub(string name)
+        {
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "stubs", name)))
+                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+            var stub = Path.Combine(folder, "stubs", name);
+            var tools = Path.Combine(stub, "tools");
+            if (!Environment.GetEnvironmentVariable("PATH").Contains(tools))
+                Environment.SetEnvironmentVariable("PATH", tools + ":" + Environment.GetEnvironmentVariable("PATH"));
+            return stub;
+        }
+
+        /// <summary>
         /// A new empty folder under the run's root.
         /// </summary>
         public static string NewFolder(string name)

@@ -23,14 +23,9 @@ namespace QuavaNex.VisualStudio.Tests
     /// </summary>
     public class WlmClientTests
     {
-        private static readonly string Tools = Path.Combine(Stubs(), "tools");
+        private static readonly string Tools = Path.Combine(TestEnvironment.Stub("wlm"), "tools");
         private readonly WlmClientLegacyService _service = new WlmClientLegacyService(new FileService());
         private readonly string _dev, _int;
-
-        static WlmClientTests()
-        {
-            Environment.SetEnvironmentVariable("PATH", Tools + ":" + Environment.GetEnvironmentVariable("PATH"));
-        }
 
         public WlmClientTests()
         {
@@ -38,14 +33,6 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.True(_service.Connect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm").IsSuccess);
             _dev = WlmCommands.WlmDescribeWorkspace("DEV").Workspace.path;
             _int = WlmCommands.WlmDescribeWorkspace("INT").Workspace.path;
-        }
-
-        private static string Stubs()
-        {
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "stubs", "wlm")))
-                folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-            return Path.Combine(folder, "stubs", "wlm");
         }
 
         private string Dev(string path)
