@@ -63,7 +63,7 @@ namespace BrimeVik
     [ProvideService(typeof(IAuthoringShell))]
     [ProvideService(typeof(QuavaNex.VisualStudio.Rfl.Application.Local.Services.IAuthoringUIService))]
     [ProvideService(typeof(QuavaNex.VisualStudio.Scm.Application.Services.IAuthoringUIService))]
-    [ProvideMenuResource("Menus.ctmenu", 1)]
+    [ProvideMenuResource("BrimeVik.ctmenu", 1)]
     [ProvideToolWindow(typeof(SolveTorDevExplorerToolWindow))]
     [ProvideOptionPage(typeof(SolveTorRnDViewOptions), "QuavaNex", "SolveTorRnD platform", 102, 105, true)]
     [DefaultRegistryRoot("Software\\Microsoft\\VisualStudio\\10.0")]

@@ -31,7 +31,7 @@ namespace QuavaNex.VisualStudio.IDE.Package {
     // a package.
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [Guid(GuidList.GuidIDEPkgString)]
-    [ProvideMenuResource("Menus.ctmenu", 1)]
+    [ProvideMenuResource("IDEPackage.ctmenu", 1)]
     [ProvideService(typeof(IWorkspaceShell))]
     [ProvideToolWindow(typeof(HelpViewerToolWindow))]
     public sealed class IDEPackage : Microsoft.VisualStudio.Shell.Package {

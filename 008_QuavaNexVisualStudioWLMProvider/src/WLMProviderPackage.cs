@@ -933,6 +933,12 @@ namespace QuavaNex.VisualStudio.WLMProvider
             ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window.Frame).Show());
         }
 
+        // View -> Workspace Refresh (View.Workspacerefresh3DS): the workspace explorer shows its workspace again
+        private static void Exec_icmdWorkspaceRefresh(object sender, EventArgs e)
+        {
+            CatEventManager.Instance().SendRequestEvent(new CatEventArgs("", "", CATCommands.CATCommandReOpen, ""));
+        }
+
         // Source Control menu -> (uf7) checkout
         private void Exec_icmdCheckout(object sender, EventArgs e)
         {
@@ -1189,7 +1195,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdSCMChecker), menuCommandID);
                     mcs.AddCommand(menuItem);
 
-                    // View tool window: the same ALM helper window
+                    // View tool window (View.TaskWnd3DS): the same ALM helper window
                     menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdViewToolWindow);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdSCMChecker), menuCommandID);
                     mcs.AddCommand(menuItem);
@@ -1222,6 +1228,11 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     // Workspace explorer
                     menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 281);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdWorkspaceExplorer), menuCommandID);
+                    mcs.AddCommand(menuItem);
+
+                    // Workspace refresh
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 282);
+                    menuItem = new MenuCommand(new EventHandler(Exec_icmdWorkspaceRefresh), menuCommandID);
                     mcs.AddCommand(menuItem);
                 }
 
@@ -1379,6 +1390,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
                 case 259:
                 case 281: // Workspace explorer
+                case 282: // Workspace refresh
                     status |= OLECMDF.OLECMDF_ENABLED;
                     break;
 
