@@ -97,6 +97,14 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void AThirdSignInAfterTwoRefusalsSucceeds()
+        {
+            Assert.False(WlmConnection.Login2("jdoe", "wrong", _server.Address).IsSuccess);
+            Assert.False(WlmConnection.Login2("jdoe", "wrong", _server.Address).IsSuccess);
+            SignIn();
+        }
+
+        [Fact]
         public void ALostSessionIsOpenedAgainAndWithoutSignInGrantTheExplorerIsAskedToClose()
         {
             var exits = new List<CATCommands>();

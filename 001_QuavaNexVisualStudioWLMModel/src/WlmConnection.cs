@@ -409,6 +409,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                             }
                             else
                             {
+                                finalResponse.Close();
                                 requestResult = new HttpRequestResult(HttpStatusCode.Unauthorized, "Wrong identifiers");
                             }
                         }
