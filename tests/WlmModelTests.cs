@@ -189,6 +189,15 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void TheDetailsOfSeveralChildrenAreLoadedAtOnceAsTheSelectionLoadsThem()
+        {
+            LoadModel();
+            var children = Get<WlmTask>(Task101).Children;
+            System.Threading.Tasks.Parallel.ForEach(children, child => child.GetDetails(true));
+            Assert.All(children, child => Assert.NotNull(child.Title));
+        }
+
+        [Fact]
         public void TasksArePromotedAndABugStartsTheTechnicalAnalysisOfItsIncident()
         {
             LoadModel();

@@ -33,7 +33,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         static private int _idx = 0;
 
     	static private CookieContainer      _cookieContainer;
-    	static private HttpWebResponse      _httpWebResponse;
+    	[ThreadStatic] static private HttpWebResponse _httpWebResponse; // each caller thread closes only its own previous response
     	static private HttpWebResponse      _httpWebResponse4RequestThread = null;
         static private bool StopRequest { get; set; }
 
@@ -250,6 +250,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                     {
                         return null;
                     }
+                    CurrentHttpWebResponse = wr.response;
 
 					Log.ConnectionCount++;
 
@@ -653,19 +654,19 @@ namespace QuavaNex.VisualStudio.WLMModel
         private sealed class WubRequest
         {
             public HttpWebRequest        request;
+            public HttpWebResponse       response;
 
             public void Run()
             {
                 try
                 {
                     request.ConnectionGroupName = "SomeConnectionGroup";
-                    CurrentHttpWebResponse = (HttpWebResponse)request.GetResponse();
+                    response = (HttpWebResponse)request.GetResponse();
                     _lastError = InternalError.None;    // reset since a new request
 
                 }
                 catch (WebException e)
                 {
-                    CurrentHttpWebResponse = null;
                     //
                     // According to the WebException returned (what it will be ...)
                     // inform the CatToolServices class by sending a SetSession event
