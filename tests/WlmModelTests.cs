@@ -189,6 +189,18 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void ABorrowedAttributeEditedTwiceReachesTheLenderBothTimes()
+        {
+            LoadModel();
+            var bug = Get<WlmBug>(Bug201);
+            foreach (var value in new[] { "Crash on empty input", "Crash on empty or blank input" })
+            {
+                Assert.Equal(0, bug.ModifyAttribute("irs_description", value));
+                Assert.Equal(value, Get<WlmIncident>(Ir301).GetAttributeValue("description"));
+            }
+        }
+
+        [Fact]
         public void TheDetailsOfSeveralChildrenAreLoadedAtOnceAsTheSelectionLoadsThem()
         {
             LoadModel();

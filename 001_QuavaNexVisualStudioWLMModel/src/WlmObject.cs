@@ -467,7 +467,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                 {
                     var attr = (WlmAttribute) obj.AttributeHt[key];
                     attr.OriginObject = obj;
-                    attr.OriginName = attr.Name;
+                    attr.OriginName = key;
                     attr.Category = Utility.CapitalizeFirstChar(obj.DisplayType) + " properties";
                     if (!AttributeHt.ContainsKey(key) ||
                         (null != ((WlmAttribute) AttributeHt[key]).OriginObject))
