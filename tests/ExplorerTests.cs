@@ -195,6 +195,21 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void TheOptionsPagesServerAddressIsTheOneTheSignInUses()
+        {
+            ElveLia.ApplicationSettings.ServerName = "http://127.0.0.1:1";
+            // DialogPage's constructor asks Visual Studio's thread helper, which needs WPF: the page is made without it.
+            var options = (SolveTorRnDViewOptions)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SolveTorRnDViewOptions));
+            GC.SuppressFinalize(options);
+            options.ServerAddress = _server.Address;
+            var data = new RflWebLegacyService();
+            // The explorer's LoginAsync (WPF) signs in to ApplicationSettings.ServerName.
+            new AuthoringService(data).ConnectAsync("jdoe", Password("jdoe-pwd"), ElveLia.ApplicationSettings.ServerName).GetAwaiter().GetResult();
+            Assert.Equal(new Uri(_server.Address), data.ServerAddress);
+            Assert.Equal(_server.Address, new ScmCredentialService(options).GetCredential().Domain);
+        }
+
+        [Fact]
         public void TheNativeCommandDialogsOkRunsTheActionWithItsParameters()
         {
             Assert.True(WlmConnection.Login2("jdoe", "jdoe-pwd", _server.Address).IsSuccess);

@@ -138,7 +138,7 @@ namespace ElveLia
 
             // Nothing was found, so the user is told where to set a tool and an empty string is
             // returned.
-            MessageBox.Show("Compare tool not found. Please go to Tools/Option/FENDELORPackage Tabpage to value it.", "Error",MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show("Compare tool not found. Please go to Tools/Options/QuavaNex/SolveTorRnD platform to value it.", "Error",MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 
             return "";
         }
