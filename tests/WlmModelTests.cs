@@ -339,7 +339,7 @@ namespace QuavaNex.VisualStudio.Tests
             LoadModel();
             var task = Get<WlmTask>(Task102);
             var priority = task.GetAttribute("priority");
-            Assert.Equal(new object[] { "3", "Priority", true, AttributeType.Int }, new object[] { priority.DisplayValue, priority.DisplayName, priority.Editable, priority.Type });
+            Assert.Equal(new object[] { "3", "Priority", false, AttributeType.Int }, new object[] { priority.DisplayValue, priority.DisplayName, priority.Editable, priority.Type });
             Assert.Equal("Progress (%)", Get<WlmTask>(Task101).GetAttribute("percentComplete").DisplayName);
             Assert.Equal("Waiting for the grammar review", task.GetAttributeValue("comment"));
             Assert.Equal("Comment", task.GetAttribute("comment").DisplayName);
