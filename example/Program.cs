@@ -30,7 +30,8 @@ internal static class Program
             foreach (var delivery in task.Children.OfType<WlmDelivery>())
             {
                 Console.WriteLine("  Delivery " + delivery.Name + " " + delivery.Title + ", promoted " + delivery.CreationDate);
-                delivery.SearchForChildren();
+                try { delivery.SearchForChildren(); }
+                catch (Exception e) { Console.WriteLine("    " + e.Message); }
                 foreach (var change in delivery.Children.OfType<WlmFileChange>())
                     Console.WriteLine("    " + change.ModificationType + " " + change.Title);
             }
