@@ -97,6 +97,14 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void AThirdSignInAfterTwoRefusalsSucceeds()
+        {
+            Assert.False(WlmConnection.Login2("jdoe", "wrong", _server.Address).IsSuccess);
+            Assert.False(WlmConnection.Login2("jdoe", "wrong", _server.Address).IsSuccess);
+            SignIn();
+        }
+
+        [Fact]
         public void ALostSessionIsOpenedAgainAndWithoutSignInGrantTheExplorerIsAskedToClose()
         {
             var exits = new List<CATCommands>();
@@ -178,6 +186,27 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal("Low", bug.RelatedIr.GetAttributeValue("severity"));
             Assert.Equal(Ir301, bug.RelatedIr.Id);
             Assert.NotEqual(0, task.ModifyAttribute("priority", "1&2"));
+        }
+
+        [Fact]
+        public void ABorrowedAttributeEditedTwiceReachesTheLenderBothTimes()
+        {
+            LoadModel();
+            var bug = Get<WlmBug>(Bug201);
+            foreach (var value in new[] { "Crash on empty input", "Crash on empty or blank input" })
+            {
+                Assert.Equal(0, bug.ModifyAttribute("irs_description", value));
+                Assert.Equal(value, Get<WlmIncident>(Ir301).GetAttributeValue("description"));
+            }
+        }
+
+        [Fact]
+        public void TheDetailsOfSeveralChildrenAreLoadedAtOnceAsTheSelectionLoadsThem()
+        {
+            LoadModel();
+            var children = Get<WlmTask>(Task101).Children;
+            System.Threading.Tasks.Parallel.ForEach(children, child => child.GetDetails(true));
+            Assert.All(children, child => Assert.NotNull(child.Title));
         }
 
         [Fact]
@@ -310,7 +339,7 @@ namespace QuavaNex.VisualStudio.Tests
             LoadModel();
             var task = Get<WlmTask>(Task102);
             var priority = task.GetAttribute("priority");
-            Assert.Equal(new object[] { "3", "Priority", true, AttributeType.Int }, new object[] { priority.DisplayValue, priority.DisplayName, priority.Editable, priority.Type });
+            Assert.Equal(new object[] { "3", "Priority", false, AttributeType.Int }, new object[] { priority.DisplayValue, priority.DisplayName, priority.Editable, priority.Type });
             Assert.Equal("Progress (%)", Get<WlmTask>(Task101).GetAttribute("percentComplete").DisplayName);
             Assert.Equal("Waiting for the grammar review", task.GetAttributeValue("comment"));
             Assert.Equal("Comment", task.GetAttribute("comment").DisplayName);
