@@ -42,7 +42,7 @@ namespace QuavaNex.VisualStudio.Tests
         /// An interface of Visual Studio: each call is recorded, and the interfaces it gives (as
         /// results or out arguments) are fakes too.
         /// </summary>
-        private sealed class Fake : RealProxy
+        internal sealed class Fake : RealProxy
         {
             public static readonly List<string> Calls = new List<string>();
 

@@ -1,9 +1,14 @@
 using System;
 using System.ComponentModel;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
 using QuavaNex.VisualStudio.CATWSDialog;
 using QuavaNex.VisualStudio.CATWSInterop;
 using QuavaNex.VisualStudio.CATWSViewBase;
@@ -11,6 +16,13 @@ using QuavaNex.VisualStudio.CATWSViewBase.Model;
 using QuavaNex.VisualStudio.Common.Package.Resources.Dictionaries;
 using QuavaNex.VisualStudio.Common.Foundation.Services;
 using QuavaNex.VisualStudio.Common.Package.Services;
+using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
+using QuavaNex.VisualStudio.IDE.Package;
+using QuavaNex.VisualStudio.IDE.Package.Shell.Services;
+using QuavaNex.VisualStudio.Rfl.Application.Shell.Services;
+using QuavaNex.VisualStudio.Rfl.Package.Services;
+using QuavaNex.VisualStudio.Scm.Package;
+using QuavaNex.VisualStudio.Wlm.Package;
 using QuavaNex.VisualStudio.Wlm.Business.Services;
 using QuavaNex.VisualStudio.Wlm.Package.Services;
 using QuavaNex.VisualStudio.WLMModel;
@@ -177,6 +189,37 @@ namespace QuavaNex.VisualStudio.Tests
                 alm.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "Refresh local projection").PerformClick();
                 Assert.Equal(new[] { "DEV is not replicated" }, watcher.Messages);
             }
+        }
+
+        [Fact]
+        public void OpeningAWlmWorkspaceSwitchesTheWorkspaceShellAndBrimeVikKeepsItsAuthoringServices()
+        {
+            var dte = (EnvDTE.DTE)AlmPaneTests.Fake.Of(typeof(EnvDTE.DTE));
+            var vsShell = (IVsShell)AlmPaneTests.Fake.Of(typeof(IVsShell));
+            var workspaceShell = new WorkspaceShell(dte, vsShell);
+            var authoringShell = new AuthoringShell(dte, vsShell);
+            // As BrimeVik's Initialize joins them: its two authoring providers, the PLM
+            // integrator's as the current one, and its handler on the workspace shell.
+            var scm = new ServiceContainer();
+            authoringShell.AddServiceProvider(typeof(IDEPackage).GUID.ToString(), new ServiceContainer());
+            authoringShell.AddServiceProvider(typeof(ScmPackage).GUID.ToString(), scm);
+            authoringShell.CurrentServiceProvider = scm;
+            var brimeVik = new global::BrimeVik.BrimeVik();
+            // Its services as its Initialize adds them. Under Mono every interface without a Guid
+            // attribute has the empty GUID, by which a package keys its services, so AddService
+            // finds them taken (by the menu command service) and the package holds one of them:
+            // the authoring shell, also a workspace shell.
+            var services = (Dictionary<Type, object>)typeof(Package).GetField("_services", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(brimeVik);
+            services[typeof(IWorkspaceShell)] = workspaceShell;
+            services[typeof(IAuthoringShell)] = authoringShell;
+            workspaceShell.ServiceProviderChanged += (EventHandler<ServiceProviderChangedEventArgs>)Delegate.CreateDelegate(
+                typeof(EventHandler<ServiceProviderChangedEventArgs>), brimeVik, "workspaceShell_ServiceProviderChanged");
+            // WlmPackage's provider, which ALMEngineUI.OnFinishOpenTask makes current.
+            var wlm = new ServiceContainer();
+            workspaceShell.AddServiceProvider(typeof(WlmPackage).GUID.ToString(), wlm);
+            workspaceShell.CurrentServiceProvider = workspaceShell.GetServiceProvider(typeof(WlmPackage).GUID.ToString());
+            Assert.Same(wlm, workspaceShell.CurrentServiceProvider);
+            Assert.Same(scm, authoringShell.CurrentServiceProvider);
         }
     }
 }

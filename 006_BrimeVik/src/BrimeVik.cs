@@ -175,9 +175,15 @@ namespace BrimeVik
                 return;
             }
 
-            // If no provider was registered under that id, CurrentServiceProvider receives
-            // whatever GetServiceProvider returns for an unknown key.
-            authoringShell.CurrentServiceProvider = authoringShell.GetServiceProvider(e.ServiceProviderId);
+            // The workspace shell also switches to providers that hold no authoring services
+            // (WlmPackage's, when a WLM workspace opens): the authoring shell keeps its own then.
+            try
+            {
+                authoringShell.CurrentServiceProvider = authoringShell.GetServiceProvider(e.ServiceProviderId);
+            }
+            catch (System.Collections.Generic.KeyNotFoundException)
+            {
+            }
         }
 
 
