@@ -156,6 +156,9 @@ namespace QuavaNex.VisualStudio.Tests
         public ExplorerServerTests()
         {
             Assert.NotNull(TestEnvironment.TempFolder);
+            // The sign-in opens the WLM client's session too.
+            TestEnvironment.Stub("wlm");
+            Environment.SetEnvironmentVariable("WLM_STATE", TestEnvironment.NewFolder("wlm"));
             _server.Start();
             ElveLia.ApplicationSettings.ServerName = _server.Address;
         }
@@ -182,11 +185,14 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Throws<System.Security.Authentication.AuthenticationException>(
                 () => authoring.ConnectAsync("jdoe", Password("wrong"), _server.Address).GetAwaiter().GetResult());
             Assert.False(WlmCommands.IsConnected);
+            Assert.False(WlmCommands.WlmListWorkspace("jdoe").IsSuccess);
 
             authoring.ConnectAsync("jdoe", Password("jdoe-pwd"), _server.Address).GetAwaiter().GetResult();
             Assert.Equal("jdoe", authoring.CurrentUserName);
             Assert.Equal(new Uri(_server.Address), data.ServerAddress);
             Assert.True(WlmCommands.IsConnected);
+            // The WLM client answers for the user signed in.
+            Assert.Equal("DEV", WlmCommands.WlmListWorkspace("jdoe").Workspaces.Single().name);
             Assert.True(data.About().IsSuccess);
 
             authoring.DisconnectAsync().GetAwaiter().GetResult();

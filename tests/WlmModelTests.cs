@@ -25,6 +25,9 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.NotNull(TestEnvironment.TempFolder);
             _server = new PlmServer.PlmServer(0);
             _server.Start();
+            // The sign-in opens the WLM client's session too.
+            TestEnvironment.Stub("wlm");
+            Environment.SetEnvironmentVariable("WLM_STATE", TestEnvironment.NewFolder("wlm"));
             ApplicationSettings.ServerName = _server.Address;
         }
 

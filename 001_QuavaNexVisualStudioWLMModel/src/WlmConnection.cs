@@ -454,7 +454,11 @@ namespace QuavaNex.VisualStudio.WLMModel
             //
             RflCommandResult rflCommandResult = new RflCommandResult(requestResult);
             RflLoginResult rflLoginResult = new RflLoginResult(rflCommandResult);
-            WlmCommands.CurrentCredential = rflLoginResult.IsSuccess ? CurrentCredential : null;
+            // The WLM client's session is opened for the same user on the same server; WlmConnect
+            // makes the credential current once the client has accepted it.
+            WlmCommands.CurrentCredential = null;
+            if (rflLoginResult.IsSuccess)
+                WlmCommands.WlmConnect(user, pwd, address);
 
             return rflLoginResult;
         }
