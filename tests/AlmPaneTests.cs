@@ -255,6 +255,29 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void TheHistoryOfAFileWithThreeVersionsOffersThemAll()
+        {
+            foreach (var version in new[] { "v2\n", "v3\n" })
+            {
+                Change(Dev("Fw/readme.txt"), version);
+                Assert.True(_data.Checkin("DEV").IsSuccess);
+            }
+            var offered = new List<object>();
+            Func<Form, DialogResult> pickSecond = form =>
+            {
+                var list = form.Controls.OfType<ListBox>().Single();
+                offered.AddRange(list.Items.Cast<object>());
+                list.SelectedItem = "readme_v2.txt";
+                return DialogResult.OK;
+            };
+            using (new ModalWatcher(pickSecond))
+                Click("History_Click", new TreeNode(@"Fw\readme.txt"));
+            Assert.Equal(new[] { "readme_v1.txt", "readme_v2.txt", "readme_v3.txt" }, offered.OrderBy(o => o));
+            var opened = Fake.Calls.Last(c => c.StartsWith("OpenFile ")).Split(' ')[1];
+            Assert.Equal("v2\n", File.ReadAllText(opened));
+        }
+
+        [Fact]
         public void CommitChecksTheIntentsChangesInAndClearsThePendingList()
         {
             MakeIntent();

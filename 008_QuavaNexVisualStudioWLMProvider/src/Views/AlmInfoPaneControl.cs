@@ -195,8 +195,6 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       // Matches any top-level extracted file whose name contains the file's base name, so "Foo"
       // also matches "FooBar.cs".
       var fNames1 = Directory.EnumerateFiles(sDir, @"*" + Path.GetFileNameWithoutExtension(filePath) + @"*", SearchOption.TopDirectoryOnly);
-      // Only counts 0, 1 and 2 are handled; with three or more matches no branch runs and nothing
-      // is shown.
       switch (fNames1.Count())
       {
         case 0:
@@ -205,7 +203,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
         case 1: // only one history file is found. no need to bother the customer with a useless selection dialogue
           ShowVersion(fNames1.First());
           break;
-        case 2:
+        default: // two versions or more: the user picks one
           var selectionDlg = new SelectionDlg();
           selectionDlg.FillList(fNames1);
           if (selectionDlg.ShowDialog() == DialogResult.OK)
