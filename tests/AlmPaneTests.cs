@@ -255,6 +255,21 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void ThePendingListShowsAFileDeclaredSinceTheLastStatusUnderItsIntent()
+        {
+            // The model forgets the objects of earlier tests, whose ids the new element may take.
+            WlmObjectManager.Instance.Clear();
+            MakeIntent();
+            File.WriteAllText(Dev("Fw/notes.txt"), "notes\n");
+            _data.AddElement(Dev("Fw/notes.txt"));
+            Change(Dev("Fw/readme.txt"), "v2\n");
+            Click("SCommit_Click");
+            var task = WlmObjectManager.Instance.GetObject("T1").Title;
+            Assert.Equal(new[] { @"Fw\notes.txt: Parser work [" + task + "] (Created)", @"Fw\readme.txt: Parser work [" + task + "] (Modified)" },
+                Root("Commit").Nodes.Cast<TreeNode>().Select(n => n.Text + ": " + n.Nodes[0].Text));
+        }
+
+        [Fact]
         public void TheHistoryOfAFileWithThreeVersionsOffersThemAll()
         {
             foreach (var version in new[] { "v2\n", "v3\n" })

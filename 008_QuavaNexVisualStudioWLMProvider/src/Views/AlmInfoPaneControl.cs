@@ -487,6 +487,9 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       // The check-in result is expected as an XML-serialized WLMClientCheckins; the cast gives
       // null for any other root type.
       var checkedInWorkspaceProjection = serializer.Deserialize(new StringReader(workng)) as WLMClientCheckins;
+      // The element status brings the software objects declared since it was last read, which
+      // the model does not hold yet.
+      ALMEngineServices.Instance.UpdateElementStatus(null);
       if ((checkedInWorkspaceProjection != null) && (checkedInWorkspaceProjection.WLMClientCheckin != null))
         foreach (var checkedInProject in checkedInWorkspaceProjection.WLMClientCheckin)
         {
