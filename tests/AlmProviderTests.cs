@@ -176,6 +176,13 @@ namespace QuavaNex.VisualStudio.Tests
             loading.ReadSolutionProps(null, null, null, "3DSALMSolutionProperties", 1, bag);
             loading.QuerySaveSolutionProps(null, save);
             Assert.Equal(VSQUERYSAVESLNPROPS.QSP_HasDirtyProps, save[0]);
+
+            // Closed: the solution opened next, without a binding nor an element as its file, has
+            // no properties.
+            service.OnAfterCloseSolution(null);
+            ((IServiceContainer)loading).AddService(typeof(SVsSolution), AlmPaneTests.Fake.Of(typeof(IVsSolution)));
+            loading.QuerySaveSolutionProps(null, save);
+            Assert.Equal(VSQUERYSAVESLNPROPS.QSP_HasNoProps, save[0]);
         }
     }
 }

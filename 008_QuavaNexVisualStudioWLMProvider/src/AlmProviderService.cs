@@ -13,7 +13,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
     /// and its projects, and the ALM commands the package runs on the selected files.
     /// </summary>
     [Guid(GuidList.GuidAlmProviderServiceString)]
-    public class AlmProviderService : IVsSccProvider, IVsSccManager2, IDisposable
+    public class AlmProviderService : IVsSccProvider, IVsSccManager2, IVsSolutionEvents, IDisposable
     {
         /// <summary>
         /// Whether this is the shell's active source-control provider (SetActive / SetInactive).
@@ -236,6 +236,30 @@ namespace QuavaNex.VisualStudio.WLMProvider
         {
             return VSConstants.E_NOTIMPL;
         }
+
+        #endregion
+
+        #region IVsSolutionEvents
+
+        /// <summary>
+        /// The binding read from a solution belongs to it: a solution opened after it is
+        /// controlled only by its own.
+        /// </summary>
+        public int OnAfterCloseSolution(object pUnkReserved)
+        {
+            _solutionLocation = null;
+            return VSConstants.S_OK;
+        }
+
+        public int OnAfterOpenProject(IVsHierarchy pHierarchy, int fAdded) { return VSConstants.S_OK; }
+        public int OnQueryCloseProject(IVsHierarchy pHierarchy, int fRemoving, ref int pfCancel) { return VSConstants.S_OK; }
+        public int OnBeforeCloseProject(IVsHierarchy pHierarchy, int fRemoved) { return VSConstants.S_OK; }
+        public int OnAfterLoadProject(IVsHierarchy pStubHierarchy, IVsHierarchy pRealHierarchy) { return VSConstants.S_OK; }
+        public int OnQueryUnloadProject(IVsHierarchy pRealHierarchy, ref int pfCancel) { return VSConstants.S_OK; }
+        public int OnBeforeUnloadProject(IVsHierarchy pRealHierarchy, IVsHierarchy pStubHierarchy) { return VSConstants.S_OK; }
+        public int OnAfterOpenSolution(object pUnkReserved, int fNewSolution) { return VSConstants.S_OK; }
+        public int OnQueryCloseSolution(object pUnkReserved, ref int pfCancel) { return VSConstants.S_OK; }
+        public int OnBeforeCloseSolution(object pUnkReserved) { return VSConstants.S_OK; }
 
         #endregion
     }

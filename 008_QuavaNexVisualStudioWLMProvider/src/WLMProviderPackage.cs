@@ -1158,6 +1158,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 // Promote is true, so the service is offered through the shell's global service
                 // provider as well as this package.
                 sc.AddService(typeof(AlmProviderService), _almServiceProvider, true);
+                // The provider hears of the solution's close, and forgets its binding then.
+                uint solutionEventsCookie;
+                ((IVsSolution)GetService(typeof(SVsSolution))).AdviseSolutionEvents(_almServiceProvider, out solutionEventsCookie);
 
                 // Create event handlers for Source Control Menu Commands
                 var mcs = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
