@@ -34,6 +34,7 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
             _tree.NodeMouseClick += OnNodeMouseClick;
             _tree.AfterSelect += OnAfterSelect;
             CatEventManager.Instance().CmdRequested += OnCmdRequested;
+            ScmEventManager.Instance().ScmCommandExecute += OnScmCommandExecute;
         }
 
         public ITrackSelection TrackSelection { get; set; }
@@ -110,10 +111,27 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
                     tool.RefreshTreeView();
         }
 
+        /// <summary>
+        /// The work-item explorer asks to open a workspace: a named one is opened by the tool of
+        /// the ALM workspaces, else the open-workspace wizard is offered.
+        /// </summary>
+        private void OnScmCommandExecute(object sender, ScmEventArgs args)
+        {
+            if (args.ScmCmdId != AdlCommands.open)
+                return;
+            if (string.IsNullOrEmpty(args.WorkspaceName))
+                OpenWorkspace();
+            else
+                AlmEventManager.Instance().SendRequestEvent(new AlmEventArgs(args.WorkspaceName, args.TransactionId, AlmCommands.ALMOPENWS));
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
+            {
                 CatEventManager.Instance().CmdRequested -= OnCmdRequested;
+                ScmEventManager.Instance().ScmCommandExecute -= OnScmCommandExecute;
+            }
             base.Dispose(disposing);
         }
     }

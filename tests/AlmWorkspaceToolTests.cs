@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATWSDialog;
 using QuavaNex.VisualStudio.CATWSInterop;
 using QuavaNex.VisualStudio.CATWSViewBase;
@@ -189,6 +190,30 @@ namespace QuavaNex.VisualStudio.Tests
                 alm.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == "Refresh local projection").PerformClick();
                 Assert.Equal(new[] { "DEV is not replicated" }, watcher.Messages);
             }
+        }
+
+        [Fact]
+        public void AnOpenRequestOfTheWorkItemExplorerOpensTheNamedWorkspaceWithTheAlmTool()
+        {
+            var opening = new List<string>();
+            EventHandler<AlmEventArgs> record = (sender, e) => opening.Add(e.AlmCmdId + " " + e.WorkspaceName);
+            AlmEventManager.Instance().BeforeAlmCommand += record;
+            var host = new ServiceContainer();
+            host.AddService(typeof(EnvDTE.DTE), AlmPaneTests.Fake.Of(typeof(EnvDTE80.DTE2)));
+            CatToolServices.Instance.ServiceProvider = host;
+            try
+            {
+                // As the work-item explorer's "open related workspace" sends it (003
+                // WlmObjectController). The open goes on to take its page from the global services
+                // of Visual Studio, which do not run here.
+                Assert.Throws<FileNotFoundException>(() => ScmEventManager.Instance().SendRequestEvent(new ScmEventArgs("DEV", null, AdlCommands.open)));
+            }
+            finally
+            {
+                AlmEventManager.Instance().BeforeAlmCommand -= record;
+                CatToolServices.Instance.ServiceProvider = null;
+            }
+            Assert.Equal(new[] { "ALMOPENWS DEV" }, opening);
         }
 
         [Fact]
