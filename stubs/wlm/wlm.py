@@ -119,6 +119,8 @@ def locate(st, arg, must_be_element=True):
     else:
         ws = workspace(st, None)
         rel = os.path.normpath(arg)
+    if os.path.isabs(rel) or rel.split(os.sep)[0] == os.pardir:
+        raise Failure("0300", "%s is outside every workspace" % arg)
     if must_be_element and rel not in ws["elements"]:
         raise Failure("0301", "%s is not an element of %s" % (rel, ws["name"]))
     return ws, rel
@@ -333,6 +335,8 @@ def wlm_co(st, pos, opts):
 def wlm_mv(st, pos, opts):
     ws, rel = locate(st, pos[0])
     target = os.path.relpath(os.path.normpath(os.path.join(ws["path"], pos[1])), ws["path"])
+    if target.split(os.sep)[0] == os.pardir:
+        raise Failure("0300", "%s is outside every workspace" % pos[1])
     if target in ws["elements"] and not opts.get("-force"):
         raise Failure("0306", "%s is already an element" % target)
     os.makedirs(os.path.dirname(os.path.join(ws["path"], target)), exist_ok=True)
@@ -478,6 +482,7 @@ def checkin(ws, rel, e):
                             "version": e.get("version"), "intent": e.get("intent")})
     e.update(state="in", change=None)
     e.pop("from", None)
+    e.pop("solved", None)
 
 
 def wlm_promote(st, pos, opts):
@@ -522,20 +527,22 @@ def wlm_sync(st, pos, opts):
     theirs = {e["id"] for e in parent["elements"].values()} | {d["id"] for d in ws["delivered"]}
     for rel, e in ws["elements"].items():
         # Changed here and removed there (neither in the parent nor waiting for promotion): an
-        # add/remove merge.
+        # add/remove merge, unless one was solved since the element's last check-in.
         waiting = any(m["soId"] == e["id"] and m["workspace"] == ws["name"] for m in st["merges"])
-        if e["id"] not in theirs and e["change"] not in (None, "add") and not waiting:
+        if e["id"] not in theirs and e["change"] not in (None, "add") and not waiting and not e.get("solved"):
             st["merges"].append({"workspace": ws["name"], "soId": e["id"], "type": "addremove", "path": rel, "version": e["version"]})
     for rel, e in parent["elements"].items():
         local = mine.get(e["id"])
+        # The parent has it where it is here, or was before a local move: not moved there.
+        same = local is not None and rel in (local, ws["elements"][local].get("from"))
         if local is None:
             ws["elements"][rel] = {"id": e["id"], "state": "in", "change": None, "version": e["version"]}
-        elif local == rel and ws["elements"][local]["version"] >= e["version"]:
+        elif same and ws["elements"][local]["version"] >= e["version"]:
             continue
         elif ws["elements"][local]["change"]:
             # Changed here and there: a merge (a move when the parent moved it) waits in the workspace.
             if not any(m["soId"] == e["id"] and m["workspace"] == ws["name"] for m in st["merges"]):
-                st["merges"].append({"workspace": ws["name"], "soId": e["id"], "type": "content" if local == rel else "move",
+                st["merges"].append({"workspace": ws["name"], "soId": e["id"], "type": "content" if same else "move",
                                      "path": local, "version": e["version"]})
             continue
         else:
@@ -587,7 +594,7 @@ def wlm_solve_merge(st, pos, opts):
         wlm_mv(st, [os.path.join(ws["path"], m["path"]), os.path.join(ws["path"], opts["-keep"])], {"-force": True})
     elif opts["-keep"] != "true":
         elem["change"] = "delete"
-    elem["version"], elem["state"] = m["version"], "out"
+    elem["version"], elem["state"], elem["solved"] = m["version"], "out", True
     elem["change"], elem["intent"] = elem["change"] or "content", opts.get("-intent") or ws["intent"]
     st["merges"].remove(m)
 
