@@ -42,7 +42,7 @@ namespace QuavaNex.VisualStudio.Tests
         /// An interface of Visual Studio: each call is recorded, and the interfaces it gives (as
         /// results or out arguments) are fakes too.
         /// </summary>
-        private sealed class Fake : RealProxy
+        internal sealed class Fake : RealProxy
         {
             public static readonly List<string> Calls = new List<string>();
 
@@ -252,6 +252,44 @@ namespace QuavaNex.VisualStudio.Tests
             }
             var opened = Fake.Calls.Last(c => c.StartsWith("OpenFile ")).Split(' ')[1];
             Assert.Equal("class Parser {}\n", File.ReadAllText(opened));
+        }
+
+        [Fact]
+        public void ThePendingListShowsAFileDeclaredSinceTheLastStatusUnderItsIntent()
+        {
+            // The model forgets the objects of earlier tests, whose ids the new element may take.
+            WlmObjectManager.Instance.Clear();
+            MakeIntent();
+            File.WriteAllText(Dev("Fw/notes.txt"), "notes\n");
+            _data.AddElement(Dev("Fw/notes.txt"));
+            Change(Dev("Fw/readme.txt"), "v2\n");
+            Click("SCommit_Click");
+            var task = WlmObjectManager.Instance.GetObject("T1").Title;
+            Assert.Equal(new[] { @"Fw\notes.txt: Parser work [" + task + "] (Created)", @"Fw\readme.txt: Parser work [" + task + "] (Modified)" },
+                Root("Commit").Nodes.Cast<TreeNode>().Select(n => n.Text + ": " + n.Nodes[0].Text));
+        }
+
+        [Fact]
+        public void TheHistoryOfAFileWithThreeVersionsOffersThemAll()
+        {
+            foreach (var version in new[] { "v2\n", "v3\n" })
+            {
+                Change(Dev("Fw/readme.txt"), version);
+                Assert.True(_data.Checkin("DEV").IsSuccess);
+            }
+            var offered = new List<object>();
+            Func<Form, DialogResult> pickSecond = form =>
+            {
+                var list = form.Controls.OfType<ListBox>().Single();
+                offered.AddRange(list.Items.Cast<object>());
+                list.SelectedItem = "readme_v2.txt";
+                return DialogResult.OK;
+            };
+            using (new ModalWatcher(pickSecond))
+                Click("History_Click", new TreeNode(@"Fw\readme.txt"));
+            Assert.Equal(new[] { "readme_v1.txt", "readme_v2.txt", "readme_v3.txt" }, offered.OrderBy(o => o));
+            var opened = Fake.Calls.Last(c => c.StartsWith("OpenFile ")).Split(' ')[1];
+            Assert.Equal("v2\n", File.ReadAllText(opened));
         }
 
         [Fact]
