@@ -487,9 +487,6 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       // The check-in result is expected as an XML-serialized WLMClientCheckins; the cast gives
       // null for any other root type.
       var checkedInWorkspaceProjection = serializer.Deserialize(new StringReader(workng)) as WLMClientCheckins;
-      // The element status brings the software objects declared since it was last read, which
-      // the model does not hold yet.
-      ALMEngineServices.Instance.UpdateElementStatus(null);
       if ((checkedInWorkspaceProjection != null) && (checkedInWorkspaceProjection.WLMClientCheckin != null))
         foreach (var checkedInProject in checkedInWorkspaceProjection.WLMClientCheckin)
         {
@@ -507,6 +504,12 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
                 // up.
                 var softId = string.IsNullOrEmpty(softwareToDeliver.id) ? softwareToDeliver.creationId : softwareToDeliver.id;
                 var wlmSoftObject = WlmObjectManager.Instance.GetObject(softId);
+                if (wlmSoftObject == null)
+                {
+                  // Declared since the element status was last read: the status brings it.
+                  ALMEngineServices.Instance.UpdateElementStatus(null);
+                  wlmSoftObject = WlmObjectManager.Instance.GetObject(softId);
+                }
                 var taskTreeNode = this.CommitRootTreeNode.Nodes.Find(wlmSoftObject.Name, false);
                 TreeNode subResultNode;
                 if (taskTreeNode.Length > 0)
