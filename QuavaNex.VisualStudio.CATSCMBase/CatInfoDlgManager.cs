@@ -14,8 +14,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         {
             get
             {
-                var provider = CatToolServices.Instance.ServiceProvider;
-                var statusbar = provider == null ? null : provider.GetService(typeof(SVsStatusbar)) as IVsStatusbar;
+                var statusbar = CatToolServices.Instance.GetService<IVsStatusbar>(typeof(SVsStatusbar));
                 return statusbar == null ? null : new CatStatusBar(statusbar);
             }
         }

@@ -15,8 +15,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public static IList<string> GetSelectionFiles()
         {
             var files = new List<string>();
-            var provider = CatToolServices.Instance.ServiceProvider;
-            var dte = provider == null ? null : provider.GetService(typeof(DTE)) as DTE;
+            var dte = CatToolServices.Instance.GetService<DTE>(typeof(DTE));
             if (dte == null)
                 return files;
             foreach (SelectedItem item in dte.SelectedItems)

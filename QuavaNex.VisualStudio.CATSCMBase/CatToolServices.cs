@@ -112,7 +112,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
                     command.OutputPane.OutputString(command.Trace.ToString());
                 if (command.RegisterTrace)
                 {
-                    command.Summary = command.Trace.ToString();
+                    ModifyLog(command);
                     CommandList.Insert(0, command);
                     if (QueueTreeView != null)
                         QueueTreeView.Nodes[1].Nodes.Insert(0, new LogTreeNode(command.CommandText, command.UUId));
@@ -172,6 +172,14 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         /// The services of the host (Visual Studio), set by the package that hosts the tools.
         /// </summary>
         public IServiceProvider ServiceProvider { get; set; }
+
+        /// <summary>
+        /// The host's service of the type, as T; null without a host.
+        /// </summary>
+        public T GetService<T>(Type serviceType) where T : class
+        {
+            return ServiceProvider == null ? null : ServiceProvider.GetService(serviceType) as T;
+        }
 
         /// <summary>
         /// The work item the current workspace works on, if any.

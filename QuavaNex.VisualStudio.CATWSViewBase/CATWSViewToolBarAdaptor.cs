@@ -67,8 +67,7 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
         /// </summary>
         public bool ClosePreviousSolution()
         {
-            var provider = CatToolServices.Instance.ServiceProvider;
-            var dte = provider == null ? null : provider.GetService(typeof(DTE)) as DTE;
+            var dte = CatToolServices.Instance.GetService<DTE>(typeof(DTE));
             if (dte == null || !dte.Solution.IsOpen)
                 return true;
             dte.Solution.Close(true);

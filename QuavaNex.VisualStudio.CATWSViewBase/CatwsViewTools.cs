@@ -40,8 +40,7 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
         /// </summary>
         public IVsOutputWindowPane GetBuildOutputPane(string name)
         {
-            var provider = CatToolServices.Instance.ServiceProvider;
-            var outputWindow = provider == null ? null : provider.GetService(typeof(SVsOutputWindow)) as IVsOutputWindow;
+            var outputWindow = CatToolServices.Instance.GetService<IVsOutputWindow>(typeof(SVsOutputWindow));
             if (outputWindow == null)
                 return null;
             var paneId = new Guid(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(name)));
@@ -59,8 +58,7 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
         /// </summary>
         public void OpenDoc(string fileName)
         {
-            var provider = CatToolServices.Instance.ServiceProvider;
-            var dte = provider == null ? null : provider.GetService(typeof(DTE)) as DTE;
+            var dte = CatToolServices.Instance.GetService<DTE>(typeof(DTE));
             if (dte != null)
                 dte.ItemOperations.OpenFile(fileName, EnvDTE.Constants.vsViewKindPrimary);
         }
@@ -70,8 +68,7 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
         /// </summary>
         public void LoadSolution(CatWsViewObject viewObject)
         {
-            var provider = CatToolServices.Instance.ServiceProvider;
-            var dte = provider == null ? null : provider.GetService(typeof(DTE)) as DTE;
+            var dte = CatToolServices.Instance.GetService<DTE>(typeof(DTE));
             var solution = Directory.Exists(viewObject.FullPath) ? Directory.GetFiles(viewObject.FullPath, "*.sln") : new string[0];
             if (dte != null && solution.Length > 0)
                 dte.Solution.Open(solution[0]);

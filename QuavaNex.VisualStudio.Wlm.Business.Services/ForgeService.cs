@@ -272,7 +272,7 @@ namespace QuavaNex.VisualStudio.Wlm.Business.Services
 
         public IEnumerable<FileInfo> EnumerateDictionaries()
         {
-            return new DirectoryInfo(OpenedWorkspace.Path).EnumerateFiles("*dico", SearchOption.AllDirectories);
+            return new DirectoryInfo(OpenedWorkspace.Path).GetFiles("*dico", SearchOption.AllDirectories);
         }
 
         public FileInfo GetIndex()

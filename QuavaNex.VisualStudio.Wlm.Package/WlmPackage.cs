@@ -24,7 +24,6 @@ namespace QuavaNex.VisualStudio.Wlm.Package
     /// </summary>
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [ProvideService(typeof(Wlm.Application.Services.IWorkspaceUIService))]
-    [ProvideService(typeof(ISourceCodeManagementUIService))]
     [Guid(GuidString)]
     public sealed class WlmPackage : Microsoft.VisualStudio.Shell.Package
     {
@@ -38,12 +37,8 @@ namespace QuavaNex.VisualStudio.Wlm.Package
             IForgeService forgeService = new ForgeService(new WlmClientLegacyService(fileService), fileService);
             var uiService = new WlmWorkspaceUIService(new MessageService(), new WlmCredentialService(), forgeService);
 
-            // Promoted, so that Package.GetGlobalService finds them under either interface.
+            // Promoted, so that Package.GetGlobalService finds it.
             container.AddService(typeof(Wlm.Application.Services.IWorkspaceUIService), uiService, true);
-            container.AddService(typeof(ISourceCodeManagementUIService), uiService, true);
-            container.AddService(typeof(IDE.Application.Shell.Services.IWorkspaceUIService), uiService, true);
-            container.AddService(typeof(IExplorerUIService), uiService, true);
-            container.AddService(typeof(IChoiceItem), uiService, true);
 
             var workspaceShell = GetService(typeof(IWorkspaceShell)) as WorkspaceShell;
             if (workspaceShell == null)
@@ -58,7 +53,6 @@ namespace QuavaNex.VisualStudio.Wlm.Package
 
             IServiceContainer workspaceServices = new ServiceContainer();
             workspaceServices.AddService(typeof(IWorkspaceService), forgeService);
-            workspaceServices.AddService(typeof(IDE.Application.Shell.Services.IWorkspaceUIService), uiService);
             workspaceShell.AddServiceProvider(typeof(WlmPackage).GUID.ToString(), workspaceServices);
         }
     }

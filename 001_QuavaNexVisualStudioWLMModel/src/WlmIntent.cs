@@ -16,7 +16,6 @@ namespace QuavaNex.VisualStudio.WLMModel
 
         public WlmIntent(WlmObject obj) : base(obj)
         {
-            Type = Typename;
         }
 
         public WlmObject RelatedTask

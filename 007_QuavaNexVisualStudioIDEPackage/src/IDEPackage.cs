@@ -95,7 +95,7 @@ namespace QuavaNex.VisualStudio.IDE.Package {
         /// provider (the package of the open workspace).
         /// </summary>
         public void ShowObjectBrowser() {
-            var workspaceShell = (WorkspaceShell)GetService(typeof(IWorkspaceShell));
+            var workspaceShell = (IWorkspaceShell)GetService(typeof(IWorkspaceShell));
             var workspaceService = workspaceShell.CurrentServiceProvider?.GetService(typeof(IWorkspaceService)) as IWorkspaceService;
             new Shell.Views.ObjectBrowser.ObjectBrowser(workspaceService).Show();
         }

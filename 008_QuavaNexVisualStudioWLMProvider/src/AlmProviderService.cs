@@ -154,8 +154,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
         /// </summary>
         public static void RequestConnection()
         {
-            var provider = CatToolServices.Instance.ServiceProvider;
-            var dte = provider == null ? null : provider.GetService(typeof(DTE)) as DTE;
+            var dte = CatToolServices.Instance.GetService<DTE>(typeof(DTE));
             if (dte != null)
                 dte.ExecuteCommand("View.SolveTorRDExplorer", "");
         }

@@ -437,7 +437,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       {
         var node = nodes[i] as TreeNode;
         if (node == null) continue;
-        var file = Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, node.Text);
+        var file = node.Text;
         ALMEngineUI.ALMrm_UI(file, true);
       }
       this.CheckBtn_Click(sender, e);

@@ -15,12 +15,9 @@ namespace QuavaNex.VisualStudio.Wlm.Package.Services.SolveConflict
     /// </summary>
     public class SolveConflictService : ISolveConflictService
     {
-        private readonly IMessageService _messageService;
-
         public SolveConflictService(IMessageService messageService)
         {
             if (messageService == null) throw new ArgumentNullException("messageService");
-            _messageService = messageService;
         }
 
         public SolveConflictResult SolveConflict(WlmConflict conflict)
