@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -87,16 +86,9 @@ namespace QuavaNex.VisualStudio.Tests
         private readonly AlmInfoPaneControl _pane;
         private readonly string _dev, _int;
 
-        static AlmPaneTests()
-        {
-            TestEnvironment.Stub("wlm");
-        }
-
         public AlmPaneTests()
         {
-            Environment.SetEnvironmentVariable("WLM_STATE", TestEnvironment.NewFolder("wlm"));
-            Assert.True(_data.Connect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm").IsSuccess);
-            _dev = WlmCommands.WlmDescribeWorkspace("DEV").Workspace.path;
+            _dev = TestEnvironment.NewWlmSession();
             _int = WlmCommands.WlmDescribeWorkspace("INT").Workspace.path;
             CatToolServices.Instance.ServiceProvider = new Host();
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
@@ -152,30 +144,10 @@ namespace QuavaNex.VisualStudio.Tests
                 .Invoke(_pane, new object[] { null, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
         }
 
-        /// <summary>
-        /// Runs the UI's messages until done, or for the time given.
-        /// </summary>
-        private static bool Pump(Func<bool> done, int milliseconds = 20000)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < milliseconds)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         private void Change(string file, string content)
         {
             _data.Checkout(file, false);
             File.WriteAllText(file, content);
-        }
-
-        private List<SoftwareObjectChangeType> Pending()
-        {
-            var checkins = _data.SimulateCheckin("DEV").Checkins.WLMClientCheckin ?? new WLMCheckinDescriptionType[0];
-            return checkins.SelectMany(c => c.SoftwareObjectChange).ToList();
         }
 
         /// <summary>
@@ -217,7 +189,7 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal("Fw/readme.txt", check.Nodes[2].Nodes.Cast<TreeNode>().Single().Text);
 
             Click("AddToAlm_Click", check.Nodes[0].Nodes[0]);
-            Assert.Single(Pending(), c => !string.IsNullOrEmpty(c.creationId));
+            Assert.Single(WlmClientTests.Pending(_data), c => !string.IsNullOrEmpty(c.creationId));
             Click("UnRm_Click", check.Nodes[2].Nodes[0]);
             Assert.Equal("Parser framework\n", File.ReadAllText(Dev("Fw/readme.txt")));
             using (new ModalWatcher())
@@ -300,7 +272,7 @@ namespace QuavaNex.VisualStudio.Tests
             Root("Commit").Nodes.Add("listed");
             using (new ModalWatcher(form => DialogResult.Yes))
                 _service.Commit();
-            Assert.Empty(Pending());
+            Assert.Empty(WlmClientTests.Pending(_data));
             Assert.Equal(new[] { "checkin" }, _data.ListTransactions("DEV").Transactions.Select(t => t.type));
             Assert.Empty(Root("Commit").Nodes);
         }
@@ -330,7 +302,7 @@ namespace QuavaNex.VisualStudio.Tests
             }
             Assert.Single(Root("Commit").Nodes);
             _data.Connect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm");
-            Assert.Equal(2, Pending().Count);
+            Assert.Equal(2, WlmClientTests.Pending(_data).Count);
         }
 
         [Fact]
@@ -382,19 +354,19 @@ namespace QuavaNex.VisualStudio.Tests
 
             Click("ListConflicts_Click");
             var merges = Root("Merge");
-            Assert.True(Pump(() => merges.Nodes.Count == 3));
+            Assert.True(TestEnvironment.Pump(() => merges.Nodes.Count == 3));
             Assert.Equal(new[] { "Add/Remove Conflict detected on Parser.cs", "Content conflict detected on readme.txt", "Move conflict detected on notes.txt" },
                 merges.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
             using (new ModalWatcher(Solve))
                 foreach (var node in merges.Nodes.Cast<TreeNode>().ToList())
                 {
                     node.ContextMenuStrip.Items[0].PerformClick();
-                    Assert.True(Pump(() => !merges.Nodes.Contains(node)));
+                    Assert.True(TestEnvironment.Pump(() => !merges.Nodes.Contains(node)));
                 }
             Assert.Empty(_data.ListMerges("DEV").Merges);
             Assert.Equal("merged\n", File.ReadAllText(Dev("Fw/readme.txt")));
             Assert.True(File.Exists(Dev("Fw/doc/notes.txt")));
-            Assert.Single(Pending(), c => c.Deleted);
+            Assert.Single(WlmClientTests.Pending(_data), c => c.Deleted);
         }
 
         [Fact]
@@ -407,7 +379,7 @@ namespace QuavaNex.VisualStudio.Tests
             _data.AddBoundTask("DEV", "T1");
             Click("ListConflicts_Click");
             var merges = Root("Merge");
-            Assert.True(Pump(() => merges.Nodes.Count == 1));
+            Assert.True(TestEnvironment.Pump(() => merges.Nodes.Count == 1));
             // While the user merges, the conflict is solved elsewhere: the server no longer has it.
             var elsewhere = Path.Combine(TestEnvironment.NewFolder("merge"), "readme.txt");
             File.WriteAllText(elsewhere, "solved elsewhere\n");
@@ -419,8 +391,8 @@ namespace QuavaNex.VisualStudio.Tests
             using (var watcher = new ModalWatcher(solveElsewhere))
             {
                 merges.Nodes[0].ContextMenuStrip.Items[0].PerformClick();
-                Assert.True(Pump(() => watcher.Forms.Count == 1));
-                Pump(() => merges.Nodes.Count == 0, 3000);
+                Assert.True(TestEnvironment.Pump(() => watcher.Forms.Count == 1));
+                TestEnvironment.Pump(() => merges.Nodes.Count == 0, 3000);
             }
             Assert.Single(merges.Nodes);
             Assert.Equal("solved elsewhere\n", File.ReadAllText(Dev("Fw/readme.txt")));
@@ -431,13 +403,13 @@ namespace QuavaNex.VisualStudio.Tests
         {
             var validations = Root("Validate");
             Click("StartValidation_Click");
-            Assert.True(Pump(() => validations.Nodes[0].Text.StartsWith("Validation ended")));
+            Assert.True(TestEnvironment.Pump(() => validations.Nodes[0].Text.StartsWith("Validation ended")));
             Assert.EndsWith("[Success]", validations.Nodes[0].Text);
             Assert.Equal(22, validations.Nodes[0].ImageIndex);
 
             EndSessionOnTheServer();
             Click("StartValidation_Click");
-            Assert.True(Pump(() => validations.Nodes[1].Text.StartsWith("Validation was aborted")));
+            Assert.True(TestEnvironment.Pump(() => validations.Nodes[1].Text.StartsWith("Validation was aborted")));
             Assert.Equal(21, validations.Nodes[1].ImageIndex);
         }
 
@@ -487,7 +459,7 @@ namespace QuavaNex.VisualStudio.Tests
         public void CheckoutFileChecksTheFileOutForTheEngine()
         {
             _service.CheckoutFile(Dev("Fw/readme.txt"));
-            Assert.Single(Pending());
+            Assert.Single(WlmClientTests.Pending(_data));
             Assert.Equal(ALMSourceControlStatus.scsCheckedOut, ALMEngineServices.Instance._ALMDico["Fw/readme.txt"]);
         }
 
@@ -500,7 +472,7 @@ namespace QuavaNex.VisualStudio.Tests
             using (var browser = Application.OpenForms.OfType<ObjectBrowser>().Single())
             {
                 var status = ((StatusStrip)browser.Controls.Find("uxStatusBar", true).Single()).Items;
-                Assert.True(Pump(() => status["uxProgressText"].Text != "Loading"));
+                Assert.True(TestEnvironment.Pump(() => status["uxProgressText"].Text != "Loading"));
                 Assert.Equal("Dictionaries: 2", status["uxDictionaryCountLabel"].Text);
             }
         }

@@ -26,16 +26,9 @@ namespace QuavaNex.VisualStudio.Tests
         private readonly AlmProviderService _service;
         private readonly string _dev;
 
-        static AlmProviderTests()
-        {
-            TestEnvironment.Stub("wlm");
-        }
-
         public AlmProviderTests()
         {
-            Environment.SetEnvironmentVariable("WLM_STATE", TestEnvironment.NewFolder("wlm"));
-            Assert.True(WlmCommands.WlmConnect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm").IsSuccess);
-            _dev = WlmCommands.WlmDescribeWorkspace("DEV").Workspace.path;
+            _dev = TestEnvironment.NewWlmSession();
             Assert.Equal(0, ALMEngineServices.Instance.ChangeWorkspace(new WlmWorkspace("DEV") { Id = "DEV", ProjectionDirectory = _dev }));
             _service = Join(_package);
         }

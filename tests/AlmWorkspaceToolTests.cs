@@ -46,16 +46,9 @@ namespace QuavaNex.VisualStudio.Tests
         private readonly WlmWorkspaceUIService _service;
         private readonly string _dev;
 
-        static AlmWorkspaceToolTests()
-        {
-            TestEnvironment.Stub("wlm");
-        }
-
         public AlmWorkspaceToolTests()
         {
-            Environment.SetEnvironmentVariable("WLM_STATE", TestEnvironment.NewFolder("wlm"));
-            Assert.True(WlmCommands.WlmConnect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm").IsSuccess);
-            _dev = WlmCommands.WlmDescribeWorkspace("DEV").Workspace.path;
+            _dev = TestEnvironment.NewWlmSession();
             var files = new FileService();
             _service = new WlmWorkspaceUIService(new MessageService(), new WlmCredentialService(), new ForgeService(new WlmClientLegacyService(files), files));
             // As the open-workspace wizard page does: DEV, picked on the page, is opened in the

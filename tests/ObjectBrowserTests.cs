@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -59,12 +58,7 @@ namespace QuavaNex.VisualStudio.Tests
 
         private static void WaitForLoad(ObjectBrowser browser)
         {
-            var watch = Stopwatch.StartNew();
-            while (Status(browser, "uxProgressText") == "Loading" && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            TestEnvironment.Pump(() => Status(browser, "uxProgressText") != "Loading", 10000);
         }
 
         private static T Get<T>(object root, string name) where T : Control

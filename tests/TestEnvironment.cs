@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using ElveLia;
+using QuavaNex.VisualStudio.WLMModel;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -54,6 +56,32 @@ namespace QuavaNex.VisualStudio.Tests
             var folder = Path.Combine(Root, name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(folder);
             return folder;
+        }
+
+        /// <summary>
+        /// A fresh state of the WLM client's stand-in (stubs/wlm) with jdoe connected; the folder of
+        /// DEV.
+        /// </summary>
+        public static string NewWlmSession()
+        {
+            Stub("wlm");
+            Environment.SetEnvironmentVariable("WLM_STATE", NewFolder("wlm"));
+            Assert.True(WlmCommands.WlmConnect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm").IsSuccess);
+            return WlmCommands.WlmDescribeWorkspace("DEV").Workspace.path;
+        }
+
+        /// <summary>
+        /// Runs the UI's messages until done, or for the time given.
+        /// </summary>
+        public static bool Pump(Func<bool> done, int milliseconds = 20000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return done();
         }
     }
 

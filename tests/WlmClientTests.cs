@@ -29,9 +29,7 @@ namespace QuavaNex.VisualStudio.Tests
 
         public WlmClientTests()
         {
-            Environment.SetEnvironmentVariable("WLM_STATE", TestEnvironment.NewFolder("wlm"));
-            Assert.True(_service.Connect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm").IsSuccess);
-            _dev = WlmCommands.WlmDescribeWorkspace("DEV").Workspace.path;
+            _dev = TestEnvironment.NewWlmSession();
             _int = WlmCommands.WlmDescribeWorkspace("INT").Workspace.path;
         }
 
@@ -50,9 +48,12 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.True(_service.Checkin(workspace).IsSuccess);
         }
 
-        private List<SoftwareObjectChangeType> Pending()
+        /// <summary>
+        /// The changes of DEV that a check-in would send.
+        /// </summary>
+        internal static List<SoftwareObjectChangeType> Pending(WlmClientLegacyService service)
         {
-            var checkins = _service.SimulateCheckin("DEV").Checkins.WLMClientCheckin ?? new WLMCheckinDescriptionType[0];
+            var checkins = service.SimulateCheckin("DEV").Checkins.WLMClientCheckin ?? new WLMCheckinDescriptionType[0];
             return checkins.SelectMany(c => c.SoftwareObjectChange).ToList();
         }
 
@@ -149,7 +150,7 @@ namespace QuavaNex.VisualStudio.Tests
 
             Assert.Empty(Findings("!WLMCreate"));
             Assert.True(File.Exists(Dev("Fw/README.txt")));
-            var pending = Pending();
+            var pending = Pending(_service);
             Assert.Single(pending, c => !string.IsNullOrEmpty(c.creationId) && c.HasNewContent);
             Assert.Single(pending, c => c.Deleted);
             Assert.Single(pending, c => !c.Deleted && !c.HasNewContent);
@@ -159,9 +160,9 @@ namespace QuavaNex.VisualStudio.Tests
         public void CheckinTakesThePendingChangesAndIsATransaction()
         {
             _service.Checkout(Dev("Fw/src/Parser.cs"), false);
-            Assert.Single(Pending());
+            Assert.Single(Pending(_service));
             Assert.True(_service.Checkin("DEV").IsSuccess);
-            Assert.Empty(Pending());
+            Assert.Empty(Pending(_service));
             Assert.Equal(new[] { "checkin" }, _service.ListTransactions("DEV").Transactions.Select(t => t.type));
         }
 
@@ -313,7 +314,7 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal(ALMSourceControlStatus.scsCheckedOut, statuses[@"Fw\src\Parser.cs"]);
             // The two files, and the folders Fw and Fw\src that hold them.
             Assert.Equal(4, statuses.Count);
-            Assert.IsType<WlmSoftwareObject>(WlmObjectManager.Instance.GetObject(Pending().Single().id));
+            Assert.IsType<WlmSoftwareObject>(WlmObjectManager.Instance.GetObject(Pending(_service).Single().id));
         }
 
         [Fact]
@@ -328,7 +329,7 @@ namespace QuavaNex.VisualStudio.Tests
                 Events(() => ALMEngineUI.ALMmkelem_UI(Dev("Fw/grammar.ebnf")));
                 Assert.IsType<AdlMkElemDlg>(watcher.Forms.Single());
             }
-            Assert.Equal(2, Pending().Count(c => !string.IsNullOrEmpty(c.creationId)));
+            Assert.Equal(2, Pending(_service).Count(c => !string.IsNullOrEmpty(c.creationId)));
         }
 
         [Fact]
@@ -346,9 +347,9 @@ namespace QuavaNex.VisualStudio.Tests
         {
             OpenDev();
             Events(() => ALMEngineUI.ALMrm_UI(Dev("Fw/readme.txt"), false));
-            Assert.True(Pending().Single().Deleted);
+            Assert.True(Pending(_service).Single().Deleted);
             Events(() => ALMEngineUI.ALMrm_UI(Dev("Fw/readme.txt"), true));
-            Assert.Empty(Pending());
+            Assert.Empty(Pending(_service));
         }
 
         [Fact]
@@ -359,7 +360,7 @@ namespace QuavaNex.VisualStudio.Tests
             File.WriteAllText(Dev("Fw/readme.txt"), "lost\n");
             Events(() => ALMEngineUI.ALMforgetchange_UI(Dev("Fw/readme.txt"), ""));
             Assert.Equal("Parser framework\n", File.ReadAllText(Dev("Fw/readme.txt")));
-            Assert.Empty(Pending());
+            Assert.Empty(Pending(_service));
             Assert.False(ALMEngineUI.ALMforgetchange_UI(Dev("Fw/readme.txt"), ""));
         }
 
@@ -397,7 +398,7 @@ namespace QuavaNex.VisualStudio.Tests
                 CatToolServices.Instance.ServiceProvider = null;
             }
             Assert.Equal(0, ALMEngineServices.Instance.Checkin());
-            Assert.Empty(Pending());
+            Assert.Empty(Pending(_service));
             _service.Disconnect();
             Assert.Equal(1, ALMEngineServices.Instance.Checkin());
         }
