@@ -126,13 +126,23 @@ def locate(st, arg, must_be_element=True):
     return ws, rel
 
 
+def parent_of(st, ws):
+    if not ws["parent"]:
+        raise Failure("0801", "%s has no parent workspace" % ws["name"])
+    return workspace(st, ws["parent"])
+
+
 def element(ws, rel):
     return ws["elements"][rel]
 
 
+def checked_in(elem):
+    """The content of the element's current version."""
+    return read(path_of("versions", elem["id"], str(elem["version"])))
+
+
 def restore(ws, rel):
-    elem = element(ws, rel)
-    write(os.path.join(ws["path"], rel), read(path_of("versions", elem["id"], str(elem["version"]))))
+    write(os.path.join(ws["path"], rel), checked_in(element(ws, rel)))
 
 
 def transaction(st, kind, ws):
@@ -303,7 +313,7 @@ def wlm_repl(st, pos, opts):
         repl["status"] = "Refreshed " + opts["-refresh"]
     if opts.get("-deploy"):
         for rel, elem in ws["elements"].items():
-            write(os.path.join(repl["path"], rel), read(path_of("versions", elem["id"], str(elem["version"]))))
+            write(os.path.join(repl["path"], rel), checked_in(elem))
         repl["status"] = "Deployed"
     return repl_xml(ws["name"], repl)
 
@@ -445,7 +455,7 @@ def wlm_chk(st, pos, opts):
         if not os.path.exists(full):
             if e["change"] != "delete":
                 found.append(("!WLMDelete", rel, "Deleted outside the client"))
-        elif e["state"] == "in" and read(full) != read(path_of("versions", e["id"], str(e["version"]))):
+        elif e["state"] == "in" and read(full) != checked_in(e):
             found.append(("!WLMModified", rel, "Modified without check-out"))
     return listing(xml("WLMChkObject", code=c, path=os.path.join(ws["path"], r), expl=x) for c, r, x in found)
 
@@ -487,9 +497,7 @@ def checkin(ws, rel, e):
 
 def wlm_promote(st, pos, opts):
     ws = workspace(st, opts.get("-ws"))
-    if not ws["parent"]:
-        raise Failure("0801", "%s has no parent workspace" % ws["name"])
-    parent, groups = workspace(st, ws["parent"]), {}
+    parent, groups = parent_of(st, ws), {}
     for d in ws["delivered"]:
         groups.setdefault(d["intent"] or "", []).append(d)
     details = ""
@@ -520,9 +528,7 @@ def deliver(parent, d):
 
 def wlm_sync(st, pos, opts):
     ws = workspace(st, opts.get("-ws"))
-    if not ws["parent"]:
-        raise Failure("0801", "%s has no parent workspace" % ws["name"])
-    changes, parent = "", workspace(st, ws["parent"])
+    changes, parent = "", parent_of(st, ws)
     mine = {e["id"]: rel for rel, e in ws["elements"].items()}
     theirs = {e["id"] for e in parent["elements"].values()} | {d["id"] for d in ws["delivered"]}
     for rel, e in ws["elements"].items():
