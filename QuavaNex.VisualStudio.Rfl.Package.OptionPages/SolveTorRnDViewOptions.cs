@@ -27,7 +27,7 @@ namespace QuavaNex.VisualStudio.Rfl.Package.OptionPages
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string CompareTool
         {
-            get { return ApplicationSettings.DiffTool; }
+            get { return ApplicationSettings.StoredDiffTool; }
             set { ApplicationSettings.DiffTool = value; }
         }
     }

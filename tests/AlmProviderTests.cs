@@ -79,6 +79,15 @@ namespace QuavaNex.VisualStudio.Tests
             CatToolServices.Instance.CurrentWorkspacePath = null;
             Assert.False(_service.Active);
             Assert.Equal(ALMSourceControlStatus.scsUncontrolled, _service.GetFileStatus(files[0]));
+            // The first open runs the tool window, workspace explorer and refresh views out of a
+            // workspace: they are available; a command on files (check-out) is not.
+            var cmdSet = GuidList.GuidWlmProviderCmdSet;
+            foreach (var id in new uint[] { 259, 281, 282, 257 })
+            {
+                var cmds = new[] { new OLECMD { cmdID = id } };
+                Assert.Equal(0, _package.QueryStatus(ref cmdSet, 1, cmds, IntPtr.Zero));
+                Assert.Equal(id != 257, (cmds[0].cmdf & (uint)OLECMDF.OLECMDF_ENABLED) != 0);
+            }
             CatToolServices.Instance.CurrentWorkspacePath = _dev;
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using ElveLia;
 using QuavaNex.VisualStudio.CATSCMBase;
+using QuavaNex.VisualStudio.Rfl.Package.OptionPages;
 using Xunit;
 
 namespace QuavaNex.VisualStudio.Tests
@@ -81,6 +82,11 @@ namespace QuavaNex.VisualStudio.Tests
             ApplicationSettings.DiffTool = "";
             using (var watcher = new ModalWatcher())
             {
+                // The options page shows the stored value, with no search.
+                var options = (SolveTorRnDViewOptions)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SolveTorRnDViewOptions));
+                GC.SuppressFinalize(options);
+                Assert.Equal("", options.CompareTool);
+                Assert.Empty(watcher.Messages);
                 Assert.Equal("", ApplicationSettings.DiffTool);
                 Assert.Contains(watcher.Messages, m => m.StartsWith("Compare tool not found"));
             }

@@ -95,6 +95,8 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.True(WlmConnection.Logout().IsSuccess);
             Assert.False(WlmCommands.IsConnected);
             Assert.False(WlmConnection.About().IsSuccess);
+            // The client's session is closed with the sign-in.
+            Assert.False(WlmCommands.WlmListWorkspace("jdoe").IsSuccess);
             SignIn();
             Assert.True(WlmConnection.About().IsSuccess);
         }

@@ -456,8 +456,9 @@ namespace QuavaNex.VisualStudio.WLMModel
             //
             RflCommandResult rflCommandResult = new RflCommandResult(requestResult);
             RflLoginResult rflLoginResult = new RflLoginResult(rflCommandResult);
-            // The WLM client's session is opened for the same user on the same server; WlmConnect
-            // makes the credential current once the client has accepted it.
+            // The WLM client's session of a previous sign-in is closed, and opened for the same user
+            // on the same server; WlmConnect makes the credential current once the client has accepted it.
+            WlmCommands.WlmDisconnect();
             WlmCommands.CurrentCredential = null;
             if (rflLoginResult.IsSuccess)
                 WlmCommands.WlmConnect(user, pwd, address);
@@ -616,6 +617,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             StopRequest = true;
             _cookieContainer = null;
             casCookie = null;
+            WlmCommands.WlmDisconnect();
             CurrentCredential = WlmCommands.CurrentCredential = null;
 
             HttpRequestResult requestResult = new HttpRequestResult(HttpStatusCode.NoContent, string.Empty, string.Empty);

@@ -75,14 +75,21 @@ namespace ElveLia
             }
         }
 
+        /// <summary>
+        /// The compare tool as stored, empty when none is set (the options page shows it).
+        /// </summary>
+        public static string StoredDiffTool
+        {
+            // Standalone sessions keep the tool in the user settings file, hosted sessions in
+            // the package settings; the DiffTool setter must write to the same store that this reads.
+            get { return SessionInfo.StandAlone ? USettings.DiffTool : QuavaNex.VisualStudio.CATSCMBase.Properties.Settings.Default.comparisonTool; }
+        }
+
         public static string DiffTool
         {
             get
             {
-                // Standalone sessions keep the tool in the user settings file, hosted sessions in
-                // the package settings; the setter must write to the same store that this getter
-                // reads.
-                String res = SessionInfo.StandAlone ? USettings.DiffTool : QuavaNex.VisualStudio.CATSCMBase.Properties.Settings.Default.comparisonTool;
+                String res = StoredDiffTool;
                 // An empty configured value falls back to a registry search on every read, and
                 // that search can show a dialog.
                 return  !String.IsNullOrEmpty(res) ? res : GetCompareToolPath();

@@ -1346,10 +1346,11 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 return VSConstants.S_OK;
             }
 
-            if (prgCmds[0].cmdID == 272) // Info Pane
+            // Info Pane, and the views that open the first workspace (tool window, workspace explorer, refresh)
+            if (prgCmds[0].cmdID == 272 || prgCmds[0].cmdID == 259 || prgCmds[0].cmdID == 281 || prgCmds[0].cmdID == 282)
             {
-                // 3 is OLECMDF_SUPPORTED | OLECMDF_ENABLED, so the Info Pane button is available
-                // whenever the provider is active, whatever the selection.
+                // 3 is OLECMDF_SUPPORTED | OLECMDF_ENABLED, so these buttons are available
+                // whenever the provider is active, whatever the selection, in a workspace or not.
                 prgCmds[0].cmdf = (uint)3;
                 return VSConstants.S_OK;
             }
@@ -1392,8 +1393,6 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     break;
 
                 case 259:
-                case 281: // Workspace explorer
-                case 282: // Workspace refresh
                     status |= OLECMDF.OLECMDF_ENABLED;
                     break;
 

@@ -470,7 +470,7 @@ def wlm_checkin(st, pos, opts):
             groups.setdefault(e.get("intent") or "", []).append(xml(
                 "SoftwareObjectChange", id="" if e["change"] == "add" else e["id"],
                 creationId=e["id"] if e["change"] == "add" else "", Deleted=str(e["change"] == "delete").lower(),
-                HasNewContent=str(e["change"] in ("add", "content")).lower()))
+                HasNewContent=str(new_content(e)).lower()))
             if not opts.get("-simul"):
                 checkin(ws, rel, e)
     if not opts.get("-simul") and groups:
@@ -479,13 +479,18 @@ def wlm_checkin(st, pos, opts):
         xml("WLMClientCheckin", "".join(changes), wlmDeliveryId=intent) for intent, changes in groups.items())
 
 
+def new_content(e):
+    """Whether the check-in stores the element's content: added, or checked out (a move too)."""
+    return e["change"] != "delete" and (e["change"] in ("add", "content") or e["state"] == "out")
+
+
 def checkin(ws, rel, e):
     full = os.path.join(ws["path"], rel)
     if e["change"] == "delete":
         del ws["elements"][rel]
         if os.path.exists(full):
             os.remove(full)
-    elif e["change"] in ("add", "content"):
+    elif new_content(e):
         e["version"] = (versions(e["id"]) or [0])[-1] + 1
         write(path_of("versions", e["id"], str(e["version"])), read(full))
     ws["delivered"].append({"id": e["id"], "path": rel, "from": e.get("from"), "change": e["change"],
