@@ -38,7 +38,7 @@ namespace QuavaNex.VisualStudio.Tests
                 foreach (var button in table.Key.Descendants(Ct + "Button"))
                 {
                     var group = table.Key.Descendants(Ct + "Group").Single(g => (string)g.Attribute("id") == (string)button.Element(Ct + "Parent").Attribute("id"));
-                    var name = (string)button.Descendants(Ct + "CommandName").SingleOrDefault();
+                    var name = new[] { "CommandName", "CanonicalName", "LocCanonicalName" }.Select(text => (string)button.Descendants(Ct + text).SingleOrDefault()).Distinct().Single();
                     commands.Add(Tuple.Create(guids[(string)button.Attribute("guid")], ids[(string)button.Attribute("id")]),
                         name == null ? null : (string)group.Element(Ct + "Parent").Attribute("id") == "IDM_VS_MENU_VIEW" ? "View." + name : name);
                 }
