@@ -480,8 +480,9 @@ def wlm_checkin(st, pos, opts):
 
 
 def new_content(e):
-    """Whether the check-in stores the element's content: added, or checked out (a move too)."""
-    return e["change"] != "delete" and (e["change"] in ("add", "content") or e["state"] == "out")
+    """Whether the check-in stores the element's content: checked out (added, changed, merged, a
+    move too) and not deleted."""
+    return e["state"] == "out" and e["change"] != "delete"
 
 
 def checkin(ws, rel, e):
@@ -531,6 +532,11 @@ def deliver(parent, d):
         restore(parent, d["path"])
 
 
+def waiting(st, ws, soid):
+    """Whether a merge of the element waits in the workspace."""
+    return any(m["soId"] == soid and m["workspace"] == ws["name"] for m in st["merges"])
+
+
 def wlm_sync(st, pos, opts):
     ws = workspace(st, opts.get("-ws"))
     changes, parent = "", parent_of(st, ws)
@@ -539,8 +545,7 @@ def wlm_sync(st, pos, opts):
     for rel, e in ws["elements"].items():
         # Changed here and removed there (neither in the parent nor waiting for promotion): an
         # add/remove merge, unless one was solved since the element's last check-in.
-        waiting = any(m["soId"] == e["id"] and m["workspace"] == ws["name"] for m in st["merges"])
-        if e["id"] not in theirs and e["change"] not in (None, "add") and not waiting and not e.get("solved"):
+        if e["id"] not in theirs and e["change"] not in (None, "add") and not waiting(st, ws, e["id"]) and not e.get("solved"):
             st["merges"].append({"workspace": ws["name"], "soId": e["id"], "type": "addremove", "path": rel, "version": e["version"]})
     for rel, e in parent["elements"].items():
         local = mine.get(e["id"])
@@ -552,7 +557,7 @@ def wlm_sync(st, pos, opts):
             continue
         elif ws["elements"][local]["change"]:
             # Changed here and there: a merge (a move when the parent moved it) waits in the workspace.
-            if not any(m["soId"] == e["id"] and m["workspace"] == ws["name"] for m in st["merges"]):
+            if not waiting(st, ws, e["id"]):
                 st["merges"].append({"workspace": ws["name"], "soId": e["id"], "type": "content" if same else "move",
                                      "path": local, "version": e["version"]})
             continue
