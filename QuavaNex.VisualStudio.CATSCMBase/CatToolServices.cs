@@ -80,8 +80,8 @@ namespace QuavaNex.VisualStudio.CATSCMBase
 
         /// <summary>
         /// Runs the command line in the system's command interpreter, in the command's WorkingPath
-        /// and with the workspace environment; the output goes to Trace and the errors to Errtrace.
-        /// Returns the exit code.
+        /// and with the workspace environment; the output goes to Trace and the errors to Errtrace,
+        /// both also to the command's OutputPane. Returns the exit code.
         /// </summary>
         public int ExecuteDosCommand(CatDosCommand command)
         {
@@ -109,7 +109,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
                 command.Errtrace = errors.Result;
                 process.WaitForExit();
                 if (command.OutputPane != null)
-                    command.OutputPane.OutputString(command.Trace.ToString());
+                    command.OutputPane.OutputString(command.Trace.ToString() + command.Errtrace);
                 if (command.RegisterTrace)
                 {
                     ModifyLog(command);

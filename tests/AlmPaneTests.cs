@@ -301,6 +301,8 @@ namespace QuavaNex.VisualStudio.Tests
                 AlmEventManager.Instance().BeforeAlmCommand -= endSession;
             }
             Assert.Single(Root("Commit").Nodes);
+            // The client's refusal is told in the ALM output pane.
+            Assert.Contains(Fake.Calls, c => c.StartsWith("OutputString ") && c.Contains("WLM - 0200 Not connected"));
             _data.Connect("jdoe", "jdoe-pwd", "http://127.0.0.1/wlm");
             Assert.Equal(2, WlmClientTests.Pending(_data).Count);
         }
