@@ -60,6 +60,8 @@ namespace QuavaNex.VisualStudio.Tests
             var none = ResolveWithPath(path, () => DLGAssemblyLoader.ResolveEditorAssembly(null, new ResolveEventArgs("DlgNowhere")));
 
             Assert.Equal("DlgInClr", twin.GetName().Name);
+            // A second resolve of the same assembly hands out the copy already loaded.
+            Assert.Same(twin, ResolveWithPath(path, () => DLGAssemblyLoader.ResolveEditorAssembly(null, new ResolveEventArgs("DlgInClr"))));
             Assert.Null(none);
         }
     }

@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 using System.IO;
 
 public class DLGAssemblyLoader
 {
+    // The runtime raises the resolve event again for an assembly loaded from bytes, so each one is
+    // loaded once and handed out again.
+    private static readonly ConcurrentDictionary<string, Assembly> LoadedAssemblies = new ConcurrentDictionary<string, Assembly>();
+
     /// <summary>
     /// Handler shaped for AppDomain.AssemblyResolve: returns the first matching file found on the
     /// search path, or null so the runtime reports the load failure.
@@ -42,6 +47,11 @@ public class DLGAssemblyLoader
         }
         dllName = array[0];
         dllName = dllName.Trim();
+        Assembly loaded;
+        if (LoadedAssemblies.TryGetValue(dllName, out loaded))
+        {
+            return loaded;
+        }
         for (int i = 0; i < length; i++)
         {
             currentPath = aPath[i];
@@ -55,7 +65,7 @@ public class DLGAssemblyLoader
                 // Loading from bytes keeps the file unlocked, but the assembly gets no load
                 // location.
                 bytes2 = File.ReadAllBytes(fullDllPath);
-                return Assembly.Load(bytes2);
+                return LoadedAssemblies[dllName] = Assembly.Load(bytes2);
             }
             else
             {
@@ -70,7 +80,7 @@ public class DLGAssemblyLoader
                     if (File.Exists(fullDllPath))
                     {
                         bytes = File.ReadAllBytes(fullDllPath);
-                        return Assembly.Load(bytes);
+                        return LoadedAssemblies[dllName] = Assembly.Load(bytes);
                     }
                 }
             }
