@@ -137,6 +137,21 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void ADownloadOverAFileInUseIsComparedWithThatFile()
+        {
+            // The ':' of a drive makes the download's temp name a sibling of the file, as on Windows.
+            var file = Path.Combine(TestEnvironment.NewFolder("C:"), "spec.txt");
+            File.WriteAllText(file, "old");
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var watcher = new ModalWatcher())
+            {
+                var saved = Utility.WriteStreamToFile(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("new")), file);
+                Assert.StartsWith("Another file with the same name", watcher.Messages.Single());
+                Assert.Equal("new", File.ReadAllText(saved));
+            }
+        }
+
+        [Fact]
         public void FileNamePartsIgnoreTheDotsOfFolders()
         {
             Assert.Equal(".cpp", Utility.GetFileExtension(@"Fw\Mod.m\src\main.cpp"));

@@ -117,9 +117,10 @@ namespace ElveLia
         {
             RegistryKey winDirectoryMergeKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mortice Kern Systems\\Installed Products\\Toolkit for Developers");
 
-            if (winDirectoryMergeKey != null)
+            if (winDirectoryMergeKey?.GetValue("InstallDir") != null)
             {
                 String diffAppFolder = winDirectoryMergeKey.GetValue("InstallDir").ToString();
+                winDirectoryMergeKey.Dispose();
                 diffAppFolder = System.IO.Path.Combine(diffAppFolder, @"mksnt\vdiff32.exe");
 
                 return diffAppFolder;
@@ -127,18 +128,20 @@ namespace ElveLia
 
             RegistryKey winMergeSubkey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Thingamahoochie\\WinMerge");
 
-            if (winMergeSubkey != null)
+            if (winMergeSubkey?.GetValue("Executable") != null)
             {
                 //WinMerge Registry Key exists get the executable path and return it.
                 string winMergeAppPath = winMergeSubkey.GetValue("Executable").ToString();
+                winMergeSubkey.Dispose();
                 
                 return winMergeAppPath;
             }
 
             RegistryKey diffExtensionKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\KDiff3\diff-ext");
-            if (diffExtensionKey != null)
+            if (diffExtensionKey?.GetValue("diffcommand") != null)
             {
                 String diffAppPath = diffExtensionKey.GetValue("diffcommand").ToString();
+                diffExtensionKey.Dispose();
                 return diffAppPath;
             }
 

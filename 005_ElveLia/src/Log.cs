@@ -31,14 +31,16 @@ namespace ElveLia
                 String theadName = Thread.CurrentThread.Name ?? "Main";
                     
                 List<string> history;
-                // The Hashtable is not locked, so two threads creating their first bucket at the
-                // same time can race.
-                if (HistoryHash.ContainsKey(theadName))
-                    history = (List<string>)HistoryHash[theadName];
-                else
+                // Locked, so two threads creating their first bucket at the same time do not race.
+                lock (HistoryHash)
                 {
-                    history = new List<string>();
-                    HistoryHash[theadName] = history;
+                    if (HistoryHash.ContainsKey(theadName))
+                        history = (List<string>)HistoryHash[theadName];
+                    else
+                    {
+                        history = new List<string>();
+                        HistoryHash[theadName] = history;
+                    }
                 }
                 return history;
             }

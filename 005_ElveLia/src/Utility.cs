@@ -268,10 +268,16 @@ namespace ElveLia
 
             buffer = new byte[length];
 
-            while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
-                filestream.Write(buffer, 0, bytesRead);
-            filestream.Close();
-            stream.Close();
+            try
+            {
+                while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    filestream.Write(buffer, 0, bytesRead);
+            }
+            finally
+            {
+                filestream.Close();
+                stream.Close();
+            }
 
             if (isAlreadyExisting)
             {
