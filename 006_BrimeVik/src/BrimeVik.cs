@@ -322,21 +322,21 @@ namespace BrimeVik
             try
             {
                 Guid toolWindowGUID = new Guid("493e3ba6-d851-46e6-90b9-b748f8674f8f");
-                IVsUIShell shell = (IVsUIShell)this.GetService(typeof(IVsUIShell));
+                IVsUIShell shell = (IVsUIShell)this.GetService(typeof(SVsUIShell));
                 IVsWindowFrame frame1;
                 // FTW_fForceCreate creates these two tool windows now even though they are not
                 // shown; the returned HRESULTs and frames are ignored.
                 shell.FindToolWindow((uint)__VSFINDTOOLWIN.FTW_fForceCreate, ref toolWindowGUID, out frame1);
 
                 Guid toolWindowGUID2 = new Guid("e219041a-042e-4ca8-b8bb-9dacc420d992");
-                IVsUIShell shell2 = (IVsUIShell)this.GetService(typeof(IVsUIShell));
+                IVsUIShell shell2 = (IVsUIShell)this.GetService(typeof(SVsUIShell));
                 IVsWindowFrame frame2;
                 shell2.FindToolWindow((uint)__VSFINDTOOLWIN.FTW_fForceCreate, ref toolWindowGUID2, out frame2);
 
                 // Set up the SolveTorDevExplorer menu command corresponding to the command placement defined in the .vsct file
                 OleMenuCommandService mcs = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
                 // Without the menu command service the command is simply not added; any exception
-                // in this block is swallowed so package load still completes.
+                // in this block is logged and package load still completes.
                 if (null != mcs)
                 {
                     // Create the command for the menu item.
@@ -345,9 +345,9 @@ namespace BrimeVik
                     mcs.AddCommand(menuItem);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Logging.SilentReport(ex);
             }
         }
     }

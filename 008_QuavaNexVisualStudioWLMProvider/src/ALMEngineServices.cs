@@ -189,7 +189,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             try
             {
                 var uiShell =
-                    (IVsUIShell) CatToolServices.Instance.ServiceProvider.GetService(typeof(IVsUIShell));
+                    (IVsUIShell) CatToolServices.Instance.ServiceProvider.GetService(typeof(SVsUIShell));
 
                 var almGuid = Guid.Parse("{14C49BB9-4E2F-48FB-BF74-7D968F8A164C}");
                 IVsWindowFrame pFrame;
