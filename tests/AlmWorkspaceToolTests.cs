@@ -239,5 +239,17 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Same(wlm, workspaceShell.CurrentServiceProvider);
             Assert.Same(scm, authoringShell.CurrentServiceProvider);
         }
+
+        [Fact]
+        public void ClearingTheWorkspaceShellsProviderAnnouncesItWithNoId()
+        {
+            var shell = new WorkspaceShell((EnvDTE.DTE)AlmPaneTests.Fake.Of(typeof(EnvDTE.DTE)), (IVsShell)AlmPaneTests.Fake.Of(typeof(IVsShell)));
+            shell.AddServiceProvider("wlm", new ServiceContainer());
+            var ids = new List<string>();
+            shell.ServiceProviderChanged += (sender, e) => ids.Add(e.ServiceProviderId);
+            shell.CurrentServiceProvider = shell.GetServiceProvider("wlm");
+            shell.CurrentServiceProvider = null;
+            Assert.Equal(new[] { "wlm", null }, ids);
+        }
     }
 }

@@ -87,6 +87,7 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Services {
             // Every subkey name must be a GUID; otherwise new Guid throws FormatException and the
             // remaining packages are skipped.
             var packageGuidStrings = registryKey.GetSubKeyNames();
+            registryKey.Close();
             foreach (var packageGuidString in packageGuidStrings) {
                 Guid packageGuid = new Guid(packageGuidString);
                 IVsPackage package;

@@ -104,13 +104,17 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser.DisplayVie
 
             this.Cursor = Cursors.WaitCursor;
 
-            DataGridViewCell cell = uxDataGrid.SelectedCells[0];
-            // A null cell value would throw on ToString, and the wait cursor set above would then
-            // not be reset.
-            SearchInfo searchInfo = new SearchInfo(cell.Value.ToString(), (SearchMode)cell.OwningColumn.Tag);
-            this.Search(searchInfo);
-
-            this.Cursor = Cursors.Default;
+            // The wait cursor is reset even when the search throws.
+            try
+            {
+                DataGridViewCell cell = uxDataGrid.SelectedCells[0];
+                SearchInfo searchInfo = new SearchInfo(cell.Value.ToString(), (SearchMode)cell.OwningColumn.Tag);
+                this.Search(searchInfo);
+            }
+            finally
+            {
+                this.Cursor = Cursors.Default;
+            }
         }
 
         #region IObjectBrowserDisplayView Members
