@@ -162,6 +162,7 @@ namespace GarmeNo
       var cmd = "adl_ls_ws -to " + wsName + " -xml -out " + adlLsWsOut;
       LaunchCatScmCommand(cmd, false);
       string firstLine = File.ReadAllText(adlLsWsOut);
+      File.Delete(adlLsWsOut);
       return firstLine.Contains("ChgReqWsTyp=\"MULTILEVEL\"");
     }
 
@@ -606,6 +607,7 @@ namespace GarmeNo
 
       XmlDocument wsDescriptionXml = new XmlDocument();
       wsDescriptionXml.Load(tmpAdlLsWsOut);
+      File.Delete(tmpAdlLsWsOut);
 
       XmlNodeList elementsByTagName = wsDescriptionXml.GetElementsByTagName("Tree");
 

@@ -299,6 +299,7 @@ namespace GarmeNo
                             if (!bResultButNoOut)
                                 throw new Exception(fileTitle + " file changes are not included in " + wsName);
                         }
+                        SolveTorInfo.StatusBar = "";
                         Utility.ShowMessageBox("All changes are included in the " + wsName + " workspace");
                         resultOk = true;
                         // Storing the profile puts it first in GetProfileList next time.
@@ -317,8 +318,8 @@ namespace GarmeNo
                         Log.SilentReport(x);
                         lastError = x.Message;
                     }
-                    // Reached only after a failure, because success breaks out of the loop before
-                    // this line.
+                    // Reached only after a failure; success clears the status before it breaks out
+                    // of the loop.
                     SolveTorInfo.StatusBar = "";
                 }
             }
