@@ -45,6 +45,11 @@ namespace QuavaNex.VisualStudio.Tests
         {
             public static readonly List<string> Calls = new List<string>();
 
+            /// <summary>
+            /// The methods that answer true (others answer their type's default).
+            /// </summary>
+            public static readonly HashSet<string> True = new HashSet<string>();
+
             private Fake(Type type) : base(type)
             {
             }
@@ -65,7 +70,7 @@ namespace QuavaNex.VisualStudio.Tests
                     if (parameters[i].ParameterType.IsByRef && parameters[i].ParameterType.GetElementType().IsInterface)
                         args[i] = Of(parameters[i].ParameterType.GetElementType());
                 var type = method.ReturnType;
-                var result = type.IsInterface ? Of(type) : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                var result = type.IsInterface ? Of(type) : True.Contains(method.Name) ? true : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
                 return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
             }
         }

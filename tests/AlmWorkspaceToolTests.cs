@@ -43,6 +43,9 @@ namespace QuavaNex.VisualStudio.Tests
     public class AlmWorkspaceToolTests : IDisposable
     {
         private readonly WSExplorerPane _explorer = new WSExplorerPane();
+        // The tool as WlmPackage puts it on the explorer; its constructor only takes the
+        // workspace shell of Visual Studio, which does not run here.
+        private readonly ALMEngineUI _tool = (ALMEngineUI)FormatterServices.GetUninitializedObject(typeof(ALMEngineUI));
         private readonly WlmWorkspaceUIService _service;
         private readonly string _dev;
 
@@ -55,9 +58,7 @@ namespace QuavaNex.VisualStudio.Tests
             // service, then the client switches to it.
             _service.OpenWorkspace(((ALMOpenFrame)_service.OpenView).Workspaces.Single());
             Assert.Equal(0, ALMEngineServices.Instance.ChangeWorkspace(new WlmWorkspace("DEV") { Id = "DEV", ProjectionDirectory = _dev }));
-            // The tool as WlmPackage puts it on the explorer; its constructor only takes the
-            // workspace shell of Visual Studio, which does not run here.
-            _explorer.AddTool((ALMEngineUI)FormatterServices.GetUninitializedObject(typeof(ALMEngineUI)));
+            _explorer.AddTool(_tool);
             _explorer.CreateControl();
         }
 
@@ -207,6 +208,37 @@ namespace QuavaNex.VisualStudio.Tests
                 CatToolServices.Instance.ServiceProvider = null;
             }
             Assert.Equal(new[] { "ALMOPENWS DEV" }, opening);
+        }
+
+        [Fact]
+        public void AnOpenWhosePreviousSolutionStaysOpenLeavesTheTreeAndItsPageForAnotherTry()
+        {
+            Fill();
+            var host = new ServiceContainer();
+            host.AddService(typeof(EnvDTE.DTE), AlmPaneTests.Fake.Of(typeof(EnvDTE80.DTE2)));
+            CatToolServices.Instance.ServiceProvider = host;
+            // The user cancels the close of the open solution: it stays open.
+            AlmPaneTests.Fake.True.Add("get_IsOpen");
+            // The page of the open-workspace wizard, as GetWizardOpenCont takes it from the
+            // workspace UI service that Visual Studio gives.
+            var page = (ALMOpenFrame)_service.OpenView;
+            typeof(ALMEngineUI).GetField("_myPane", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_tool, page);
+            try
+            {
+                // The open is refused, and so is the user's next try.
+                for (var i = 0; i < 2; i++)
+                {
+                    var name = "DEV";
+                    Assert.Equal(-1, _tool.OnFinishOpenTask(ref name));
+                }
+            }
+            finally
+            {
+                AlmPaneTests.Fake.True.Clear();
+                CatToolServices.Instance.ServiceProvider = null;
+            }
+            Assert.False(page.IsDisposed);
+            Assert.Equal("DEV", _explorer.WorkspaceTree.Nodes.Cast<TreeNode>().Single().Text);
         }
 
         [Fact]

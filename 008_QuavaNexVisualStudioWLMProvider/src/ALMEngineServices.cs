@@ -277,6 +277,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
             {RegisterTrace = CatToolServices.DebugMode > 0};
 
             CatToolServices.Instance.ExecuteDosCommand(execCmd);
+            // The listing is read from the trace; the temp file is not kept.
+            File.Delete(tempFile);
 
             if (execCmd.Errtrace.Length != 0)
                 return;

@@ -415,16 +415,17 @@ namespace QuavaNex.VisualStudio.WLMProvider
             if (newWorkspace == null) return -1;
             // ReSharper disable once PossibleNullReferenceException
             wsName = newWorkspace.Name;
-            // The pane is disposed once the target workspace is known, so it cannot be used for
+            // The new workspace is not opened if the previous solution could not be closed; the
+            // pane and the tree are then kept for another try.
+            var result = ClosePreviousSolution();
+            if (!result) return -1;
+
+            // The pane is disposed once the previous solution is closed, so it cannot be used for
             // the rest of this method.
             _myPane.Dispose();
             _myPane = null;
             if (WorkspaceTree != null)
                 WorkspaceTree.Nodes.Clear();
-
-            // The new workspace is not opened if the previous solution could not be closed.
-            var result = ClosePreviousSolution();
-            if (!result) return -1;
 
             CatEventManager.Instance().SendRequestEvent(new CatEventArgs("", "", CATCommands.CATNEWWORKSPACE, "ALMEngineUI"));
 

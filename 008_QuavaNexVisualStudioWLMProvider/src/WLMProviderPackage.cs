@@ -924,6 +924,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
         {
             var wfmgr = new QuavaNex.VisualStudio.WLMView.WfManager();
             wfmgr.ShowDialog();
+            wfmgr.Dispose();
         }
 
         // View -> Workspace Explorer (View.WorkspaceExplorer3DS)

@@ -164,6 +164,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
             // Modal: blocks until the workspaces window closes. The cache window below is shown
             // non-modal.
             w.ShowDialog();           
+            w.Dispose();
         }
 
         void _OnCacheManagement(object sender, EventArgs e)

@@ -148,6 +148,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
                     retval = true;
             }
             catch { }
+            pingSender.Dispose();
 
             return retval;
         }

@@ -1238,9 +1238,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
             if (contentConflict != null)
             {
               var contentConflictVm = new ContentConflictViewModel(contentConflict);
-              // The list receives a different instance from the one tagged on the node. Removing
-              // by reference in SolveConflict therefore won't find the listed one.
-              this.ConflictList.Conflicts.Add(new ContentConflictViewModel(contentConflict));
+              // The list holds the instance tagged on the node, which SolveConflict removes.
+              this.ConflictList.Conflicts.Add(contentConflictVm);
               contentConflictVm.Text = String.Format("Content conflict detected on {0}", Path.GetFileName(contentConflictVm.Value.SoftwareObject.FilePath));
               this.AddContentConflict(this.MergeRootTreeNode, contentConflictVm);
             }
@@ -1248,7 +1247,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
             if (moveConflict != null)
             {
               var moveConflictVm = new MoveConflictViewModel(moveConflict);
-              this.ConflictList.Conflicts.Add(new MoveConflictViewModel(moveConflict));
+              this.ConflictList.Conflicts.Add(moveConflictVm);
               moveConflictVm.Text = String.Format("Move conflict detected on {0}", Path.GetFileName(moveConflictVm.Value.SoftwareObject.FilePath));
               this.AddMoveConflict(this.MergeRootTreeNode, moveConflictVm);
             }
@@ -1256,7 +1255,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
             if (addRemoveConflict != null)
             {
               var addRemoveConflictVm = new AddRemoveConflictViewModel(addRemoveConflict);
-              this.ConflictList.Conflicts.Add(new AddRemoveConflictViewModel(addRemoveConflict));
+              this.ConflictList.Conflicts.Add(addRemoveConflictVm);
               addRemoveConflictVm.Text = String.Format("Add/Remove Conflict detected on {0}", Path.GetFileName(addRemoveConflictVm.Value.SoftwareObject.FilePath));
               this.AddAddRemoveConflict(this.MergeRootTreeNode, addRemoveConflictVm);
             }
