@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security;
 using System.Windows.Forms;
 using BrimeVik.Services;
@@ -64,6 +65,60 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         [Fact]
+        public void ThePropertiesWindowShowsADateWithNoValueAndNoStaleGridAfterAFailedFill()
+        {
+            var task = NewTask("2.2.2.2", "Assigned");
+            task.SetAttribute("originated", "");
+            var other = NewTask("3.3.3.3", "Assigned");
+            other.SetAttribute("originated", "not a date");
+
+            PropertySet shown = null;
+            WlmPropertiesWindow.UpdateDelegate = set => shown = set;
+            using (new ModalWatcher())
+            try
+            {
+                WlmPropertiesWindow.Fill(task);
+                Assert.NotNull(shown);
+                Assert.Equal(typeof(DateTime), TypeDescriptor.GetProperties(shown)["Originated"].PropertyType);
+
+                // The task's grid does not stay shown for an object whose set could not be built.
+                WlmPropertiesWindow.Fill(other);
+                Assert.Null(shown);
+            }
+            finally
+            {
+                WlmPropertiesWindow.UpdateDelegate = null;
+            }
+        }
+
+        [Fact]
+        public void SelectingANodeUnderAGroupingRootRedrawsItsChildren()
+        {
+            var first = NewTask("4.4.4.1", "Assigned");
+            var second = NewTask("4.4.4.2", "Assigned");
+            using (new ModalWatcher())
+            using (var form = new Form())
+            {
+                var view = new WlmTreeView { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                form.Show();
+                // The structured view's shape: objects under a grouping root with no Tag.
+                var tree = (TreeView)typeof(WlmTreeView).GetField("_treeView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+                var root = tree.Nodes.Add("Tasks");
+                root.Nodes.Add(new TreeNode(first.Title) { Tag = first });
+                var node = new TreeNode(second.Title) { Tag = second };
+                root.Nodes.Add(node);
+                node.Nodes.Add("child no longer on the server");
+                root.ExpandAll();
+                view.SelectedObject = first;
+
+                // Down selects the second task, whose children are redrawn from the model: none now.
+                typeof(TreeView).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new KeyEventArgs(Keys.Down) });
+                Assert.True(TestEnvironment.Pump(() => node.Nodes.Count == 0, 2000));
+            }
+        }
+
+        [Fact]
         public void TheNativeCommandDialogAsksEachParameterWithTheControlOfItsType()
         {
             WlmObjectManager.Instance.AddOrUpdateObject(NewTask("7.7.7.7", "Assigned"));
@@ -82,6 +137,13 @@ namespace QuavaNex.VisualStudio.Tests
                 Assert.Single(dialog.Controls.OfType<DateTimePicker>());
                 Assert.Equal(new object[] { "ann", "bob" }, dialog.Controls.OfType<ComboBox>().Single().Items.Cast<object>());
                 Assert.Equal(2, dialog.Controls.OfType<TextBox>().Count(t => t.Multiline));
+            }
+            // An action whose URL names no loaded object is asked all the same, with no title.
+            using (new ModalWatcher())
+            using (var dialog = new NativeCommandDialog(new WlmAction { Name = "Create", Url = "/enovia/rest/tasks/9.9.9.9/create" }))
+            {
+                Assert.Equal("Create", dialog.Text);
+                Assert.Empty(dialog.Controls.OfType<Label>());
             }
         }
 

@@ -51,9 +51,12 @@ namespace QuavaNex.VisualStudio.WLMView
 
             WlmObject currentObject = GetCurrentObject();
             // When there is no Title, the label falls back to the name followed by the
-            // description.
-            var otitle = new Label { Location = new Point(20, 20), Text = String.IsNullOrEmpty(currentObject.Title) ? currentObject.Name + " " + currentObject.Description : currentObject.Title, Width = 400 };
-            Controls.Add(otitle);  
+            // description. An action whose URL names no loaded object gets no title label.
+            if (null != currentObject)
+            {
+                var otitle = new Label { Location = new Point(20, 20), Text = String.IsNullOrEmpty(currentObject.Title) ? currentObject.Name + " " + currentObject.Description : currentObject.Title, Width = 400 };
+                Controls.Add(otitle);
+            }
 
             // Row i sits at y = 20 + (i+1)*50, below the title at 20. For example, i = 2 gives
             // 170.

@@ -47,6 +47,8 @@ namespace QuavaNex.VisualStudio.WLMView
         private static TreeNode _tNode;
         //Alm tree
         private static TreeView _tree;
+        //Tip shown by the last copy
+        private static ToolTip _copyToolTip;
         #endregion
 
         #region Singleton
@@ -289,6 +291,8 @@ namespace QuavaNex.VisualStudio.WLMView
                 }
                 if (e.Button == MouseButtons.Right) {
                     if (SelectedObject == null) return;
+                    // The menu of an earlier click is released before it is dropped or replaced.
+                    if (null != node.ContextMenuStrip) node.ContextMenuStrip.Dispose();
                     List<Command> commands = SelectedObject.Commands;
                     if (commands == null || commands.Count == 0) {
                         // Clears any menu left from an earlier click when the object has no
@@ -311,8 +315,9 @@ namespace QuavaNex.VisualStudio.WLMView
         static void CopyTextToClipboardAndDisplayTooltip(string text) {
             Clipboard.SetDataObject(text);
             // The first short show with the tip inactive comes before the real two-second show;
-            // the two calls stay in this order.
-            var tt = new ToolTip { ShowAlways = true, Active = false, IsBalloon = true };
+            // the two calls stay in this order. The tip of the previous copy is released first.
+            if (null != _copyToolTip) _copyToolTip.Dispose();
+            var tt = _copyToolTip = new ToolTip { ShowAlways = true, Active = false, IsBalloon = true };
             // Assumes a node is selected; the key handler checks this before calling.
             Point point = _tree.SelectedNode.Bounds.Location;
             tt.Show(text + WLMView_Resources._was_copied_to_clipboard, _tree, point, 10);

@@ -158,7 +158,7 @@ namespace QuavaNex.VisualStudio.WLMView
             _bw.DoWork += _bw_LoadModel;
             _bw.ProgressChanged += _bw_ProgressChanged;
             _bw.RunWorkerCompleted += _bw_LoadModelCompleted;
-            // The panel subscribes to the global command events and never unsubscribes.
+            // The panel subscribes to the global command events until it is disposed.
             CatEventManager.Instance().CmdRequested += CAtRequestCmd;
         }
 
@@ -755,11 +755,15 @@ namespace QuavaNex.VisualStudio.WLMView
                 _userTextBox.Enabled = false;
                 _userLabel.Enabled = false;
 
-                // The workspace name is copied on the UI thread before the worker starts.
+                // The workspace name is copied, and the user box read, on the UI thread before the
+                // worker starts. A non-empty user box overrides CurrentPno and always uses the
+                // "User" level, whatever _level holds.
                 WsManager.Instance.WorkspaceName = CatToolServices.Instance.WorkspaceName;
+                if (!string.IsNullOrEmpty(_userTextBox.Text))
+                    CurrentPno = new Pno(_userTextBox.Text, "eServiceSuiteDSXDEV.General.PnO.User");
                 _bw.RunWorkerAsync();
             }
-            return true;
+            return IsConnected;
         }
 
         private void _bw_LoadModel(object sender, DoWorkEventArgs e)
@@ -789,16 +793,10 @@ namespace QuavaNex.VisualStudio.WLMView
             var tabTime = new double[10];
             var timeStart = DateTime.Now;
             var writeIndex = 0;
-            // This step runs on the worker thread, yet it reads _userTextBox.Text and assigns
-            // CurrentPno from there.
             tabTime[writeIndex] = (DateTime.Now - timeStart).TotalMilliseconds;
             worker.ReportProgress(_workProgress[writeIndex++], "Loading tasks...");
 
             WlmObjectManager.Instance.Clear();
-            // A non-empty user box overrides CurrentPno and always uses the "User" level, whatever
-            // _level holds.
-            if (!string.IsNullOrEmpty(_userTextBox.Text))
-                CurrentPno = new Pno(_userTextBox.Text, "eServiceSuiteDSXDEV.General.PnO.User");
 
             var wlmObjects = new List<WlmObject>();
             WlmCommands.wlm_ls_task(CurrentPno, out wlmObjects);
@@ -879,9 +877,10 @@ namespace QuavaNex.VisualStudio.WLMView
 
         /// <summary>
         /// Called on the UI thread when the worker ends, whether it succeeded or failed. A
-        /// WebException with ConnectFailure marks the panel as disconnected. Filters and the view
-        /// are rebuilt only when the error is not a WebException, yet ModelLoaded and the refresh
-        /// request are raised in both cases.
+        /// WebException with ConnectFailure marks the panel as disconnected; any other error is
+        /// reported. Filters and the view are rebuilt only when the load succeeded, yet ModelLoaded
+        /// and the refresh request are raised in every case, so a listener waiting for the end of
+        /// the load is told.
         /// </summary>
         private void _bw_LoadModelCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -919,6 +918,8 @@ namespace QuavaNex.VisualStudio.WLMView
                         IsConnected = false;
                     }
                 }
+                else if (null != e.Error)
+                    Log.MessageNReportLog(e.Error);
                 else
                 {
                     LoadFilters();
@@ -972,15 +973,15 @@ namespace QuavaNex.VisualStudio.WLMView
 
         private void CAtRequestCmd(object sender, CatEventArgs e)
         {
-            // Both commands block the calling thread until the asynchronous login or logout
-            // finishes.
+            // Both commands start the asynchronous login or logout without waiting for it, as the
+            // toolbar buttons do: their continuations run on this (UI) thread.
             switch (e.CmdId)
             {
                 case CATCommands.CATCmdLogin:
-                    LoginAsync().Wait();
+                    LoginAsync();
                     break;
                 case CATCommands.CATCmdLogoff:
-                    LogoutAsync().Wait();
+                    LogoutAsync();
                     break;
             }
         }
@@ -995,6 +996,11 @@ namespace QuavaNex.VisualStudio.WLMView
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                CatEventManager.Instance().CmdRequested -= CAtRequestCmd;
+                CatEventManager.Instance().CmdExecuted -= OnConnectEvent;
             }
             base.Dispose(disposing);
         }

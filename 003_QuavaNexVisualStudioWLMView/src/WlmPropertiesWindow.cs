@@ -83,7 +83,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 // ModifyAttribute reports success as 0; any other value shows the failure message.
                 if (null != newVal && 0 != _currentObject.ModifyAttribute (key, newVal))
                     MessageBox.Show (WLMView_Resources.Cannot_modify_ + key + WLMView_Resources._attribute);
-                else
+                else if (null != newVal)
                     Log.HistoryLog ("command", "AttributeModification");
 
                 Fill (_currentObject);
@@ -119,7 +119,8 @@ namespace QuavaNex.VisualStudio.WLMView
         /// <summary>
         /// Rebuilds the grid for an object, or clears it on null. Handlers are attached to a new
         /// PropertySet each call, so stale sets stop receiving edits once replaced. Errors are
-        /// reported silently, but _currentObject is still updated.
+        /// reported silently and clear the grid, so no earlier object's grid stays shown;
+        /// _currentObject is still updated.
         /// </summary>
         public static void Fill (WlmObject wlmObject)
         {
@@ -170,11 +171,12 @@ namespace QuavaNex.VisualStudio.WLMView
                         else if (at.Type.Equals (AttributeType.Date))
                         {
                             // A 25-character value is taken to be a timestamp with an offset whose
-                            // '+' became a space; the '+' is restored before parsing.
-                            if (atValue.Length == 25)
+                            // '+' became a space; the '+' is restored before parsing. A date with
+                            // no value is shown empty.
+                            if (null != atValue && atValue.Length == 25)
                                 atValue = atValue.Replace (' ', '+');
 
-                            DateTime value = DateTime.Parse (atValue);
+                            DateTime? value = String.IsNullOrEmpty (atValue) ? (DateTime?) null : DateTime.Parse (atValue);
 
                             pDef = new PropertyDefinition (displayName, typeof (DateTime), cat, null, value,
                                                            typeof (DateTimeEditor), typeof (System.ComponentModel.DateTimeConverter), !at.Editable); //read only
@@ -197,6 +199,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 catch (Exception ex)
                 {
                     Log.SilentReport (ex);
+                    Clear();
                 }
             }
 

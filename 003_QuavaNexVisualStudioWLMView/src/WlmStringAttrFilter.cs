@@ -222,9 +222,10 @@ namespace QuavaNex.VisualStudio.WLMView
                         expander.Header = filter.Name.DisplayName + " : " + text;
                         expander.FontStyle = FontStyles.Oblique;
                     }
-                    // The active filter is cleared when any expander collapses, after the header
-                    // has been rebuilt from the selection of the expander's own filter.
-                    FilterUserControl.ActiveFilter = null;
+                    // The active filter is cleared when its own expander collapses, after the
+                    // header has been rebuilt from the selection of the expander's own filter.
+                    if (expander.Tag.Equals(FilterUserControl.ActiveFilter))
+                        FilterUserControl.ActiveFilter = null;
                 }
             }
             catch (Exception ex)

@@ -60,6 +60,7 @@ namespace QuavaNex.VisualStudio.WLMView
     private TreeView _treeView;
     private ImageList _lockImageList;
     private ToolTip _toolTip;
+    private ToolTip _copyToolTip;
     private ImageList _imageList;
 
     public event ChangeViewRequestEventHandler ChangeView;
@@ -184,8 +185,10 @@ namespace QuavaNex.VisualStudio.WLMView
     {
       Clipboard.SetDataObject(text);
       // The balloon is shown once while inactive, then activated and shown again for 2000 ms. The
-      // position is the selected node's location, so a selected node is required.
-      ToolTip tt = new ToolTip { ShowAlways = true, Active = false, IsBalloon = true };
+      // position is the selected node's location, so a selected node is required. The tip of the
+      // previous copy is released first.
+      if (null != _copyToolTip) _copyToolTip.Dispose();
+      ToolTip tt = _copyToolTip = new ToolTip { ShowAlways = true, Active = false, IsBalloon = true };
       Point p = _treeView.SelectedNode.Bounds.Location;
       tt.Show(text + Properties.WLMView_Resources._was_copied_to_clipboard, this, p, 10);
       tt.Active = true;
@@ -350,9 +353,7 @@ namespace QuavaNex.VisualStudio.WLMView
       {
         // Nodes without a Tag, such as grouping roots, are not matched, but their children are
         // still searched.
-        if (null == node.Tag)
-          continue;
-        if (obj.Id == ((WlmObject) node.Tag).Id)
+        if (null != node.Tag && obj.Id == ((WlmObject) node.Tag).Id)
           nodeList.Add(node);
         GetNodes(obj, node.Nodes, ref nodeList);
       }
@@ -725,9 +726,9 @@ namespace QuavaNex.VisualStudio.WLMView
             result = (WlmGenericDocument) WlmObjectManager.Instance.AddOrUpdateObject(result);
             WlmExplorerContentControl.Instance.DrawView();
 
-            foreach (var child in result.Children)
+            foreach (var child in objn.Children)
             {
-              if (child is WlmSpecificationDocument)
+              if (child.Id == result.Id)
               {
                 SelectedObject = child;
                 (child as WlmGenericDocument).FilePath = filename;
@@ -819,6 +820,7 @@ namespace QuavaNex.VisualStudio.WLMView
             if (partToDrawEnd.Length > 0)
               e.Graphics.DrawString(partToDrawEnd, theFont, SystemBrushes.WindowText, rect.Left + partToDrawNormalSize + partToDrawFilterSize, rect.Top);
           }
+          highlightFont.Dispose();
         }
         else
           e.DrawDefault = true;
@@ -880,7 +882,9 @@ namespace QuavaNex.VisualStudio.WLMView
           || e.KeyCode == Keys.Down
           || e.KeyCode == Keys.Next
           || e.KeyCode == Keys.Prior)
-          SelectionChanged.Invoke(sender, e);
+          // The tree moves its selection after KeyDown, so the refresh is posted to run once
+          // the key is handled.
+          BeginInvoke(SelectionChanged, sender, e);
       }
       catch (Exception ex)
       {
@@ -939,7 +943,8 @@ namespace QuavaNex.VisualStudio.WLMView
           WlmViewManager.AddObjectsCommandToMenu(commandList, contextMenu);
           WlmObjectController.SelectedObject = obj;
           // The menu is attached to the node, not shown directly, so the tree displays it for the
-          // right-click.
+          // right-click. The menu of an earlier click is released first.
+          if (null != tn.ContextMenuStrip) tn.ContextMenuStrip.Dispose();
           tn.ContextMenuStrip = contextMenu;
         }
       }
