@@ -84,6 +84,7 @@ namespace QuavaNex.VisualStudio.Tests
         {
             Assert.False(WlmConnection.Login2("jdoe", "wrong", _server.Address).IsSuccess);
             Assert.False(WlmCommands.IsConnected);
+            Assert.Null(WlmConnection.CurrentCredential);
 
             SignIn();
             Assert.True(WlmCommands.IsConnected);
@@ -98,6 +99,17 @@ namespace QuavaNex.VisualStudio.Tests
             // The client's session is closed with the sign-in.
             Assert.False(WlmCommands.WlmListWorkspace("jdoe").IsSuccess);
             SignIn();
+            Assert.True(WlmConnection.About().IsSuccess);
+        }
+
+        [Fact]
+        public void TheServerFormSignInKeepsOnlyAcceptedIdentifiersAndSignsInAgainAfterASignOut()
+        {
+            Assert.False(WlmConnection.Login("jdoe", "wrong", _server.Address).IsSuccess);
+            Assert.Null(WlmConnection.CurrentCredential);
+            Assert.True(WlmConnection.Login("jdoe", "jdoe-pwd", _server.Address).IsSuccess);
+            Assert.True(WlmConnection.Logout().IsSuccess);
+            Assert.True(WlmConnection.Login("jdoe", "jdoe-pwd", _server.Address).IsSuccess);
             Assert.True(WlmConnection.About().IsSuccess);
         }
 
@@ -179,18 +191,20 @@ namespace QuavaNex.VisualStudio.Tests
             LoadModel();
             var task = Get<WlmTask>(Task102);
             Assert.Equal(0, task.ModifyAttribute("priority", "1"));
-            Assert.Equal(0, task.ModifyAttribute("comment", "Grammar reviewed"));
-            Assert.Equal(0, task.ModifyAttribute("title", "Error recovery"));
+            Assert.Equal(0, task.ModifyAttribute("comment", "Grammar & <lexer> reviewed"));
+            Assert.Equal(0, task.ModifyAttribute("title", "Error \"recovery\" après"));
             LoadModel();
             task = Get<WlmTask>(Task102);
-            Assert.Equal(new[] { "1", "Grammar reviewed", "Error recovery" }, new[] { "priority", "comment", "title" }.Select(task.GetAttributeValue));
+            Assert.Equal(new[] { "1", "Grammar & <lexer> reviewed", "Error \"recovery\" après" }, new[] { "priority", "comment", "title" }.Select(task.GetAttributeValue));
 
             var bug = Get<WlmBug>(Bug201);
-            Assert.Equal(0, bug.ModifyAttribute("severity", "Low"));
-            Assert.Equal("Low", bug.GetAttributeValue("severity"));
-            Assert.Equal("Low", bug.RelatedIr.GetAttributeValue("severity"));
+            Assert.Equal(0, bug.ModifyAttribute("severity", "Low & \"minor\""));
+            Assert.Equal("Low & \"minor\"", bug.GetAttributeValue("severity"));
+            Assert.Equal("Low & \"minor\"", bug.RelatedIr.GetAttributeValue("severity"));
             Assert.Equal(Ir301, bug.RelatedIr.Id);
-            Assert.NotEqual(0, task.ModifyAttribute("priority", "1&2"));
+            // An update the server does not take (its session and sign-in ended) is reported.
+            _server.EndSessions(true);
+            Assert.NotEqual(0, task.ModifyAttribute("priority", "2"));
         }
 
         [Fact]
@@ -227,6 +241,13 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal("Assigned", bug.State);
             bug.RelatedIr.GetDetails(true);
             Assert.Equal("Technical Analysis", bug.RelatedIr.State);
+
+            // A bug without an incident (one of the team's) is promoted all the same.
+            Assert.True(WlmCommands.wlm_ls_task(new Pno("jdoe", Pno.PnoTeam), out var team));
+            var alone = team.OfType<WlmBug>().Single(b => b.Name == "BUG-203");
+            alone.PromoteToAssignedState();
+            alone.GetDetails(true);
+            Assert.Equal("Assigned", alone.State);
         }
 
         [Fact]
@@ -245,6 +266,13 @@ namespace QuavaNex.VisualStudio.Tests
             WsManager.Instance.RemoveTask(task);
             Assert.Null(task.Workspace);
             Assert.DoesNotContain(Task101, ApplicationSettings.ListOfWsInfo.Single(w => w.WsName == "ws_atlas").TaskIdList);
+
+            // The workspace tools change the workspace through their event.
+            CatEventManager.Instance().SendAfterEvent(new CatAfterEventArgs("ws_atlas", "", CATCommands.CATMsgWorkspaceChanged, 0));
+            WsManager.Instance.AddNewTaskToCurrentWs(task);
+            Assert.Equal("ws_atlas", task.Workspace.Name);
+            Assert.Contains(Task101, ApplicationSettings.ListOfWsInfo.Single(w => w.WsName == "ws_atlas").TaskIdList);
+            Assert.DoesNotContain(Task101, ApplicationSettings.ListOfWsInfo.Single(w => w.WsName == "ws_other").TaskIdList);
         }
 
         [Fact]
@@ -272,6 +300,8 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal("parser spec v2.txt", father.Children.OfType<WlmGenericDocument>().Single().Title);
             var again = WlmCommands.wlm_co_doc(father.Id, "parser spec v2.txt", Path.Combine(TestEnvironment.NewFolder("download"), "v2.txt"));
             Assert.Equal("Version 2 of the specification", File.ReadAllText(again));
+            // An upload the server refuses (no such document) fails the check-in.
+            Assert.False(WlmCommands.wlm_ci_doc("21504.40330.7.799", doc.Title, upload));
         }
 
         [Fact]
@@ -279,10 +309,10 @@ namespace QuavaNex.VisualStudio.Tests
         {
             LoadModel();
             var function = Get<WlmFunction>(Function801);
-            var doc = new WlmSpecificationDocument("") { Policy = WlmSpecificationDocument.DocpolicyValue, Title = "Parser errors", RelObject = function };
+            var doc = new WlmSpecificationDocument("") { Policy = WlmSpecificationDocument.DocpolicyValue, Title = "Parser errors & \"warnings\"", RelObject = function };
             Model.CreateObjectInEnovia(doc, out var created);
             var result = (WlmSpecificationDocument)created.Single();
-            Assert.Equal("Parser errors", result.Title);
+            Assert.Equal("Parser errors & \"warnings\"", result.Title);
 
             var upload = Path.Combine(TestEnvironment.NewFolder("create"), "errors.txt");
             File.WriteAllText(upload, "E001 unexpected end");
@@ -313,6 +343,17 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.False(old.IsNewDelivery);
             old.SearchForChildren();
             Assert.Equal("##VIEWPROMOTION", old.Children.OfType<WlmFileChange>().Single().Commands.Single().Children.Single().Id);
+        }
+
+        [Fact]
+        public void ARequestThatFailsOrAReplyThatIsNotXmlFailsTheCommand()
+        {
+            LoadModel();
+            // The navigator answers with a page, not XML.
+            const string page = "/enovia/common/emxNavigator.jsp";
+            Assert.False(WlmCommands.generic_cmd_getAttributes(page, Get<WlmTask>(Task101), out WlmClientOutput _));
+            Assert.False(WlmCommands.WlmPost_getChildren(page, "<documents/>", out _));
+            Assert.Null(WlmConnection.GetRequestContentAsString("/enovia/rest/adeleinfo/21504.40330.8.1999/minusprogram"));
         }
 
         [Fact]
@@ -351,6 +392,8 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal(AttributeType.Date, task.GetAttribute("originated").Type);
             Assert.True(Get<WlmGenericDocument>("21504.40330.7.711").GetAttribute("isVersionObject").Hidden);
             Assert.False(task.GetAttribute("pHDType").Editable);
+            Assert.True(WlmAttributeProp.Instance.IsSubNode("comment", WlmTask.Typename));
+            Assert.False(WlmAttributeProp.Instance.IsSubNode("title", WlmTask.Typename));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                                         _instance.HideAttr(nameAttr.Value, type);
                                     if ((null != editable) && ("y".Equals(editable.Value)))
                                         _instance.SetAsEditable(nameAttr.Value, type);
-                                    if ((null == asSubNodeAttr) || (!"y".Equals(asSubNodeAttr.Value)))
+                                    if ((null != asSubNodeAttr) && ("y".Equals(asSubNodeAttr.Value)))
                                         _instance.SetAsSubNode(nameAttr.Value, type);
                                     if ((null != displayName) && (!string.IsNullOrEmpty(displayName.Value)))
                                         _instance.SetDisplayName(nameAttr.Value, type, displayName.Value);

@@ -108,21 +108,20 @@ namespace QuavaNex.VisualStudio.WLMModel
         /// </summary>
         public override void PromoteToAssignedState()
         {
-            if (null == RelatedIr)
-                return;
-            foreach (var entry in RelatedIr.UrlList)
-            {
-                var url = entry.Url;
-                if (url.EndsWith("StartTechnicalAnalysis"))
+            if (null != RelatedIr)
+                foreach (var entry in RelatedIr.UrlList)
                 {
-                    WlmObject UpdatedObject;
-                    //send post to that url to start ir
-                    WlmCommands.WlmPost_getAttributes(url, "", out UpdatedObject);
-                    Update();
-                    // Only the first matching link is posted.
-                    break;
+                    var url = entry.Url;
+                    if (url.EndsWith("StartTechnicalAnalysis"))
+                    {
+                        WlmObject UpdatedObject;
+                        //send post to that url to start ir
+                        WlmCommands.WlmPost_getAttributes(url, "", out UpdatedObject);
+                        Update();
+                        // Only the first matching link is posted.
+                        break;
+                    }
                 }
-            }
             base.PromoteToAssignedState();
         }
 

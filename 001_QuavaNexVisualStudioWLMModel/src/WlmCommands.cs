@@ -66,7 +66,8 @@ namespace QuavaNex.VisualStudio.WLMModel
                     return null;
                 }
                 if (null == xml) return null;
-                xmlResult.LoadXml(xml);
+                try { xmlResult.LoadXml(xml); }
+                catch (XmlException) { return null; }
             }
             else
             {
@@ -214,7 +215,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             if (!IsUrl(url)) return false;
             string headers;
             var xmlDoc = new XmlDocument { XmlResolver = null };
-            var content = Encoding.ASCII.GetBytes(postContent);            
+            var content = Encoding.UTF8.GetBytes(postContent);            
             var xml = WlmConnection.Get(url, content, out headers);
             if(xml != null && xml.Contains("Service Temporarily Unavailable"))
             {
@@ -222,8 +223,8 @@ namespace QuavaNex.VisualStudio.WLMModel
                 return false;
             }
             if (null == xml) return false;
-            xmlDoc.LoadXml(xml);
             try {
+                xmlDoc.LoadXml(xml);
                 if (xmlDoc.DocumentElement != null)
                     foreach (XmlNode node in xmlDoc.DocumentElement.ChildNodes) {
                         var obj = new WlmObject();
@@ -334,7 +335,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         public static bool WlmPost_getAttributes(string url, string postContent, out WlmObject outObj) {
             CheckNonEmptyArgs(url);
             outObj = null;
-            var content = Encoding.ASCII.GetBytes(postContent);
+            var content = Encoding.UTF8.GetBytes(postContent);
             WlmConnection.Get(url, content, out var _);
             return true;
         }
@@ -405,7 +406,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                     
                     if(ex.InnerException != null && ex.InnerException.Message.Contains("used by another process"))
                         Utility.ShowMessageBox("The file "+filePath + " is currently in use : please retry after closing the application that uses it");
-
+                    return false;
                 }
             }
             return true;

@@ -123,12 +123,15 @@ namespace QuavaNex.VisualStudio.WLMModel
         private static StreamReader GetStreamReader(string req)
         {
             string resultHeaders;
-            return new StreamReader(GetStream(req, null, null, out resultHeaders));
+            Stream stream = GetStream(req, null, null, out resultHeaders);
+            return stream == null ? null : new StreamReader(stream);
         }
 
         public static string GetRequestContentAsString(string req)
         {
             StreamReader rdr  = GetStreamReader(req);
+            if (rdr == null)
+                return null;
 
             // Here you can see the page
             String txt;
@@ -350,22 +353,23 @@ namespace QuavaNex.VisualStudio.WLMModel
                             string JSessionId = searchPageResponse.Cookies[0].Value;
                             searchPageResponse.Close();
 
-                            request = (HttpWebRequest)WebRequest.Create(locationUrl
-                                                               + "&username=" + user
+                            // The sign-in form's fields go in the body of the POST, never in its URL
+                            byte[] formData = Encoding.UTF8.GetBytes("username=" + user
                                                                + "&password=" + password
                                                                + "&lt=" + HttpUtility.UrlEncode(searchPage)
                                                                + "&_eventId=submit"
                                                                + "&rememberMe=true");
+                            request = (HttpWebRequest)WebRequest.Create(locationUrl);
                             request.CookieContainer = _cookieContainer;
                             request.AllowAutoRedirect = false;
                             request.ContentType = "application/x-www-form-urlencoded";
                             request.Method = "POST";
                             request.Proxy = null;
+                            requestStream = request.GetRequestStream();
+                            requestStream.Write(formData, 0, formData.Length);
                             HttpWebResponse finalResponse = (HttpWebResponse)request.GetResponse();
                             if (finalResponse.StatusCode == HttpStatusCode.Found)
                             {
-                                finalResponse.Close();
-
                                 // First get SSO cookie from CookieContainer
                                 foreach (Cookie c in _cookieContainer.GetCookies(new Uri(locationUrl)))
                                 {
@@ -373,8 +377,9 @@ namespace QuavaNex.VisualStudio.WLMModel
                                         casCookie = c;
                                 }
 
-                                // 2nd redirection
+                                // 2nd redirection, read before the response is closed
                                 string GotoAddress = finalResponse.GetResponseHeader("Location");
+                                finalResponse.Close();
 
                                 // Calling the first proxy route, in order to obtain SMSESSION cookie needed for the login to servlet/login
                                 {
@@ -435,12 +440,14 @@ namespace QuavaNex.VisualStudio.WLMModel
                 requestResult = new HttpRequestResult(HttpStatusCode.SeeOther, e.Message);
             }
 
-            _webClient.Credentials = new NetworkCredential(user, pwd);
-            CurrentCredential = new NetworkCredential(user, pwd, address);
+            // Only a sign-in the server accepted keeps the credentials
+            bool signedIn = requestResult != null && requestResult.IsSuccess;
+            _webClient.Credentials = signedIn ? new NetworkCredential(user, pwd) : null;
+            CurrentCredential = signedIn ? new NetworkCredential(user, pwd, address) : null;
             //
-            // Let's inform the WlmObjectManager that we are connected to 3DPLM
+            // Let's inform the WlmObjectManager whether we are connected to 3DPLM
             //
-            WlmObjectManager.Connected = true;
+            WlmObjectManager.Connected = signedIn;
 
             // OK
             if (Log.Debug > 0)
@@ -536,6 +543,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
         public static RflLoginResult Login(string user, string pwd, string address)
         {
+            StopRequest = false;
             HttpRequestResult requestResult = null;
 
             string url = address + "/enovia/servlet/login";
@@ -583,12 +591,14 @@ namespace QuavaNex.VisualStudio.WLMModel
             }
 
             _cookieContainer = request.CookieContainer;
-            _webClient.Credentials = new NetworkCredential(user, pwd);
-            CurrentCredential = new NetworkCredential(user, pwd, address);
+            // Only a sign-in the server accepted keeps the credentials
+            bool signedIn = requestResult != null && requestResult.IsSuccess;
+            _webClient.Credentials = signedIn ? new NetworkCredential(user, pwd) : null;
+            CurrentCredential = signedIn ? new NetworkCredential(user, pwd, address) : null;
             //
-            // Let's inform the WlmObjectManager that we are connected to 3DPLM
+            // Let's inform the WlmObjectManager whether we are connected to 3DPLM
             //
-            WlmObjectManager.Connected = true;
+            WlmObjectManager.Connected = signedIn;
 
             // OK
             if (Log.Debug > 0)

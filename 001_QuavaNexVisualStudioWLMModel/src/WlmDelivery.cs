@@ -56,6 +56,8 @@ namespace QuavaNex.VisualStudio.WLMModel
             char[] endOfLine = { '\n' };
             ElveLia.Log.HistoryLog("command", "minusprogram");
             var mp = WlmConnection.GetRequestContentAsString("/enovia/rest/adeleinfo/" + Id + "/minusprogram");
+            if (mp == null)
+                throw new Exception("The file changes of delivery " + Id + " cannot be read");
             var details = mp.Split(endOfLine);
             GetDetails(false);
             string myId = GetAttributeValue(TreeidAttr);

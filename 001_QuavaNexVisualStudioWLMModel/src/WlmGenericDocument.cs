@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Security;
 using QuavaNex.VisualStudio.WLMModel.Properties;
 
 namespace QuavaNex.VisualStudio.WLMModel
@@ -103,8 +104,8 @@ namespace QuavaNex.VisualStudio.WLMModel
         {
             get
             {
-                var xml = "<documents><document type=\"SOLVETORFun_DesignDocument\" title=\"" + Title + "\" description=\"" +
-                        Description + "\" policy=\"" + Policy + "\">";
+                var xml = "<documents><document type=\"SOLVETORFun_DesignDocument\" title=\"" + SecurityElement.Escape(Title) + "\" description=\"" +
+                        SecurityElement.Escape(Description) + "\" policy=\"" + Policy + "\">";
                 if (DocpolicyValue.Equals(Policy))
                 {
                     if (RelObject != null)
@@ -143,8 +144,8 @@ namespace QuavaNex.VisualStudio.WLMModel
         {
             get
             {
-                var xml = "<documents><document type=\"Document\" title=\"" + Title + "\" description=\"" +
-                        Description + "\" policy=\"" + Policy + "\">";
+                var xml = "<documents><document type=\"Document\" title=\"" + SecurityElement.Escape(Title) + "\" description=\"" +
+                        SecurityElement.Escape(Description) + "\" policy=\"" + Policy + "\">";
                 if (DocpolicyValue.Equals(Policy))
                 {
                     if (RelObject != null)

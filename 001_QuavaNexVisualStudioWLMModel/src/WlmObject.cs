@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using ElveLia;
 
 namespace QuavaNex.VisualStudio.WLMModel
@@ -318,7 +319,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             if ((attrValue != null) && (attrValue.Equals(attrNewValue)))
                 return 0;
             var attr = GetAttribute(attrName);
-            if ((attr != null) && (attr.OriginObject != null) && (!Id.Equals(attr.OriginObject.Id)))
+            if ((attr != null) && (attr.OriginObject != null) && (!string.Equals(Id, attr.OriginObject.Id)))
             {
                 int ret = attr.OriginObject.ModifyAttribute(attr.OriginName, attrNewValue);
                 if (ret != 0) return ret;
@@ -333,18 +334,18 @@ namespace QuavaNex.VisualStudio.WLMModel
                     ((attr != null)) && (attr.IntlValue!=null) ||
                     "current".Equals(attrName))
                 {
-                    texttopost = texttopost + "<" + attrName + " value=\"" + attrNewValue + "\"/>";
+                    texttopost = texttopost + "<" + attrName + " value=\"" + SecurityElement.Escape(attrNewValue) + "\"/>";
                 }
-                else if (WlmAttributeProp.Instance.IsSubNode(attrName, Type))
+                else if (!WlmAttributeProp.Instance.IsSubNode(attrName, Type))
                 {
-                    // Sub-node attributes go into the opening tag: <tasks><task id="42" > becomes
-                    // <tasks><task id="42"  attr="v">.
+                    // Attributes that are not sub-nodes go into the opening tag: <tasks><task id="42" >
+                    // becomes <tasks><task id="42"  attr="v">.
                     texttopost = POST_PREFIX.Substring(0, POST_PREFIX.LastIndexOf(">", StringComparison.Ordinal));
-                    texttopost = texttopost + " " + attrName + "=\"" + attrNewValue + "\">";
+                    texttopost = texttopost + " " + attrName + "=\"" + SecurityElement.Escape(attrNewValue) + "\">";
                 }
                 else
                 {
-                    texttopost = texttopost + "<" + attrName + ">" + attrNewValue + "</" + attrName + ">";
+                    texttopost = texttopost + "<" + attrName + ">" + SecurityElement.Escape(attrNewValue) + "</" + attrName + ">";
                 }
 
                 texttopost = texttopost + POST_SUFFIX;
@@ -500,7 +501,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                 var o = obj as WlmObject;
                 if ((Key != null) && (o.Key != null))
                     return Key.Equals(o.Key);
-                return true;
+                return (Key == null) && (o.Key == null);
             }
             return false;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using QuavaNex.VisualStudio.CATSCMBase;
 
 namespace QuavaNex.VisualStudio.WLMModel
@@ -30,8 +31,8 @@ namespace QuavaNex.VisualStudio.WLMModel
             get
             {
                 string xml;
-                xml = "<documents><document type=\"" + Typename + "\" title=\"" + Title + "\" description=\"" +
-                      Description + "\" policy=\"" + Policy + "\">";
+                xml = "<documents><document type=\"" + Typename + "\" title=\"" + SecurityElement.Escape(Title) + "\" description=\"" +
+                      SecurityElement.Escape(Description) + "\" policy=\"" + Policy + "\">";
                 if (DocpolicyValue.Equals(Policy))
                 {
                     if (RelObject != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using QuavaNex.VisualStudio.WLMModel.Properties;
 
 namespace QuavaNex.VisualStudio.WLMModel
@@ -93,7 +94,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         string xml = "<tasks>";
 
         string task = "";
-        task += "<task description=\"" + Description + "\" policy=\"" + Policy + "\"/>";
+        task += "<task description=\"" + SecurityElement.Escape(Description) + "\" policy=\"" + Policy + "\"/>";
         xml += task;
         xml += "</tasks>";
         return xml;

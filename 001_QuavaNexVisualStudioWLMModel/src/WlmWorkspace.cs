@@ -32,6 +32,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             set
             {
                 SetAttribute(ProjdirAttr, value);
+                _projectionDirectory = value;
             }
         }
 

@@ -170,10 +170,10 @@ namespace QuavaNex.VisualStudio.WLMModel
                     break;
                 case CATCommands.CATMsgWorkspaceChanged:
                     {
-                        // Only the name is updated here; the task list index and WorkspaceChanged
-                        // are left as they are.
+                        // Selected through WorkspaceName, which also moves the task list index and raises
+                        // WorkspaceChanged.
                         if (!string.IsNullOrEmpty(args.WorkspaceName))
-                            _wsName = args.WorkspaceName;
+                            WorkspaceName = args.WorkspaceName;
                         break;
                     }
 

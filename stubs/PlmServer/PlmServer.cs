@@ -1,7 +1,9 @@
 // Stand-in for the PLM server that part 001 (QuavaNex.VisualStudio.WLMModel) talks to: a small working
 // replacement answering the REST endpoints under /enovia/ that the model calls, on 127.0.0.1 at the port
 // it is given, with a plain sign-in stand-in (CAS-like form login) on another name of this machine,
-// localhost, which accepts the users of its data file and refuses others. It loads its data file
+// localhost, which accepts the users of its data file and refuses others; like a CAS form, it reads the
+// user, password and login ticket from the body of the form's POST only. The server's own form login
+// (/enovia/servlet/login) opens a session too. It loads its data file
 // (plm-data.xml, beside it) and keeps every change in memory; each reply is computed from that state.
 // HTTP is served over a plain socket, one request a connection, since the client sends bodiless POSTs
 // without Content-Length, which HttpListener refuses under Mono.
@@ -91,6 +93,7 @@ namespace PlmServer
         {
             public string Method, Host, Path;
             public readonly NameValueCollection Query = new NameValueCollection();
+            public readonly NameValueCollection Form = new NameValueCollection();
             public readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             public byte[] Body = new byte[0];
 
@@ -167,8 +170,7 @@ namespace PlmServer
                 request.Headers[header[0].Trim()] = header[1].Trim();
             request.Host = (request.Header("Host") ?? "").Split(':')[0];
             if (target.Length > 1)
-                foreach (var pair in target[1].Split('&').Select(p => p.Split(new[] { '=' }, 2)))
-                    request.Query.Add(Decode(pair[0]), pair.Length > 1 ? Decode(pair[1]) : "");
+                Parse(target[1], request.Query);
             if ("100-continue".Equals(request.Header("Expect"), StringComparison.OrdinalIgnoreCase))
                 stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"), 0, 25);
             request.Body = new byte[int.Parse(request.Header("Content-Length") ?? "0")];
@@ -178,7 +180,15 @@ namespace PlmServer
                 if (n <= 0) throw new IOException("Connection closed");
                 read += n;
             }
+            if ((request.Header("Content-Type") ?? "").StartsWith("application/x-www-form-urlencoded"))
+                Parse(Encoding.UTF8.GetString(request.Body), request.Form);
             return request;
+        }
+
+        private static void Parse(string text, NameValueCollection values)
+        {
+            foreach (var pair in text.Split('&').Select(p => p.Split(new[] { '=' }, 2)))
+                values.Add(Decode(pair[0]), pair.Length > 1 ? Decode(pair[1]) : "");
         }
 
         private static string Decode(string text)
@@ -231,6 +241,15 @@ namespace PlmServer
                 _sessions[session] = user;
                 return Text(200, "Signed in as " + user).With("Set-Cookie", "JSESSIONID=" + session + "; Path=/");
             }
+            if (request.Path == "/enovia/servlet/login" && request.Method == "POST")
+            {
+                // The server's own form login (login_name, login_password), without the sign-in host.
+                if (User(request.Form["login_name"], request.Form["login_password"]) == null)
+                    return Text(401, "Wrong identifiers");
+                var session = NewKey("S");
+                _sessions[session] = request.Form["login_name"];
+                return Text(200, "Signed in as " + request.Form["login_name"]).With("Set-Cookie", "JSESSIONID=" + session + "; Path=/");
+            }
             if (request.Cookie("JSESSIONID") != null)
                 _sessions.TryGetValue(request.Cookie("JSESSIONID"), out user);
             var auth = request.Header("Authorization");
@@ -261,9 +280,9 @@ namespace PlmServer
             string grant = null;
             if (request.Method == "POST")
             {
-                if (_loginTickets.Remove(request.Query["lt"] ?? "") && User(request.Query["username"], request.Query["password"]) != null)
+                if (_loginTickets.Remove(request.Form["lt"] ?? "") && User(request.Form["username"], request.Form["password"]) != null)
                 {
-                    user = request.Query["username"];
+                    user = request.Form["username"];
                     grant = NewKey("TGT-");
                     _grants[grant] = user;
                 }
