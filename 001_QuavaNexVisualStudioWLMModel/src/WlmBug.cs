@@ -108,20 +108,24 @@ namespace QuavaNex.VisualStudio.WLMModel
         /// </summary>
         public override void PromoteToAssignedState()
         {
-            if (null != RelatedIr)
-                foreach (var entry in RelatedIr.UrlList)
+            if (null == RelatedIr)
+            {
+                base.PromoteToAssignedState();
+                return;
+            }
+            foreach (var entry in RelatedIr.UrlList)
+            {
+                var url = entry.Url;
+                if (url.EndsWith("StartTechnicalAnalysis"))
                 {
-                    var url = entry.Url;
-                    if (url.EndsWith("StartTechnicalAnalysis"))
-                    {
-                        WlmObject UpdatedObject;
-                        //send post to that url to start ir
-                        WlmCommands.WlmPost_getAttributes(url, "", out UpdatedObject);
-                        Update();
-                        // Only the first matching link is posted.
-                        break;
-                    }
+                    WlmObject UpdatedObject;
+                    //send post to that url to start ir
+                    WlmCommands.WlmPost_getAttributes(url, "", out UpdatedObject);
+                    Update();
+                    // Only the first matching link is posted.
+                    break;
                 }
+            }
             base.PromoteToAssignedState();
         }
 
