@@ -22,6 +22,12 @@ namespace QuavaNex.VisualStudio.Tests
     /// </summary>
     public class ExplorerTests
     {
+        public ExplorerTests()
+        {
+            // The run's settings and temp folder are in place before a failed fill writes the log.
+            Assert.NotNull(TestEnvironment.TempFolder);
+        }
+
         private static WlmTask NewTask(string id, string state)
         {
             var task = new WlmTask("T" + id) { Id = id, Title = "Task " + id };
