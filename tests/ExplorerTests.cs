@@ -102,8 +102,13 @@ namespace QuavaNex.VisualStudio.Tests
         {
             var first = NewTask("4.4.4.1", "Assigned");
             var second = NewTask("4.4.4.2", "Assigned");
+            // Drawing a node asks the explorer's content control, which needs WPF: the failure is taken
+            // here, where Mono would end the message loop and close the forms of the other tests.
+            System.Threading.ThreadExceptionEventHandler drawNeedsWpf = (sender, e) => Assert.IsType<TypeLoadException>(e.Exception);
+            Application.ThreadException += drawNeedsWpf;
             using (new ModalWatcher())
             using (var form = new Form())
+            try
             {
                 var view = new WlmTreeView { Dock = DockStyle.Fill };
                 form.Controls.Add(view);
@@ -121,6 +126,10 @@ namespace QuavaNex.VisualStudio.Tests
                 // Down selects the second task, whose children are redrawn from the model: none now.
                 typeof(TreeView).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new KeyEventArgs(Keys.Down) });
                 Assert.True(TestEnvironment.Pump(() => node.Nodes.Count == 0, 2000));
+            }
+            finally
+            {
+                Application.ThreadException -= drawNeedsWpf;
             }
         }
 
