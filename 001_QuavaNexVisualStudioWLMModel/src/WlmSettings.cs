@@ -105,8 +105,9 @@ namespace QuavaNex.VisualStudio.WLMModel
         XmlSerializer xs = new XmlSerializer(typeof(WlmSettings));
         xs.Serialize(sw, this);
       }
-      catch (Exception)
+      catch (Exception e)
       {
+        ElveLia.Log.SilentReport(e);
       }
       sw.Close();
     }

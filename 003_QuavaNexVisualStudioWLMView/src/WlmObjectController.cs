@@ -294,7 +294,7 @@ namespace QuavaNex.VisualStudio.WLMView
             }
 
 
-            WlmCommands.wlm_ci_doc (father.Id, fileName, fullFileName);
+            bool checkedIn = WlmCommands.wlm_ci_doc (father.Id, fileName, fullFileName);
             father.GetDetails (true);
             // The old document object is dropped from the model and its father so the object
             // refreshed from the server replaces it, not a duplicate.
@@ -302,9 +302,10 @@ namespace QuavaNex.VisualStudio.WLMView
             father.Children.Remove (doc);
             WlmObjectManager.Instance.AddOrUpdateObject (father);
             WlmObjectManager.Instance.CheckModel ();
-            if (null != fullFileName)
+            if (checkedIn && null != fullFileName)
             {
-                // Unlock uses the name of the uploaded file, not the old title. Example:
+                // After a check-in, unlock uses the name of the uploaded file, not the old title; a
+                // failed check-in leaves the document under its old title. Example:
                 // "C:\\a\\spec.docx" gives index 4 and name "spec.docx"; a path with no backslash
                 // gives index -1 and the whole string.
                 int index = fullFileName.LastIndexOf ("\\", StringComparison.Ordinal);

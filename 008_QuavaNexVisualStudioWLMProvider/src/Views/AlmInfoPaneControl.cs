@@ -1475,9 +1475,9 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
             CatwsViewTools.Instance().OpenDoc(fileName);
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
-
+        ElveLia.Log.MessageNReportLog(ex);
       }
     }
 
