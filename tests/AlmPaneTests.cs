@@ -29,7 +29,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The ALM helper pane (008) and the workspace UI service that gives it, on the forge service
+    /// The ALM helper pane (WLMProvider) and the workspace UI service that gives it, on the forge service
     /// over the stand-in of the WLM client (stubs/wlm) with a fresh state a test: jdoe works in DEV,
     /// whose parent is INT. Visual Studio is a fake that records the calls made to it.
     /// </summary>

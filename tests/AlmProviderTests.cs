@@ -16,7 +16,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The source-control provider of the ALM workspaces (008) on the stand-in of the WLM client,
+    /// The source-control provider of the ALM workspaces (WLMProvider) on the stand-in of the WLM client,
     /// in the DEV workspace of a fresh client state; files are named the Windows way, as Visual
     /// Studio names them.
     /// </summary>

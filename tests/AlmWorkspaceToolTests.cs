@@ -36,7 +36,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The ALM tool of the workspace explorer (008) on the explorer's tree, in the DEV workspace of a
+    /// The ALM tool of the workspace explorer (WLMProvider) on the explorer's tree, in the DEV workspace of a
     /// fresh state of the WLM client's stand-in: DEV holds the framework Fw, with the module src
     /// (Parser.cs) and the data readme.txt.
     /// </summary>
@@ -197,7 +197,7 @@ namespace QuavaNex.VisualStudio.Tests
             CatToolServices.Instance.ServiceProvider = host;
             try
             {
-                // As the work-item explorer's "open related workspace" sends it (003
+                // As the work-item explorer's "open related workspace" sends it (WLMView
                 // WlmObjectController). The open goes on to take its page from the global services
                 // of Visual Studio, which do not run here.
                 Assert.Throws<FileNotFoundException>(() => ScmEventManager.Instance().SendRequestEvent(new ScmEventArgs("DEV", null, AdlCommands.open)));

@@ -16,7 +16,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The explorer of work items (003) and its package (006), on objects held in memory. What
+    /// The explorer of work items (WLMView) and its package (BrimeVik), on objects held in memory. What
     /// reaches WlmExplorerContentControl (tree drawing, menu commands, drops, attribute edits)
     /// cannot load under Mono, which lacks the WPF and WindowsFormsIntegration assemblies.
     /// </summary>

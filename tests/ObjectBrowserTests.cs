@@ -13,7 +13,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The object browser (007) on a folder of dictionary files: an external dictionary, an
+    /// The object browser (IDE.Package) on a folder of dictionary files: an external dictionary, an
     /// internal one, one that fails to load, and an index of the internal features to show.
     /// </summary>
     public class ObjectBrowserTests

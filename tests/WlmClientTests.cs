@@ -17,7 +17,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The WLM client commands through the data service (008) and the ALM engine (008), on the
+    /// The WLM client commands through the data service and the ALM engine (WLMProvider), on the
     /// stand-in of the client (stubs/wlm) with a fresh state folder a test; jdoe is connected and
     /// works in DEV, whose parent is INT.
     /// </summary>
@@ -266,7 +266,7 @@ namespace QuavaNex.VisualStudio.Tests
             Assert.Equal(new[] { "Parser work", "T1" }, new[] { promoted.comment, promoted.task.id });
         }
 
-        // ----------------------------------------------- ALM engine (008)
+        // ----------------------------------------------- ALM engine (WLMProvider)
 
         private void OpenDev()
         {

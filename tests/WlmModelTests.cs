@@ -11,7 +11,7 @@ using Xunit;
 namespace QuavaNex.VisualStudio.Tests
 {
     /// <summary>
-    /// The model's server jobs (part 001) against the PLM server replacement, a fresh one per test.
+    /// The model's server jobs (WLMModel) against the PLM server replacement, a fresh one per test.
     /// </summary>
     public sealed class WlmModelTests : IDisposable
     {
@@ -53,7 +53,7 @@ namespace QuavaNex.VisualStudio.Tests
         }
 
         /// <summary>
-        /// Signs in and loads the model as the explorer's Refresh does (003 WlmExplorerContentControl).
+        /// Signs in and loads the model as the explorer's Refresh does (WLMView's WlmExplorerContentControl).
         /// </summary>
         private List<WlmObject> LoadModel()
         {

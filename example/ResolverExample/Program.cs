@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using ResolverExample.Plugin;
 
 /// <summary>
-/// What the program that loads the dialog editor does: it registers part 002's resolver, so that an
+/// What the program that loads the dialog editor does: it registers the dialog editor's resolver, so that an
 /// assembly missing from the program's folder is loaded from a folder of the search path.
 /// </summary>
 static class Program

@@ -1,4 +1,4 @@
-// Stand-in for the PLM server that part 001 (QuavaNex.VisualStudio.WLMModel) talks to: a small working
+// Stand-in for the PLM server that the model (QuavaNex.VisualStudio.WLMModel) talks to: a small working
 // replacement answering the REST endpoints under /enovia/ that the model calls, on 127.0.0.1 at the port
 // it is given, with a plain sign-in stand-in (CAS-like form login) on another name of this machine,
 // localhost, which accepts the users of its data file and refuses others; like a CAS form, it reads the

@@ -4,7 +4,7 @@
 One program for every tool: each name in tools/ is a wrapper that runs it with its own name.
 It answers from a JSON data file (ADL_DATA, else adl_data.json beside this file) of sites,
 workspaces with their trees and revisions, promotions, changes and file contents, in the
-output formats that 004's ScmController parses. The current site is the one whose profile
+output formats that GarmeNo's ScmController parses. The current site is the one whose profile
 is TCK_NAME. Errors go to stderr as "ADLCMD - <code> <text>" with exit code 1.
 """
 import json, os, sys

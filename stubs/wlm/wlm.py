@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the WLM command-line client (wlm_* commands) that parts 001 and 008 run.
+"""Stand-in for the WLM command-line client (wlm_* commands) that the model and the WLM provider run.
 
 One program for every command: each name in tools/ is a wrapper that runs it under its own name;
 tools/SET stands in for the SET of the Windows shell and lists the environment. The client's
