@@ -14,47 +14,37 @@ public class DLGAssemblyLoader
     /// Handler shaped for AppDomain.AssemblyResolve: returns the first matching file found on the
     /// search path, or null so the runtime reports the load failure.
     /// </summary>
-    public static Assembly ResolveEditorAssembly(Object sender, ResolveEventArgs args)
+    public static Assembly ResolveEditorAssembly(object sender, ResolveEventArgs args)
     {
-        string[] pathTab;
-        string[] array;
-        string[] aPath;
+        string[] separators;
+        string[] nameParts;
+        string[] pathEntries;
         string dllName = null;
         string currentPath = null;
         string fullDllPath = null;
-        byte[] bytes2;
         byte[] bytes;
 
-        pathTab = null;
-        aPath = null;
-        array = null;
-        dllName = null;
-        currentPath = null;
-        bytes2 = null;
-        bytes = null;
-
         // Throws if the Path variable is unset, since Split is called on the result.
-        dllName = Environment.GetEnvironmentVariable("Path");
-        pathTab = new string[] { ";" };
-        aPath = dllName.Split(pathTab, StringSplitOptions.RemoveEmptyEntries);
-        int length = aPath.Length;
+        string searchPath = Environment.GetEnvironmentVariable("Path");
+        separators = new string[] { ";" };
+        pathEntries = searchPath.Split(separators, StringSplitOptions.RemoveEmptyEntries);
 
-        pathTab = new string[] { "," };
-        array = args.Name.Split(pathTab, StringSplitOptions.RemoveEmptyEntries);
-        if (array == null || array.Length == 0)
+        separators = new string[] { "," };
+        nameParts = args.Name.Split(separators, StringSplitOptions.RemoveEmptyEntries);
+        if (nameParts == null || nameParts.Length == 0)
         {
             return null;
         }
-        dllName = array[0];
+        dllName = nameParts[0];
         dllName = dllName.Trim();
         Assembly loaded;
         if (LoadedAssemblies.TryGetValue(dllName, out loaded))
         {
             return loaded;
         }
-        for (int i = 0; i < length; i++)
+        for (int i = 0; i < pathEntries.Length; i++)
         {
-            currentPath = aPath[i];
+            currentPath = pathEntries[i];
             // Path entries are taken in order, so an earlier folder wins over a later one with the
             // same file name.
             fullDllPath = currentPath + @"\"
@@ -64,8 +54,8 @@ public class DLGAssemblyLoader
             {
                 // Loading from bytes keeps the file unlocked, but the assembly gets no load
                 // location.
-                bytes2 = File.ReadAllBytes(fullDllPath);
-                return LoadedAssemblies[dllName] = Assembly.Load(bytes2);
+                bytes = File.ReadAllBytes(fullDllPath);
+                return LoadedAssemblies[dllName] = Assembly.Load(bytes);
             }
             else
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using com.quavanex.alsavel.codegen.Dialog.Interfaces;
-using System.Runtime.InteropServices;
 
 using DialogDesignerEditor;
 
@@ -12,13 +11,13 @@ namespace LANVONIADialogEditor
     /// </summary>
     unsafe class DLGInternalListener : DLGIEditorEvents, DLGIContextMenuEvents, IDisposable
     {
-        unsafe DLGDesignerEditor* _editor;
-        public unsafe DLGInternalListener(DLGDesignerEditor* iEditor)
+        DLGDesignerEditor* _editor;
+        public DLGInternalListener(DLGDesignerEditor* editor)
         {
-            _editor = iEditor;
+            _editor = editor;
         }
 
-        unsafe private void clearEditorObject()
+        private void ClearEditorObject()
         {
             _editor = null;
         }
@@ -27,11 +26,11 @@ namespace LANVONIADialogEditor
         /// Clears the pointer only on explicit disposal; a finalizer call with false leaves it
         /// untouched.
         /// </summary>
-        protected virtual void Dispose([MarshalAsAttribute(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
-                clearEditorObject();
+                ClearEditorObject();
             }
         }
 
