@@ -96,12 +96,10 @@ namespace BrimeVik
             ToolWindowPane toolWindowPane = FindToolWindow(type, id, true);
             // FindToolWindow with create set to true can still yield no pane or a pane without a
             // frame; either case is reported as a COMException.
-            bool flag = toolWindowPane != null && (null != toolWindowPane.Frame);
-            if (!flag)
+            if ((null == toolWindowPane) || (null == toolWindowPane.Frame))
                 throw new COMException(Resources.CanNotCreateWindow);
             IVsWindowFrame windowFrame = (IVsWindowFrame)toolWindowPane.Frame;
-            flag = !reallyShow;
-            if (!flag)
+            if (reallyShow)
                 ErrorHandler.ThrowOnFailure(windowFrame.Show());
             return windowFrame;
         }
@@ -115,8 +113,7 @@ namespace BrimeVik
         {
             IVsShell vsShell = GetService(typeof(SVsShell)) as IVsShell;
 
-            bool flag = vsShell != null;
-            if (!flag)
+            if (vsShell == null)
             {
                 Trace.WriteLine(String.Format("Cannot get service: {0}.", typeof(IVsShell).ToString()));
                 return null;
@@ -124,12 +121,11 @@ namespace BrimeVik
 
             int installedState;
 
-            int w = vsShell.IsPackageInstalled(ref guidPackage, out installedState);
+            int hr = vsShell.IsPackageInstalled(ref guidPackage, out installedState);
 
             // Only S_OK counts as an answer; any other code, success codes included, leaves
             // installedState untrusted and yields null.
-            flag = w == VSConstants.S_OK;
-            if (!flag)
+            if (hr != VSConstants.S_OK)
                 return null;
 
             return installedState == 1;
