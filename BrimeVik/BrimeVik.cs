@@ -198,8 +198,8 @@ namespace BrimeVik
 
             IServiceContainer container = this;
             container.AddService(typeof(IAnalyticsService), new QuavaNex.VisualStudio.Stubs.AnalyticsService(), true);
-            DTE workspace = container.GetService(typeof(DTE)) as DTE;
-            if (workspace == null)
+            DTE dte = container.GetService(typeof(DTE)) as DTE;
+            if (dte == null)
             {
                 Trace.WriteLine(String.Format(CultureInfo.CurrentUICulture, "Cannot get service: {0}.", typeof(DTE).ToString()));
                 return;
@@ -212,7 +212,7 @@ namespace BrimeVik
                 return;
             }
 
-            AuthoringShell authoringShell = new AuthoringShell(workspace, vsShell);
+            AuthoringShell authoringShell = new AuthoringShell(dte, vsShell);
 
             // Registered with promotion (true) so other packages can query IAuthoringShell through
             // the shell; this must precede LoadPackageExtensions, which may rely on it.
