@@ -34,13 +34,11 @@ namespace ElveLia
         {
             get
             {
-                var result = USettings.ServerName; 
-                return result;
+                return USettings.ServerName;
             }
             set
             {
-                var newServerName = value;
-                USettings.ServerName = newServerName;
+                USettings.ServerName = value;
                 Save();
             }
         }
@@ -49,7 +47,7 @@ namespace ElveLia
         {
             get
             {
-                return USettings.UseWlm ? true : false;
+                return USettings.UseWlm;
             }
             set
             {
