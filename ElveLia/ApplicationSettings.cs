@@ -113,12 +113,12 @@ namespace ElveLia
         /// </summary>
         private static string GetCompareToolPath()
         {
-            RegistryKey winDirectoryMergeKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mortice Kern Systems\\Installed Products\\Toolkit for Developers");
+            RegistryKey mksToolkitKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mortice Kern Systems\\Installed Products\\Toolkit for Developers");
 
-            if (winDirectoryMergeKey?.GetValue("InstallDir") != null)
+            if (mksToolkitKey?.GetValue("InstallDir") != null)
             {
-                String diffAppFolder = winDirectoryMergeKey.GetValue("InstallDir").ToString();
-                winDirectoryMergeKey.Dispose();
+                String diffAppFolder = mksToolkitKey.GetValue("InstallDir").ToString();
+                mksToolkitKey.Dispose();
                 diffAppFolder = System.IO.Path.Combine(diffAppFolder, @"mksnt\vdiff32.exe");
 
                 return diffAppFolder;

@@ -28,18 +28,18 @@ namespace ElveLia
             get
             {
                 // Unnamed threads all share the "Main" bucket.
-                String theadName = Thread.CurrentThread.Name ?? "Main";
+                String threadName = Thread.CurrentThread.Name ?? "Main";
                     
                 List<string> history;
                 // Locked, so two threads creating their first bucket at the same time do not race.
                 lock (HistoryHash)
                 {
-                    if (HistoryHash.ContainsKey(theadName))
-                        history = (List<string>)HistoryHash[theadName];
+                    if (HistoryHash.ContainsKey(threadName))
+                        history = (List<string>)HistoryHash[threadName];
                     else
                     {
                         history = new List<string>();
-                        HistoryHash[theadName] = history;
+                        HistoryHash[threadName] = history;
                     }
                 }
                 return history;

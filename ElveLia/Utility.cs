@@ -11,9 +11,9 @@ namespace ElveLia
     /// </summary>
     public static class Utility
     {
-        private delegate void void_string(string arg1);
+        private delegate void void_string(string msg);
 
-        private delegate DialogResult DialogResult_string_string_MessageBoxButtons(string arg1, string arg2, MessageBoxButtons arg3);
+        private delegate DialogResult DialogResult_string_string_MessageBoxButtons(string msg, string caption, MessageBoxButtons buttons);
 
         public static string PackageVersion
         {
@@ -46,13 +46,13 @@ namespace ElveLia
             }
         }
 
-        private static DialogResult ShowMessageBox(string msg, string caption, MessageBoxButtons msgboxbtn)
+        private static DialogResult ShowMessageBox(string msg, string caption, MessageBoxButtons buttons)
         {
             if (_control == null)
-                return MessageBox.Show(msg, caption, msgboxbtn);
+                return MessageBox.Show(msg, caption, buttons);
             if (IsMainThread)
-                return MessageBox.Show(_control, msg, caption, msgboxbtn);
-            return (DialogResult)_control.Invoke(new DialogResult_string_string_MessageBoxButtons(ShowMessageBox), msg, caption, msgboxbtn);
+                return MessageBox.Show(_control, msg, caption, buttons);
+            return (DialogResult)_control.Invoke(new DialogResult_string_string_MessageBoxButtons(ShowMessageBox), msg, caption, buttons);
         }
 
 
@@ -118,9 +118,9 @@ namespace ElveLia
 
         private static string GetFileNameWithoutPath(string filePath)
         {
-            String tmp = filePath.Replace("/", "\\");
+            String path = filePath.Replace("/", "\\");
             // With no separator, LastIndexOf returns -1 and the whole string is returned.
-            return tmp.Substring(tmp.LastIndexOf("\\", StringComparison.Ordinal) + 1);
+            return path.Substring(path.LastIndexOf("\\", StringComparison.Ordinal) + 1);
         }
 
         public static string GetFileNameWithoutExtension(string fileName)
@@ -169,8 +169,8 @@ namespace ElveLia
             {
                 // Any failure to open, including a missing file or no access, is reported as "in
                 // use".
-                var tmp = new FileStream(fileName, FileMode.Open);
-                tmp.Close();
+                var stream = new FileStream(fileName, FileMode.Open);
+                stream.Close();
                 return false;
             }
             catch (Exception)
