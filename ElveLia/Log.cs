@@ -107,8 +107,7 @@ namespace ElveLia
         {
             if (StackMail)
             {
-                var history = ThreadHistory;
-                history.Add(msg);
+                ThreadHistory.Add(msg);
             }
         }
 

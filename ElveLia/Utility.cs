@@ -197,7 +197,7 @@ namespace ElveLia
                 if (i == 0)
                 {
                     if (str[i] >= 'a' && str[i] <= 'z')
-                        result += (char)(str[i] + ((int)'A' - (int)'a'));
+                        result += (char)(str[i] + ('A' - 'a'));
                     else result += str[i];
                 }
                 else if (str[i] >= 'A' && str[i] <= 'Z' && str[i - 1] >= 'a' && str[i - 1] <= 'z')
