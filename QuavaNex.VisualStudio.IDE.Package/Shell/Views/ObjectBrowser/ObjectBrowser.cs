@@ -398,7 +398,7 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
 
                         try
                         {
-                            dictionaryDocument = DictionaryDocument.Load(filePath);;
+                            dictionaryDocument = DictionaryDocument.Load(filePath);
                         }
                         catch (Exception)
                         {
@@ -442,9 +442,9 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
                         DataInfo.IndexFile = null;
                         return resultDictionaries.AsEnumerable();
                     }
-                    var indexFile = new Tuple<string, IndexDocument>(indexFilePath, indexDocument);
+                    var pathIndexPair = new Tuple<string, IndexDocument>(indexFilePath, indexDocument);
 
-                    if (indexFile == null)
+                    if (pathIndexPair == null)
                     {
                         return resultDictionaries.AsEnumerable();
                     }
@@ -452,7 +452,7 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
                     // Only entries whose FeatureName appears by name in the index survive. An
                     // index with no entries empties every internal dictionary, but each is still
                     // added.
-                    var publicFeatureNames = new HashSet<string>(indexFile.Item2.Entries.Select(x => x.Name));
+                    var publicFeatureNames = new HashSet<string>(pathIndexPair.Item2.Entries.Select(x => x.Name));
 
                     foreach (var dictionaryPair in pathDictionaryPairList.Where(x => DictionaryLibrary.IsInternal(x.Item1)))
                     {
