@@ -91,9 +91,9 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Services {
             foreach (var packageGuidString in packageGuidStrings) {
                 Guid packageGuid = new Guid(packageGuidString);
                 IVsPackage package;
-                int ishResult = VsShell.LoadPackage(ref packageGuid, out package);
+                int loadResult = VsShell.LoadPackage(ref packageGuid, out package);
                 // A load failure is only traced; the loop goes on with the next package.
-                if (ishResult != VSConstants.S_OK)
+                if (loadResult != VSConstants.S_OK)
                     Trace.WriteLine(String.Format("Cannot load package: {0}.", packageGuid));
             }
         }
