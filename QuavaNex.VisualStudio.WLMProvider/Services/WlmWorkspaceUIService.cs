@@ -132,9 +132,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         private static bool PingWlmServer()
         {
             // get server bare address
-            Uri a = new Uri(Settings.Default.ServerId, UriKind.Absolute);
-            string url = string.Format("{0}", a.Host);
-            string urlToPing = url;
+            Uri serverUri = new Uri(Settings.Default.ServerId, UriKind.Absolute);
+            string host = string.Format("{0}", serverUri.Host);
 
             // ping : wait max 1 sec
             bool retval = false;
@@ -143,7 +142,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
             {
                 // The timeout is in milliseconds; a reply status other than Success, such as
                 // TimedOut, leaves retval false.
-                PingReply reply = pingSender.Send(urlToPing, 1000); 
+                PingReply reply = pingSender.Send(host, 1000); 
                 if (reply.Status == IPStatus.Success)
                     retval = true;
             }
@@ -295,7 +294,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         /// the checkin, because UpdateIntentInsideObjectManager then deletes the intents that lst
         /// is built from.
         /// </summary>
-        private static bool AlMcommit()
+        private static bool AlmCommit()
         {
             if (!PingWlmServerUi())
                 return false;
@@ -382,8 +381,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         {
             try
             {
-                // This setting is reached only when AlMcommit does not throw.
-                int retval = (AlMcommit()) ? 0 : -1;
+                // This setting is reached only when AlmCommit does not throw.
+                int retval = (AlmCommit()) ? 0 : -1;
 
                 Cursor.Current = Cursors.Default;
 
@@ -439,7 +438,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         /// is modal and wlm_promote returns 0, so a successful promote from another thread still
         /// reports false. The intents are rebuilt and the after-event is sent whatever the result.
         /// </summary>
-        private static bool AlMpromote(bool simul, out string result)
+        private static bool AlmPromote(bool simul, out string result)
         {
             result = "";
             if (!PingWlmServerUi())
@@ -509,7 +508,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
 
                 Cursor.Current = Cursors.WaitCursor;
                 string ExecutionOutPut;
-                int ret = ((AlMpromote(false, out ExecutionOutPut)) ? 0 : -1);
+                int ret = ((AlmPromote(false, out ExecutionOutPut)) ? 0 : -1);
                 dlg.OnAfterOk(ret);
 
                 Cursor.Current = Cursors.Default;
@@ -812,7 +811,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
             var shell = (global::Microsoft.VisualStudio.Shell.Interop.IVsShell)global::Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(global::Microsoft.VisualStudio.Shell.Interop.SVsShell));
             Guid packageGuid = typeof(global::QuavaNex.VisualStudio.IDE.Package.IDEPackage).GUID;
             global::Microsoft.VisualStudio.Shell.Interop.IVsPackage package;
-            if (shell.LoadPackage(ref packageGuid, out package) == 0)
+            if (shell.LoadPackage(ref packageGuid, out package) == global::Microsoft.VisualStudio.VSConstants.S_OK)
                 ((global::QuavaNex.VisualStudio.IDE.Package.IDEPackage)package).ShowHelpViewer();
         }
 
