@@ -194,18 +194,18 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
 
       // Matches any top-level extracted file whose name contains the file's base name, so "Foo"
       // also matches "FooBar.cs".
-      var fNames1 = Directory.EnumerateFiles(sDir, @"*" + Path.GetFileNameWithoutExtension(filePath) + @"*", SearchOption.TopDirectoryOnly);
-      switch (fNames1.Count())
+      var versionFiles = Directory.EnumerateFiles(sDir, @"*" + Path.GetFileNameWithoutExtension(filePath) + @"*", SearchOption.TopDirectoryOnly);
+      switch (versionFiles.Count())
       {
         case 0:
           MessageBox.Show(@"No historic found for this file", @"File History", MessageBoxButtons.OK, MessageBoxIcon.Information);
           break;
         case 1: // only one history file is found. no need to bother the customer with a useless selection dialogue
-          ShowVersion(fNames1.First());
+          ShowVersion(versionFiles.First());
           break;
         default: // two versions or more: the user picks one
           var selectionDlg = new SelectionDlg();
-          selectionDlg.FillList(fNames1);
+          selectionDlg.FillList(versionFiles);
           if (selectionDlg.ShowDialog() == DialogResult.OK)
           {
             var file = selectionDlg.GetSelection();
@@ -273,8 +273,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
             if (intentSOSOChg == null) continue;
             var intent = intentSOSOChg.WLMIntent;
             if ((intent == null) || (intent.task == null)) continue;
-            var obj = WlmObjectManager.Instance.GetObject(intent.task.id);
-            var wlmTask = obj as WlmGenericTask;
+            var wlmTask = WlmObjectManager.Instance.GetObject(intent.task.id) as WlmGenericTask;
             if (wlmTask == null) continue;
             // Le sprint peut deja exister
             var nodeTitle = WlmTreeNode.ComputeName(wlmTask);
@@ -298,7 +297,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
               if (sosoChg == null) continue;
               var so = sosoChg.SoftObj;
               if (so == null) continue;
-              var object2 = WlmObjectManager.Instance.GetObject(so.soId);
+              var wlmSoftObject = WlmObjectManager.Instance.GetObject(so.soId);
               var icon = "WLMObject";
               // Only the first change of each object picks the icon; content, add and delete each
               // have their own image, and any other type keeps the generic object icon.
@@ -312,7 +311,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
                 else if (type == "delete")
                   icon = "delete_16x.png";
               }
-              intentNode.Nodes.Add(new WlmTreeNode(icon, object2.Name, this.MainTreeView));
+              intentNode.Nodes.Add(new WlmTreeNode(icon, wlmSoftObject.Name, this.MainTreeView));
             }
           }
         else
@@ -364,10 +363,10 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       var tWorkspace = new WlmWorkspace(string.Empty);
       tWorkspace.Id = ForgeService.CurrentWorkspace.Id;
       // ReSharper disable RedundantAssignment
-      var checkedFature = WlmCommands.CheckWorkspace(tWorkspace);
-      if (checkedFature != null)
+      var checkResults = WlmCommands.CheckWorkspace(tWorkspace);
+      if (checkResults != null)
       // ReSharper restore RedundantAssignment
-        foreach (XmlNode child in checkedFature)
+        foreach (XmlNode child in checkResults)
         {
           if (child.Attributes == null) continue;
           // Each result node must have "code" and "path" attributes, and "expl" too for entries
@@ -481,12 +480,12 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
           return;
       }
       // ReSharper disable RedundantAssignment
-      var workng = WlmCommands.CheckInWorkingFolder(WsManager.Instance.CurrentWorkspace, true);
+      var checkInXml = WlmCommands.CheckInWorkingFolder(WsManager.Instance.CurrentWorkspace, true);
       // ReSharper restore RedundantAssignment
       var serializer = new XmlSerializer(typeof(WLMClientCheckins));
       // The check-in result is expected as an XML-serialized WLMClientCheckins; the cast gives
       // null for any other root type.
-      var checkedInWorkspaceProjection = serializer.Deserialize(new StringReader(workng)) as WLMClientCheckins;
+      var checkedInWorkspaceProjection = serializer.Deserialize(new StringReader(checkInXml)) as WLMClientCheckins;
       if ((checkedInWorkspaceProjection != null) && (checkedInWorkspaceProjection.WLMClientCheckin != null))
         foreach (var checkedInProject in checkedInWorkspaceProjection.WLMClientCheckin)
         {
@@ -510,10 +509,10 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
                   ALMEngineServices.Instance.UpdateElementStatus(null);
                   wlmSoftObject = WlmObjectManager.Instance.GetObject(softId);
                 }
-                var taskTreeNode = this.CommitRootTreeNode.Nodes.Find(wlmSoftObject.Name, false);
+                var foundNodes = this.CommitRootTreeNode.Nodes.Find(wlmSoftObject.Name, false);
                 TreeNode subResultNode;
-                if (taskTreeNode.Length > 0)
-                  subResultNode = taskTreeNode[0];
+                if (foundNodes.Length > 0)
+                  subResultNode = foundNodes[0];
                 else
                 {
                   subResultNode = new WlmTreeNode(wlmSoftObject, this.MainTreeView, "");
@@ -1170,8 +1169,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       var contextualMenu = new ContextMenuStrip();
       contextualMenu.Items.Add(new ToolStripMenuItem("Solve content conflict", null, this.SolveContentConflict_OnClick) { Tag = conflict });
       conflictTreeNode.ContextMenuStrip = contextualMenu;
-      var softwareObject = conflict.Children.OfType<SoftwareObjectViewModel>().ToArray();
-      this.AddSoftwareObjects(conflictTreeNode, softwareObject);
+      var softwareObjects = conflict.Children.OfType<SoftwareObjectViewModel>().ToArray();
+      this.AddSoftwareObjects(conflictTreeNode, softwareObjects);
     }
 
     private void AddMoveConflict(TreeNode rootTreeNode, MoveConflictViewModel conflict)
@@ -1187,8 +1186,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       var contextualMenu = new ContextMenuStrip();
       contextualMenu.Items.Add(new ToolStripMenuItem("Solve move conflict", null, this.SolveMoveConflict_OnClick) { Tag = conflict });
       conflictTreeNode.ContextMenuStrip = contextualMenu;
-      var softwareObject = conflict.Children.OfType<SoftwareObjectViewModel>().ToArray();
-      this.AddSoftwareObjects(conflictTreeNode, softwareObject);
+      var softwareObjects = conflict.Children.OfType<SoftwareObjectViewModel>().ToArray();
+      this.AddSoftwareObjects(conflictTreeNode, softwareObjects);
     }
 
     private void AddAddRemoveConflict(TreeNode rootTreeNode, AddRemoveConflictViewModel conflict)
@@ -1204,8 +1203,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Views
       var contextualMenu = new ContextMenuStrip();
       contextualMenu.Items.Add(new ToolStripMenuItem("Solve add/remove conflict", null, this.SolveAddRemoveConflict_OnClick) { Tag = conflict });
       conflictTreeNode.ContextMenuStrip = contextualMenu;
-      var softwareObject = conflict.Children.OfType<SoftwareObjectViewModel>().ToArray();
-      this.AddSoftwareObjects(conflictTreeNode, softwareObject);
+      var softwareObjects = conflict.Children.OfType<SoftwareObjectViewModel>().ToArray();
+      this.AddSoftwareObjects(conflictTreeNode, softwareObjects);
     }
 
     private void ListConflicts()
