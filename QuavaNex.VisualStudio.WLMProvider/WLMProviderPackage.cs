@@ -1175,27 +1175,27 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 if (null != mcs)
                 {
                     // Check-out command
-                    CommandID menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 257) as CommandID;
+                    CommandID menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdCheckout) as CommandID;
                     MenuCommand menuItem = new MenuCommand(new EventHandler(Exec_icmdCheckout), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Uncheckout command
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 261) as CommandID;
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdUnCheckout) as CommandID;
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdUnCheckout), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // AddToSourceControl
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 256) as CommandID;
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdAddToSourceControl) as CommandID;
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdAddToSourceControl), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Remove
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 263);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdRmv);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdRmv), menuCommandID);
                     mcs.AddCommand(menuItem);
                     
                     // Info Pane button in Source Control menuw
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 272);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdALMWND);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdSCMChecker), menuCommandID);
                     mcs.AddCommand(menuItem);
 
@@ -1205,27 +1205,27 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     mcs.AddCommand(menuItem);
 
                     // Synchronize
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 276);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdSynchronize);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdSynchro), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Promote PPR
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 277);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdPromote);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdPromote), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Debug Cache
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 279);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdDebugCache);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdDebugCache), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Debug WFMgr
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 280);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdWFManager);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdWFManager), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Move PPR
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, 278);
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdMove);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdMove), menuCommandID);
                     mcs.AddCommand(menuItem);
 
@@ -1325,8 +1325,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
             //~These commands are always shown.
             switch (prgCmds[0].cmdID)
             {
-                case 279: // Debug Cache
-                case 280: // Debug WFMgr
+                case CommandId.icmdDebugCache: // Debug Cache
+                case CommandId.icmdWFManager: // Debug WFMgr
                     //debug == 2 run = 1
                     if (QuavaNex.VisualStudio.CATSCMBase.CatToolServices.DebugMode > 0)
                         status |= OLECMDF.OLECMDF_ENABLED;
@@ -1348,7 +1348,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             }
 
             // Info Pane, and the views that open the first workspace (tool window, workspace explorer, refresh)
-            if (prgCmds[0].cmdID == 272 || prgCmds[0].cmdID == 259 || prgCmds[0].cmdID == 281 || prgCmds[0].cmdID == 282)
+            if (prgCmds[0].cmdID == CommandId.icmdALMWND || prgCmds[0].cmdID == CommandId.icmdViewToolWindow || prgCmds[0].cmdID == 281 || prgCmds[0].cmdID == 282)
             {
                 // 3 is OLECMDF_SUPPORTED | OLECMDF_ENABLED, so these buttons are available
                 // whenever the provider is active, whatever the selection, in a workspace or not.
@@ -1367,45 +1367,45 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             switch (prgCmds[0].cmdID)
             {                
-                case 279: // Debug Cache
+                case CommandId.icmdDebugCache: // Debug Cache
                     if (QuavaNex.VisualStudio.CATSCMBase.CatToolServices.DebugMode > 0)
                         status |= OLECMDF.OLECMDF_ENABLED;
                     break;
 
-                case 280: // Debug WFMgr
+                case CommandId.icmdWFManager: // Debug WFMgr
                     if (QuavaNex.VisualStudio.CATSCMBase.CatToolServices.DebugMode > 0)
                         status |= OLECMDF.OLECMDF_ENABLED;
                     break;
 
-                case 256: // AddToSourceControl
+                case CommandId.icmdAddToSourceControl: // AddToSourceControl
                     status |= QueryStatus_icmdAddToSourceControl();
                     break;
 
-                case 257: // Check-out
+                case CommandId.icmdCheckout: // Check-out
                     status |= QueryStatus_icmdCheckout();
                     break;
 
-                case 263: // Remove
+                case CommandId.icmdRmv: // Remove
                     status |= QueryStatus_icmdRmv();
                     break;
 
-                case 261: // Uncheckout
+                case CommandId.icmdUnCheckout: // Uncheckout
                     status |= QueryStatus_icmdUnCheckout();
                     break;
 
-                case 259:
+                case CommandId.icmdViewToolWindow:
                     status |= OLECMDF.OLECMDF_ENABLED;
                     break;
 
-                case 276: // Synchronize
+                case CommandId.icmdSynchronize: // Synchronize
                     status |= QueryStatus_icmdSynchro();
                     break;
 
-                case 277: // Promote PPR
+                case CommandId.icmdPromote: // Promote PPR
                     status |= QueryStatus_icmdPromote();
                     break;
 
-                case 278: // Move PPR
+                case CommandId.icmdMove: // Move PPR
                     status |= QueryStatus_icmdMove();
                     break;
 
