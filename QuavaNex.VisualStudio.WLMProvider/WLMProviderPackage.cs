@@ -92,7 +92,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             // The return code is not checked; the package is loaded only when the shell reports it
             // is not loaded yet, and the result is null if loading fails.
-            int r = vsShell.IsPackageLoaded(ref packageGuid, out ret);
+            vsShell.IsPackageLoaded(ref packageGuid, out ret);
             
             if (ret == null)
                 vsShell.LoadPackage(ref packageGuid, out ret);
@@ -399,7 +399,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
                 if (pscp2Project.GetSccFiles(itemid, cALPOLESTR, cADWORD) == VSConstants.S_OK)
                 {
-                    for (int iStr = 0; iStr < (long)cALPOLESTR[0].cElems; iStr++)
+                    for (int iStr = 0; iStr < cALPOLESTR[0].cElems; iStr++)
                     {
                         try
                         {
@@ -428,7 +428,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
                                     if (pscp2Project.GetSccSpecialFiles(itemid, pszName, cALPOLESTR1, cADWORD1) == VSConstants.S_OK)
                                     {
                                         // Add each of them to our list
-                                        for (int i = 0; i < (long)cALPOLESTR1[0].cElems; i++)
+                                        for (int i = 0; i < cALPOLESTR1[0].cElems; i++)
                                         {
                                             IntPtr unmanagedStringPtr1 = Marshal.ReadIntPtr(cALPOLESTR1[0].pElems, i * IntPtr.Size);
                                             string item = Marshal.PtrToStringAuto(unmanagedStringPtr1);
@@ -1175,17 +1175,17 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 if (null != mcs)
                 {
                     // Check-out command
-                    CommandID menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdCheckout) as CommandID;
+                    CommandID menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdCheckout);
                     MenuCommand menuItem = new MenuCommand(new EventHandler(Exec_icmdCheckout), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // Uncheckout command
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdUnCheckout) as CommandID;
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdUnCheckout);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdUnCheckout), menuCommandID);
                     mcs.AddCommand(menuItem);
 
                     // AddToSourceControl
-                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdAddToSourceControl) as CommandID;
+                    menuCommandID = new CommandID(GuidList.GuidWlmProviderCmdSet, CommandId.icmdAddToSourceControl);
                     menuItem = new MenuCommand(new EventHandler(Exec_icmdAddToSourceControl), menuCommandID);
                     mcs.AddCommand(menuItem);
 
@@ -1318,7 +1318,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             // Only this package's own command group is handled; any other group is reported as not
             // supported so that other handlers can answer it.
             if (guidCmdGroup != GuidList.GuidWlmProviderCmdSet)
-                return unchecked((int)OLECMDERR.OLECMDERR_E_NOTSUPPORTED);
+                return (int)OLECMDERR.OLECMDERR_E_NOTSUPPORTED;
             
             OLECMDF status = OLECMDF.OLECMDF_SUPPORTED;
 
@@ -1342,7 +1342,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             {
                 status |= OLECMDF.OLECMDF_INVISIBLE;
                 // Remove the enabled flag
-                status &= unchecked(~ OLECMDF.OLECMDF_ENABLED);
+                status &= ~OLECMDF.OLECMDF_ENABLED;
                 prgCmds[0].cmdf = (uint)status;
                 return VSConstants.S_OK;
             }
@@ -1352,7 +1352,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             {
                 // 3 is OLECMDF_SUPPORTED | OLECMDF_ENABLED, so these buttons are available
                 // whenever the provider is active, whatever the selection, in a workspace or not.
-                prgCmds[0].cmdf = (uint)3;
+                prgCmds[0].cmdf = 3;
                 return VSConstants.S_OK;
             }
 
@@ -1360,7 +1360,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             {
                 status |= OLECMDF.OLECMDF_INVISIBLE;
                 // Remove the enabled flag
-                status &= unchecked(~ OLECMDF.OLECMDF_ENABLED);
+                status &= ~OLECMDF.OLECMDF_ENABLED;
                 prgCmds[0].cmdf = (uint)status;
                 return VSConstants.S_OK;
             }
@@ -1419,7 +1419,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 default:
                     // Unknown ids return without writing cmdf, leaving the status to other command
                     // targets.
-                    return unchecked((int)OLECMDERR.OLECMDERR_E_NOTSUPPORTED);
+                    return (int)OLECMDERR.OLECMDERR_E_NOTSUPPORTED;
             }
 
             // The helper results are OR-ed onto SUPPORTED, so a command is always reported as
@@ -1460,9 +1460,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
             // fPreLoad is 1 and the hierarchy is null, so this writes a solution-level section
             // that is read back before projects load; the shell calls WriteSolutionProps for this
             // key.
-            pPersistence.SavePackageSolutionProps((int)1,
-                                          (IVsHierarchy)null,
-                                          (IVsPersistSolutionProps)(Package)this,
+            pPersistence.SavePackageSolutionProps(1,
+                                          null,
+                                          this,
                                           _strSolutionPersistanceKey);
             // Cleared after the save, so the next QuerySaveSolutionProps reports no dirty
             // properties until the flag is set again.
@@ -1477,10 +1477,10 @@ namespace QuavaNex.VisualStudio.WLMProvider
             // bool.ToString gives "True", which is the exact text ReadSolutionProps compares
             // against.
             string isControlled = true.ToString();
-            object value = (object)isControlled;
+            object value = isControlled;
             pPropBag.Write(WLMProviderPackage._strSolutionControlledProperty, ref value);
             // The binding: the location of the solution in the database.
-            value = (object) _almServiceProvider.SolutionLocation;
+            value = _almServiceProvider.SolutionLocation;
             pPropBag.Write(_strSolutionBindingsProperty, ref value);
             return VSConstants.S_OK;
         }
@@ -1511,9 +1511,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 object value;
                 pPropBag.Read(WLMProviderPackage._strSolutionControlledProperty,
                     out value,
-                    (IErrorLog)null, 
+                    null, 
                     0U, 
-                    (object)null);
+                    null);
                 
                 // The bindings are read and passed on only when the controlled flag was saved as
                 // "True".
@@ -1521,9 +1521,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
                 {
                     pPropBag.Read(_strSolutionBindingsProperty,
                         out value,
-                        (IErrorLog)null,
+                        null,
                         0U, 
-                        (object)null);
+                        null);
                    
                     _almServiceProvider.LoadingControlledSolutionLocation = value.ToString();
                 }
