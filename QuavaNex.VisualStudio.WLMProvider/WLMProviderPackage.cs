@@ -394,55 +394,55 @@ namespace QuavaNex.VisualStudio.WLMProvider
             System.Collections.Generic.IList<string> rgpszFullPaths = new System.Collections.Generic.List<string>();
             if (pscp2Project!=null)
             {
-                var cALPOLESTR = new CALPOLESTR[1];
-                var cADWORD = new CADWORD[1];
+                var sccFiles = new CALPOLESTR[1];
+                var sccFileFlags = new CADWORD[1];
 
-                if (pscp2Project.GetSccFiles(itemid, cALPOLESTR, cADWORD) == VSConstants.S_OK)
+                if (pscp2Project.GetSccFiles(itemid, sccFiles, sccFileFlags) == VSConstants.S_OK)
                 {
-                    for (int iStr = 0; iStr < cALPOLESTR[0].cElems; iStr++)
+                    for (int iStr = 0; iStr < sccFiles[0].cElems; iStr++)
                     {
                         try
                         {
                             // Each entry of the CALPOLESTR block is a pointer-sized slot, so
                             // string iStr is read at offset iStr * IntPtr.Size; on a 64-bit
                             // process the third path pointer sits at byte 16.
-                            IntPtr unmanagedStringPtr = Marshal.ReadIntPtr(cALPOLESTR[0].pElems, iStr * IntPtr.Size);
+                            IntPtr unmanagedStringPtr = Marshal.ReadIntPtr(sccFiles[0].pElems, iStr * IntPtr.Size);
                             string pszName = Marshal.PtrToStringAuto(unmanagedStringPtr);
                             rgpszFullPaths.Add(pszName);
 
                             // Should we query for the special files corresponding to this one?
-                            if (cADWORD.Length > 0 && cADWORD[0].cElems != 0U)
+                            if (sccFileFlags.Length > 0 && sccFileFlags[0].cElems != 0U)
                             {
                                 // The flags DWORD array runs parallel to the path array, so the
                                 // flags for path iStr are read at offset iStr * 4; a non-zero
                                 // value means the project has special files tied to that path.
-                                int flags = Marshal.ReadInt32(cADWORD[0].pElems, iStr * Marshal.SizeOf(typeof(int)));
+                                int flags = Marshal.ReadInt32(sccFileFlags[0].pElems, iStr * Marshal.SizeOf(typeof(int)));
 
                                 if (flags != 0)
                                 {
-                                    var cALPOLESTR1 = new CALPOLESTR[1];
-                                    var cADWORD1 = new CADWORD[1];
+                                    var specialFiles = new CALPOLESTR[1];
+                                    var specialFileFlags = new CADWORD[1];
 
                                     // Special files are queried by the parent path just read, so
                                     // this must run before that path's memory is freed below.
-                                    if (pscp2Project.GetSccSpecialFiles(itemid, pszName, cALPOLESTR1, cADWORD1) == VSConstants.S_OK)
+                                    if (pscp2Project.GetSccSpecialFiles(itemid, pszName, specialFiles, specialFileFlags) == VSConstants.S_OK)
                                     {
                                         // Add each of them to our list
-                                        for (int i = 0; i < cALPOLESTR1[0].cElems; i++)
+                                        for (int i = 0; i < specialFiles[0].cElems; i++)
                                         {
-                                            IntPtr unmanagedStringPtr1 = Marshal.ReadIntPtr(cALPOLESTR1[0].pElems, i * IntPtr.Size);
-                                            string item = Marshal.PtrToStringAuto(unmanagedStringPtr1);
-                                            rgpszFullPaths.Add(item);
+                                            IntPtr specialFilePtr = Marshal.ReadIntPtr(specialFiles[0].pElems, i * IntPtr.Size);
+                                            string specialFile = Marshal.PtrToStringAuto(specialFilePtr);
+                                            rgpszFullPaths.Add(specialFile);
 
                                             // Free if not null pointer
-                                            Marshal.FreeCoTaskMem(unmanagedStringPtr1);
+                                            Marshal.FreeCoTaskMem(specialFilePtr);
                                         }
                                     }
 
                                     // Free the special file paths (2D of strings), the int returned is to indicate the number of
                                     // elements in the list and not in bytes
-                                    if (cALPOLESTR1[0].cElems != 0)
-                                        Marshal.FreeCoTaskMem(cALPOLESTR1[0].pElems);
+                                    if (specialFiles[0].cElems != 0)
+                                        Marshal.FreeCoTaskMem(specialFiles[0].pElems);
                                 }
                             }
 
@@ -454,8 +454,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
                         }
                     }
                     //Free the array of strings
-                    if (cALPOLESTR[0].cElems != 0)
-                        Marshal.FreeCoTaskMem(cALPOLESTR[0].pElems);
+                    if (sccFiles[0].cElems != 0)
+                        Marshal.FreeCoTaskMem(sccFiles[0].pElems);
                 }
             }
 
