@@ -61,7 +61,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
         /// <returns></returns>
         public static bool ALMmkelem_UI(string filename)
         {
-            var almurl = "";
+            var args = "";
             if (!File.Exists(filename))
                 filename = Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, filename);
 
@@ -85,8 +85,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     // later calls reuse it, so types added on the backend afterwards are not seen
                     // until restart.
                     var path = CatToolServices.GetTempFile("WlmLsType");
-                    almurl = string.Format("wlm_ls_type -xml -o {0}", path);
-                    var cmd = new WlmDosCommand("ALM", almurl, PresentationResources.ListSCMType, path);
+                    args = string.Format("wlm_ls_type -xml -o {0}", path);
+                    var cmd = new WlmDosCommand("ALM", args, PresentationResources.ListSCMType, path);
                     CatToolServices.Instance.ExecuteDosCommand(cmd);
 
                     var output = new WlmClientOutput();
@@ -119,7 +119,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
                 // manage first gui checking and then GUI popup
                 // otherwise you may have 2 windows per ctx, if you don't validate the popup frame.
-                almurl = "";
+                args = "";
                 // Only extensions the backend does not already know need the text or binary
                 // choice, so the dialog is shown after the type list is loaded, never before.
                 if (!ALMEngineServices.Instance.ALMExtentList.Contains(extension))
@@ -129,13 +129,13 @@ namespace QuavaNex.VisualStudio.WLMProvider
                     if (dlg.ShowDialog() == DialogResult.Cancel)
                         return false;
 
-                    almurl += " -type ";
-                    almurl += dlg.IsText() ? "Text" : "Binary";
+                    args += " -type ";
+                    args += dlg.IsText() ? "Text" : "Binary";
                 }
 
                 // A zero return code from the command means success; only then is the after-event
                 // raised.
-                if (ALMmkelem(filename, almurl) == 0)
+                if (ALMmkelem(filename, args) == 0)
                 {
                     AlmEventManager.Instance().SendAfterEvent(new AlmActionEventArgs("", AlmCommands.ALMMKELEM, filename, 0));
                     return true;
@@ -156,8 +156,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             // The option string is appended as is, so it must begin with a space or be empty, e.g.
             // " -type Text".
-            var str = string.Format("wlm_mk_elem \"{0}\" {1}", filename, option);
-            var lmkelemdosCommand = new CatDosCommand("ALM", str, PresentationResources.DeclareANewElement)
+            var args = string.Format("wlm_mk_elem \"{0}\" {1}", filename, option);
+            var lmkelemdosCommand = new CatDosCommand("ALM", args, PresentationResources.DeclareANewElement)
                                     {
                                         OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("ALM")
                                     };
@@ -197,16 +197,16 @@ namespace QuavaNex.VisualStudio.WLMProvider
             if (filename1 == null)
                 throw new ArgumentException("invalidFile1");
 
-            var str = string.Format("wlm_mv \"{0}\" \"{1}\"", filename1, filename2);
-            var lmkelemdos = new CatDosCommand("ALM", str, PresentationResources.MoveElement)
+            var args = string.Format("wlm_mv \"{0}\" \"{1}\"", filename1, filename2);
+            var moveCommand = new CatDosCommand("ALM", args, PresentationResources.MoveElement)
                              {
                                  OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("ALM")
                              };
-            var output = CatToolServices.Instance.ExecuteDosCommand(lmkelemdos);
+            var output = CatToolServices.Instance.ExecuteDosCommand(moveCommand);
             // The move counts as successful only if the command returns 0 and its error trace
             // holds no "#ERR#" marker; any other outcome is passed back as 0, which the caller
             // treats as failure.
-            return output == 0 && !lmkelemdos.Errtrace.Contains("#ERR#") ? 1 : 0;
+            return output == 0 && !moveCommand.Errtrace.Contains("#ERR#") ? 1 : 0;
         }
 
         /// <summary>
@@ -242,8 +242,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
             // The command is run from the file's own directory and gets only the file name, so the
             // file must exist locally.
             if (!File.Exists(filename)) throw new FileNotFoundException(filename);
-            var str = string.Format("wlm_forget_chg \"{0}\" {1}", Path.GetFileName(filename), COoption);
-            var forgetChgCommand = new CatDosCommand("ALM", str, PresentationResources.ForgetLocalChanges){
+            var args = string.Format("wlm_forget_chg \"{0}\" {1}", Path.GetFileName(filename), COoption);
+            var forgetChgCommand = new CatDosCommand("ALM", args, PresentationResources.ForgetLocalChanges){
                                                                                                                            WorkingPath = Path.GetDirectoryName(filename)
             };
             var output = CatToolServices.Instance.ExecuteDosCommand(forgetChgCommand);
@@ -254,13 +254,13 @@ namespace QuavaNex.VisualStudio.WLMProvider
         /// to manage WSview frame, the UI.
         /// </summary>
         /// <param name="filename"></param>
-        /// <param name="cOoption"></param>
+        /// <param name="COoption"></param>
         /// <returns></returns>
-        public static bool ALMmkpriv_UI(string filename, string cOoption)
+        public static bool ALMmkpriv_UI(string filename, string COoption)
         {
             try
             {
-                if (ALMmkpriv(filename, cOoption) == 0)
+                if (ALMmkpriv(filename, COoption) == 0)
                 {
                     AlmEventManager.Instance().SendAfterEvent(new AlmActionEventArgs("",
                                                                                      AlmCommands.ALMMKPRIV, filename, 0));
@@ -282,9 +282,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             // Unlike forget-change and remove, this command gets the path as given and runs from
             // the workspace root, so a relative name is resolved against that root.
-            var str = string.Format("wlm_mk_priv \"{0}\" {1} ", filename, COoption);
+            var args = string.Format("wlm_mk_priv \"{0}\" {1} ", filename, COoption);
           
-            var cMKPrivCommand = new CatDosCommand("ALM", str, PresentationResources.SetPrivateAcquisition)
+            var cMKPrivCommand = new CatDosCommand("ALM", args, PresentationResources.SetPrivateAcquisition)
                                  {
                                      WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
                                  };
@@ -332,9 +332,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             // With unrm set, the "-unrm" option is passed; otherwise the option slot is left
             // empty.
-            var value = unrm ? "-unrm" : "";
-            var str = string.Format("wlm_rm \"{0}\" {1}", Path.GetFileName(filename), value);
-            var removeCommand = new CatDosCommand("ALM", str, PresentationResources.RemoveElement){
+            var option = unrm ? "-unrm" : "";
+            var args = string.Format("wlm_rm \"{0}\" {1}", Path.GetFileName(filename), option);
+            var removeCommand = new CatDosCommand("ALM", args, PresentationResources.RemoveElement){
                                                                                                                    WorkingPath = Path.GetDirectoryName(filename)};
             var output = CatToolServices.Instance.ExecuteDosCommand(removeCommand);
             return output;
@@ -369,8 +369,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
             if (filename == null) throw new ArgumentNullException("filename");
             if (!File.Exists(filename)) throw new FileNotFoundException(filename);
 
-            var str = "wlm_rm_priv \"" + Path.GetFileName(filename) + "\"";
-            var cRMPrivCommand = new CatDosCommand("ALM", str, PresentationResources.RemovePrivateAcquisition){
+            var args = "wlm_rm_priv \"" + Path.GetFileName(filename) + "\"";
+            var cRMPrivCommand = new CatDosCommand("ALM", args, PresentationResources.RemovePrivateAcquisition){
                                                                                                                                WorkingPath = Path.GetDirectoryName(filename)
             };
             var output = CatToolServices.Instance.ExecuteDosCommand(cRMPrivCommand);
@@ -383,9 +383,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
         {
             // Shows the workspace explorer and task window when the open tabs are activated;
             // always returns 0.
-            var epPane = (DTE2)CatToolServices.Instance.ServiceProvider.GetService(typeof(EnvDTE.DTE));
-            epPane.ExecuteCommand("View.WorkspaceExplorer3DS", "");
-            epPane.ExecuteCommand("View.TaskWnd3DS", "");
+            var dte = (DTE2)CatToolServices.Instance.ServiceProvider.GetService(typeof(EnvDTE.DTE));
+            dte.ExecuteCommand("View.WorkspaceExplorer3DS", "");
+            dte.ExecuteCommand("View.TaskWnd3DS", "");
             return 0;
         }
 
@@ -393,9 +393,9 @@ namespace QuavaNex.VisualStudio.WLMProvider
         public int OnFinishOpenTask(ref string wsName)
         {
             if (wsName == null) throw new ArgumentNullException("wsName");
-            var epPane = (DTE2)CatToolServices.Instance.ServiceProvider.GetService(typeof(EnvDTE.DTE));
-            epPane.ExecuteCommand("View.SolveTorRDExplorer", "");
-            epPane.ExecuteCommand("View.TaskWnd3DS", "");
+            var dte = (DTE2)CatToolServices.Instance.ServiceProvider.GetService(typeof(EnvDTE.DTE));
+            dte.ExecuteCommand("View.SolveTorRDExplorer", "");
+            dte.ExecuteCommand("View.TaskWnd3DS", "");
 
             // The open pane comes from GetWizardOpenCont, so this method must not run before it.
             if (_myPane == null)
@@ -506,7 +506,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
         }
         #endregion
 
-        private void OnAlmEventRequest3(object sender, AlmEventArgs args)
+        private void OnAlmEventRequest(object sender, AlmEventArgs args)
         {
             switch (args.AlmCmdId)
             {
@@ -567,7 +567,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             AlmEventManager.Instance().AfterAlmCommand += AlmMenu.Instance().AfterAlmEvent;
 
             //Create specific ALM event interception
-            AlmEventManager.Instance().RequestAlmCommand += OnAlmEventRequest3;
+            AlmEventManager.Instance().RequestAlmCommand += OnAlmEventRequest;
         }
 
         /// <inheritdoc />
