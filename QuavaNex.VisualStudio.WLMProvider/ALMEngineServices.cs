@@ -296,35 +296,35 @@ namespace QuavaNex.VisualStudio.WLMProvider
 
             var splittedExtractData = extractData.Split(new[] {Environment.NewLine},
                 StringSplitOptions.RemoveEmptyEntries);
-            foreach (var ssp in splittedExtractData)
+            foreach (var entry in splittedExtractData)
             {
                 // Keys must use backslashes to match the paths stored by ParseLsOutFile, or a
                 // checked-out file would get a second entry instead of replacing its checked-in
                 // one.
-                var connectedElement = ssp.Replace("/", "\\");
+                var connectedElement = entry.Replace("/", "\\");
 
                 _ALMDico[connectedElement] = ALMSourceControlStatus.scsCheckedOut;
             }
         }
 
-        private void ParseLsOutFile(string tempfile, CatDosCommand c)
+        private void ParseLsOutFile(string tempfile, CatDosCommand execCmd)
         {
             if (_ALMDico == null)
                 return;
 
-            var outPut = new WlmClientOutput();
-            outPut.BuildFromFile(tempfile);
+            var output = new WlmClientOutput();
+            output.BuildFromFile(tempfile);
             File.Delete(tempfile);
 
-            if (string.IsNullOrWhiteSpace(outPut.InnerXml))
+            if (string.IsNullOrWhiteSpace(output.InnerXml))
                 return;
 
-            var serr = new XmlSerializer(typeof(WLMLsOut));
+            var serializer = new XmlSerializer(typeof(WLMLsOut));
 
             
-            if (serr.Deserialize(new StringReader(outPut.InnerXml)) is WLMLsOut stack)
+            if (serializer.Deserialize(new StringReader(output.InnerXml)) is WLMLsOut lsOut)
             {
-                foreach (var softwareObject in stack.SoftwareObject)
+                foreach (var softwareObject in lsOut.SoftwareObject)
                 {
                     var fullPath = softwareObject.FileSystemEntity.path.Replace("/", "\\");
 
@@ -345,8 +345,8 @@ namespace QuavaNex.VisualStudio.WLMProvider
             if (_ALMDico == null)
                 return;
 
-            foreach (var str in files)
-                _ALMDico.Add(str, ALMSourceControlStatus.scsCheckedIn);
+            foreach (var file in files)
+                _ALMDico.Add(file, ALMSourceControlStatus.scsCheckedIn);
         }
         #endregion
     }
