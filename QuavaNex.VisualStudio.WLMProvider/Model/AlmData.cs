@@ -45,8 +45,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 			if(ctxMenu == null)
 				throw new ArgumentNullException("ctxMenu");
 			base.FillContextualMenu(ref ctxMenu);
-			var b = new ToolStripSeparator();
-			ctxMenu.Items.Add(b);
+			ctxMenu.Items.Add(new ToolStripSeparator());
 
 			// The declare entry is offered for items not yet in the dictionary, the remove entry
 			// for the others, after the separator and the base items.

@@ -32,8 +32,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 			// The wait cursor is reset only at the end, so an exception in between leaves it
 			// showing.
 			Cursor.Current = Cursors.WaitCursor;
-			Hashtable _ALMWSInfo = ALMEngineServices.Instance.ALMWSInfo;
-			var wsInfos = (string)_ALMWSInfo[Name];
+			var wsInfos = (string)ALMEngineServices.Instance.ALMWSInfo[Name];
 			if (!String.IsNullOrEmpty(wsInfos))
 			{
 				// The info string is semicolon separated: owner first, then associated tree; empty
@@ -71,8 +70,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 			if(ctxMenu == null)
 				throw new ArgumentNullException("ctxMenu");
 			base.FillContextualMenu(ref ctxMenu);
-			var b = new ToolStripSeparator();
-			ctxMenu.Items.Add(b);
+			ctxMenu.Items.Add(new ToolStripSeparator());
 
 			if (!ALMEngineServices.Instance._ALMDico.ContainsKey(LsFwId.Trim()))
 			{
@@ -94,26 +92,26 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 			{
 				expandLevel--;
 
-				string[] RelativePath;
-				int number;
-				GetListOfModules(out RelativePath, out number);
-				for (int i = 0; i < number; i++)
+				string[] modulePaths;
+				int moduleCount;
+				GetListOfModules(out modulePaths, out moduleCount);
+				for (int i = 0; i < moduleCount; i++)
 				{
 				    // Each module is expanded one level for its own node, regardless of the
 				    // remaining expandLevel.
-				    var aModule = new AlmModule(FullPath, RelativePath[i], this);
+				    var aModule = new AlmModule(FullPath, modulePaths[i], this);
 					CatwsViewTreeNode aNode;
 					aModule.GetTreeNode(1, out aNode);
 					if (aNode != null) fwnode.Nodes.Add(aNode);
 				}
 
-				string[] RelativeData;
-				int Ndata;
-				GetListOfData(FullPath, out RelativeData, out Ndata);
-				for (int i = 0; i < Ndata; i++)
+				string[] dataPaths;
+				int dataCount;
+				GetListOfData(FullPath, out dataPaths, out dataCount);
+				for (int i = 0; i < dataCount; i++)
 				{
 				    CatwsViewTreeNode dataNode;
-				    CatData aData = new AlmData(FullPath, RelativeData[i], this);
+				    CatData aData = new AlmData(FullPath, dataPaths[i], this);
 				    aData.GetTreeNode(1, out dataNode);
 				    if (dataNode != null) fwnode.Nodes.Add(dataNode);
 				}

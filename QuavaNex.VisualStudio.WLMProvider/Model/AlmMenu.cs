@@ -116,8 +116,8 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                         var item = selected[i] as CatwsViewTreeNode;
                         if (item == null)
                             continue;
-                        var obj = item.AssocObject;
-                        __DeclareInSCM(obj.LsFwId);
+                        var assocObject = item.AssocObject;
+                        __DeclareInSCM(assocObject.LsFwId);
                     }
 
                 }
@@ -160,17 +160,17 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
 
         void _OnWFManagement(object sender, EventArgs e)
         {
-            WfManager w = new WfManager();            
+            WfManager wfManager = new WfManager();            
             // Modal: blocks until the workspaces window closes. The cache window below is shown
             // non-modal.
-            w.ShowDialog();           
-            w.Dispose();
+            wfManager.ShowDialog();           
+            wfManager.Dispose();
         }
 
         void _OnCacheManagement(object sender, EventArgs e)
         {
-            CacheManager w = new CacheManager();
-            w.Show();
+            CacheManager cacheManager = new CacheManager();
+            cacheManager.Show();
         }
         
         /// <summary>
@@ -189,10 +189,10 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
                     var item = node as CatwsViewTreeNode;
                     if (item == null)
                         continue;
-                    var obj = item.AssocObject;
+                    var assocObject = item.AssocObject;
                     // Each object's Delete decides how it is removed. A module goes through the
                     // ALM remove command only when it is declared.
-                    obj.Delete();                    
+                    assocObject.Delete();                    
                 }           
             }
             catch (Exception ex)

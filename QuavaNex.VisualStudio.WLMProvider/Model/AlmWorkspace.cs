@@ -84,7 +84,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Model
             if (expandLevel > 0)
             {
                 expandLevel--;                            
-                int nbFw = 0;
+                int nbFw;
                 string[] fwDirs;
                 
                 GetListOfFrameworks(out fwDirs, out nbFw);
