@@ -29,21 +29,21 @@ namespace QuavaNex.VisualStudio.WLMModel
                 {
                     if (null == Workspace)
                     {
-                        wsAssociations.Add(new Command("##ASSOCWS", "Associate to Workspace"));
+                        wsAssociations.Add(new Command(Command.ASSOCWS_CMD, "Associate to Workspace"));
                         if (null != WsManager.Instance.CurrentWorkspace)
-                            wsAssociations.Add(new Command("##ASSOCCURWS", "Associate to current Workspace"));
+                            wsAssociations.Add(new Command(Command.ASSOCCURRWS_CMD, "Associate to current Workspace"));
                     }
                     else
                     {
                         // The open command is offered only when the linked workspace is not
                         // already the current one.
                         if (!Workspace.Equals(WsManager.Instance.CurrentWorkspace))
-                            wsAssociations.Add(new Command("##OPENRELWS", "Open related Workspace [" + Workspace.Name + "]"));
-                        wsAssociations.Add(new Command("#RMWSASSOC", "Remove association with Workspace [" + Workspace.Name + "]"));
+                            wsAssociations.Add(new Command(Command.OPENRELWS_CMD, "Open related Workspace [" + Workspace.Name + "]"));
+                        wsAssociations.Add(new Command(Command.RMWSASSOC_CMD, "Remove association with Workspace [" + Workspace.Name + "]"));
                     }                    
                 }
                 else if(null != Workspace)
-                    wsAssociations.Add(new Command("#RMWSASSOC", "Remove association to Workspace [" + Workspace.Name + "]"));
+                    wsAssociations.Add(new Command(Command.RMWSASSOC_CMD, "Remove association to Workspace [" + Workspace.Name + "]"));
                 if (wsAssociations.Count > 0)
                     commands.Add(new Command("Workspace association", wsAssociations));
                 return commands;

@@ -189,7 +189,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             {
                 var cmds = base.Commands;
                 if (IsNewDelivery)
-                    cmds.Add(new Command("##CHECKDELIVAVAILABILITY", "Check if the delivery is available in another workspace"));
+                    cmds.Add(new Command(Command.CHECKDELIVAVAILABILITY_CMD, "Check if the delivery is available in another workspace"));
                 return cmds;
             }
         }

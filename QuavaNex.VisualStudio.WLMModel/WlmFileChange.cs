@@ -72,12 +72,12 @@ namespace QuavaNex.VisualStudio.WLMModel
                 var cmds = base.Commands;
                 if (Changed.Equals(ModificationType))
                 {
-                    var wcmds = new List<Command> { new Command("##VIEWPROMOTION", "View the original promotion") };
+                    var wcmds = new List<Command> { new Command(Command.VIEWPROMOTION_CMD, "View the original promotion") };
                     var del = Fathers[0] as WlmDelivery;
                     if ((del != null) && (del.IsNewDelivery))
                     {
-                        wcmds.Add(new Command("##VIEWCURRENTDIFF", "View the current difference in the " + del.Workspace + " workspace"));
-                        wcmds.Add(new Command("##CHECKDELIVAVAILABILITY", "Check if the modification is available in another workspace"));
+                        wcmds.Add(new Command(Command.VIEWCURRENTDIFF_CMD, "View the current difference in the " + del.Workspace + " workspace"));
+                        wcmds.Add(new Command(Command.CHECKDELIVAVAILABILITY_CMD, "Check if the modification is available in another workspace"));
                     }
                     if (0 != wcmds.Count)
                         cmds.Add(new Command("Change Tracking", wcmds));

@@ -45,15 +45,15 @@ namespace QuavaNex.VisualStudio.WLMModel
                 var cmds = new List<Command>();
                 if ("True" == GetAttributeValue(IsversionobjectAttr))
                 {
-                    cmds.Add(new Command("##DOWNLOADDOC", WLMModel_Resources.Open_this_document));
+                    cmds.Add(new Command(Command.DOWNLOADDOC_CMD, WLMModel_Resources.Open_this_document));
                     if (1 != Fathers.Count ||
                             1 != Fathers[0].Fathers.Count ||
                             !(Fathers[0].Fathers[0] is WlmIncident))
                     {
-                        cmds.Add(new Command("##UPLOADDOC", WLMModel_Resources.Upload_a_new_version_of_the_document));
+                        cmds.Add(new Command(Command.UPLOADDOC_CMD, WLMModel_Resources.Upload_a_new_version_of_the_document));
                         cmds.Add(("FALSE" == GetAttributeValue(LockedAttr)) ?
-                                 new Command("##DOCLOCK", WLMModel_Resources.Lock_this_document) :
-                                 new Command("##DOCUNLOCK", WLMModel_Resources.Unlock_this_document));
+                                 new Command(Command.DOCLOCK_CMD, WLMModel_Resources.Lock_this_document) :
+                                 new Command(Command.DOCUNLOCK_CMD, WLMModel_Resources.Unlock_this_document));
                     }
                 }
                 return cmds;

@@ -43,18 +43,18 @@ namespace QuavaNex.VisualStudio.WLMModel
 
            if (null == Workspace)
            {
-             wsLinks.Add(new Command("##ASSOCWS",WLMModel_Resources.Associate_to_Workspace));
+             wsLinks.Add(new Command(Command.ASSOCWS_CMD,WLMModel_Resources.Associate_to_Workspace));
              if (null!=WsManager.Instance.CurrentWorkspace)
-              wsLinks.Add(new Command("##ASSOCCURWS", WLMModel_Resources.Associate_to_current_Workspace));
+              wsLinks.Add(new Command(Command.ASSOCCURRWS_CMD, WLMModel_Resources.Associate_to_current_Workspace));
            }else 
            {
              //if its not already the current
              if (!Workspace.Equals(WsManager.Instance.CurrentWorkspace))
              {
-               wsLinks.Add(new Command("##OPENRELWS", string.Format(WLMModel_Resources.Open_associated_Workspace_, Workspace.Name)));
+               wsLinks.Add(new Command(Command.OPENRELWS_CMD, string.Format(WLMModel_Resources.Open_associated_Workspace_, Workspace.Name)));
              }
              if (Workspace != null)
-               wsLinks.Add(new Command("#RMWSASSOC", string.Format(WLMModel_Resources.Remove_association_with_Workspace_, Workspace.Name)));
+               wsLinks.Add(new Command(Command.RMWSASSOC_CMD, string.Format(WLMModel_Resources.Remove_association_with_Workspace_, Workspace.Name)));
            }
            if (wsLinks.Count != 0)
              commands.Add(new Command(WLMModel_Resources.Workspace_association, wsLinks));
@@ -64,7 +64,7 @@ namespace QuavaNex.VisualStudio.WLMModel
        {
          List<Command> nativeCmds = new List<Command>();
          foreach (CommandUrl cmd in UrlList)
-           nativeCmds.Add(new Command("##DSXNATIVE", cmd.Name, cmd.Url));
+           nativeCmds.Add(new Command(Command.DSXNATIVE_CMD, cmd.Name, cmd.Url));
          commands.Add(new Command(WLMModel_Resources.Native_commands, nativeCmds));
        }
 

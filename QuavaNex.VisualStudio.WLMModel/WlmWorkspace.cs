@@ -57,9 +57,9 @@ namespace QuavaNex.VisualStudio.WLMModel
             {
                 List<Command> res = new List<Command>();
                 if (!Equals(WsManager.Instance.CurrentWorkspace))
-                    res.Add(new Command("##OPENRELWS",WLMModel_Resources.Open));
+                    res.Add(new Command(Command.OPENRELWS_CMD,WLMModel_Resources.Open));
                 if (Log.Debug>0)
-                    res.Add(new Command("##GETWF",WLMModel_Resources.Show_working_folders));
+                    res.Add(new Command(Command.GETWF_CMD,WLMModel_Resources.Show_working_folders));
                 return res;
             }
         }
