@@ -198,7 +198,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             {
                 if (!StatusDone.Equals(State))
                     iconName = Typename;
-                else if ("In Departmental Integration".Equals(RiState))
+                else if (WlmIncident.StatusInDptIntegration.Equals(RiState))
                     iconName = "DSXWI_Bug_yellow";
                 else
                     iconName = "DSXWI_Bug_green";

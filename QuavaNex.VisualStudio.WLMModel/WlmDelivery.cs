@@ -89,7 +89,7 @@ namespace QuavaNex.VisualStudio.WLMModel
                     softObjType = columns[4];
                     var ctId = Id + "." + noDetail++;
                     var detailId = columns[3];
-                    var obj = new WlmObject { Type = "Software object change" };
+                    var obj = new WlmObject { Type = WlmFileChange.Typename };
                     wlmFileChange = new WlmFileChange(obj);
                     chDeleted = false;
                     move = false;

@@ -97,15 +97,15 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             if ("DSXECO_ECO".Equals(type))
             {
-                type = wlmObject.Type = "incident";
+                type = wlmObject.Type = WlmIncident.Typename;
 
             }
 
-            if ("workspace".Equals(type) || type == "parent" || type == "DSXWLM_WS_INFO" || type == "extWLMClientWorkspaceType")
+            if (WlmWorkspace.Typename.Equals(type) || type == "parent" || type == "DSXWLM_WS_INFO" || type == "extWLMClientWorkspaceType")
             {
                 return new WlmWorkspace(wlmObject);
             }
-            if ("SOLVETORPrg_Task".Equals(type))
+            if (WlmTask.Typename.Equals(type))
             {
                 var phdTypeAttribute = (WlmAttribute) wlmObject.AttributeHt["pHDType"];
                 if (phdTypeAttribute != null && phdTypeAttribute.Value == "Fix"){
@@ -114,71 +114,71 @@ namespace QuavaNex.VisualStudio.WLMModel
                 }
                 return new WlmTask(wlmObject);
             }
-            if ("DSXWI_Bug".Equals(type))
+            if (WlmBug.Typename.Equals(type))
             {
                 return new WlmBug(wlmObject);
             }
-            if ("Software object change".Equals(type))
+            if (WlmFileChange.Typename.Equals(type))
             {
                 return new WlmFileChange(wlmObject);
             }
-            if ("SOLVETORPrg_Project".Equals(type))
+            if (WlmProject.Typename.Equals(type))
             {
                 return new WlmProject(wlmObject);
             }
-            if ("incident".Equals(type) || type == "irs")
+            if (WlmIncident.Typename.Equals(type) || type == "irs")
             {
                 return new WlmIncident(wlmObject);
             }
-            if ("file".Equals(type))
+            if (WlmFile.Typename.Equals(type))
             {
                 return new WlmFile(wlmObject);
             }
-            if ("files".Equals(type))
+            if (WlmFiles.Typename.Equals(type))
             {
                 return new WlmFiles(wlmObject);
             }
-            if ("SOLVETORCom_SignOff".Equals(type))
+            if (WlmSignoff.Typename.Equals(type))
             {
                 return new WlmSignoff(wlmObject);
             }
-            if ("SOLVETORFun_Function".Equals(type))
+            if (WlmFunction.Typename.Equals(type))
             {
                 return new WlmFunction(wlmObject);
             }
-            if ("SOLVETORPrg_Program".Equals(type))
+            if (WlmProgram.Typename.Equals(type))
             {
                 return new WlmProgram(wlmObject);
             }
-            if ("SOLVETORFun_SpecificationDocument".Equals(type))
+            if (WlmSpecificationDocument.Typename.Equals(type))
             {
                 return new WlmSpecificationDocument(wlmObject);
             }
-            if ("Document".Equals(type))
+            if (WlmDocument.Typename.Equals(type))
             {
                 return new WlmDocument(wlmObject);
             }
-            if ("SOLVETORFun_DesignDocument".Equals(type))
+            if (WlmDesignDocument.Typename.Equals(type))
             {
                 return new WlmDesignDocument(wlmObject);
             }
-            if ("SOLVETORRel_Regular".Equals(type))
+            if (WlmRegular.Typename.Equals(type))
             {
                 return new WlmRegular(wlmObject);
             }
-            if ("SOLVETORRel_Release".Equals(type))
+            if (WlmRelease.Typename.Equals(type))
             {
                 return new WlmRelease(wlmObject);
             }
-            if ("SOLVETORDel_AdeleInfo".Equals(type))
+            if (WlmDelivery.Typename.Equals(type))
             {
                 return new WlmDelivery(wlmObject);
             }
-            if ("System".Equals(type))
+            if (WlmSystemObject.Typename.Equals(type))
             {
                 return new WlmSystemObject(wlmObject);
             }
-            if ("DSXECR_ECR".Equals(type))
+            if (WlmFamily.Typename.Equals(type))
             {
                 return new WlmFamily(wlmObject);
             }
@@ -286,26 +286,26 @@ namespace QuavaNex.VisualStudio.WLMModel
 
       string[] typenames = { };
 
-      if (type == typeof(WlmWorkspace)) typenames = new[] { "workspace", "parent", "DSXWLM_WS_INFO", "extWLMClientWorkspaceType" };
-      if (type == typeof(WlmTask)) typenames = new[] { "SOLVETORPrg_Task" };
-      if (type == typeof(WlmFileChange)) typenames = new[] { "Software object change" };
-      if (type == typeof(WlmProject)) typenames = new[] { "SOLVETORPrg_Project" };
-      if (type == typeof(WlmFunction)) typenames = new[] { "SOLVETORFun_Function" };
-      if (type == typeof(WlmIncident)) typenames = new[] { "incident", "irs" };
-      if (type == typeof(WlmBug)) typenames = new[] { "DSXWI_Bug" };
-      if (type == typeof(WlmFile)) typenames = new[] { "file" };
-      if (type == typeof(WlmFiles)) typenames = new[] { "files" };
-      if (type == typeof(WlmFileChange)) typenames = new[] { "Software object change"};
-      if (type == typeof(WlmSignoff)) typenames = new[] { "SOLVETORCom_SignOff" };
-      if (type == typeof(WlmProgram)) typenames = new[] { "SOLVETORPrg_Program" };
-      if (type == typeof(WlmSpecificationDocument)) typenames = new[] { "SOLVETORFun_SpecificationDocument" };
-      if (type == typeof(WlmDocument)) typenames = new[] { "Document" };
-      if (type == typeof(WlmDesignDocument)) typenames = new[] { "SOLVETORFun_DesignDocument" };
-      if (type == typeof(WlmRegular)) typenames = new[] { "SOLVETORRel_Regular" };
-      if (type == typeof(WlmRelease)) typenames = new[] { "SOLVETORRel_Release" };
-      if (type == typeof(WlmDelivery)) typenames = new[] { "SOLVETORDel_AdeleInfo" };
-      if (type == typeof(WlmSystemObject)) typenames = new[] { "System" };
-      if (type == typeof(WlmFamily)) typenames = new[] { "DSXECR_ECR" };
+      if (type == typeof(WlmWorkspace)) typenames = new[] { WlmWorkspace.Typename, "parent", "DSXWLM_WS_INFO", "extWLMClientWorkspaceType" };
+      if (type == typeof(WlmTask)) typenames = new[] { WlmTask.Typename };
+      if (type == typeof(WlmFileChange)) typenames = new[] { WlmFileChange.Typename };
+      if (type == typeof(WlmProject)) typenames = new[] { WlmProject.Typename };
+      if (type == typeof(WlmFunction)) typenames = new[] { WlmFunction.Typename };
+      if (type == typeof(WlmIncident)) typenames = new[] { WlmIncident.Typename, "irs" };
+      if (type == typeof(WlmBug)) typenames = new[] { WlmBug.Typename };
+      if (type == typeof(WlmFile)) typenames = new[] { WlmFile.Typename };
+      if (type == typeof(WlmFiles)) typenames = new[] { WlmFiles.Typename };
+      if (type == typeof(WlmFileChange)) typenames = new[] { WlmFileChange.Typename};
+      if (type == typeof(WlmSignoff)) typenames = new[] { WlmSignoff.Typename };
+      if (type == typeof(WlmProgram)) typenames = new[] { WlmProgram.Typename };
+      if (type == typeof(WlmSpecificationDocument)) typenames = new[] { WlmSpecificationDocument.Typename };
+      if (type == typeof(WlmDocument)) typenames = new[] { WlmDocument.Typename };
+      if (type == typeof(WlmDesignDocument)) typenames = new[] { WlmDesignDocument.Typename };
+      if (type == typeof(WlmRegular)) typenames = new[] { WlmRegular.Typename };
+      if (type == typeof(WlmRelease)) typenames = new[] { WlmRelease.Typename };
+      if (type == typeof(WlmDelivery)) typenames = new[] { WlmDelivery.Typename };
+      if (type == typeof(WlmSystemObject)) typenames = new[] { WlmSystemObject.Typename };
+      if (type == typeof(WlmFamily)) typenames = new[] { WlmFamily.Typename };
       if (type == typeof(WlmIntent)) typenames = new[] { WlmIntent.Typename };
       IEnumerable<T> comp = GetObjectsByTypes(typenames).Cast<T>();
       return comp;
@@ -446,7 +446,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
           if (obj is WlmGenericDocument)
           {
-                        if ("Version".Equals(obj.Policy))
+                        if (WlmGenericDocument.VersionpolicyValue.Equals(obj.Policy))
                         {
                             continue;
                         }
