@@ -67,18 +67,18 @@ namespace QuavaNex.VisualStudio.WLMModel
                     SearchForTasks = true,
                     SearchForWi = true
                 };
-                viewDefinition.TaskStates.Add("Created");
-                viewDefinition.TaskStates.Add("Assigned");
-                viewDefinition.TaskStates.Add("In Work");
+                viewDefinition.TaskStates.Add(WlmGenericTask.StatusCreated);
+                viewDefinition.TaskStates.Add(WlmGenericTask.StatusAssigned);
+                viewDefinition.TaskStates.Add(WlmGenericTask.StatusInWork);
 
-                viewDefinition.IrStates.Add("Opened");
-                viewDefinition.IrStates.Add("Technical Analysis");
-                viewDefinition.IrStates.Add("Under Correction");
-                viewDefinition.IrStates.Add("Final Validation");
-                viewDefinition.IrStates.Add("In Departmental Integration");
-                viewDefinition.IrStates.Add("Need Clarification");
-                viewDefinition.GAS = "IN";
-                viewDefinition.Actor = "Owner";
+                viewDefinition.IrStates.Add(WlmIncident.StatusOpened);
+                viewDefinition.IrStates.Add(WlmIncident.StatusTechnicalAnalysis);
+                viewDefinition.IrStates.Add(WlmIncident.StatusUnderCorrection);
+                viewDefinition.IrStates.Add(WlmIncident.StatusFinalValidation);
+                viewDefinition.IrStates.Add(WlmIncident.StatusInDptIntegration);
+                viewDefinition.IrStates.Add(WlmIncident.StatusNeedClarification);
+                viewDefinition.GAS = ViewDefinition.GasIn;
+                viewDefinition.Actor = ViewDefinition.ActorOwner;
                 return viewDefinition;
             }
         }
@@ -97,12 +97,12 @@ namespace QuavaNex.VisualStudio.WLMModel
                     SearchForTasks = true,
                     SearchForWi = true
                 };
-                viewDefinition.TaskStates.Add("Done");
-                viewDefinition.IrStates.Add("Closed");
-                viewDefinition.IrStates.Add("Final Validation");
-                viewDefinition.IrStates.Add("In BSF Integration");
-                viewDefinition.GAS = "IN";
-                viewDefinition.Actor = "Corrector";
+                viewDefinition.TaskStates.Add(WlmGenericTask.StatusDone);
+                viewDefinition.IrStates.Add(WlmIncident.StatusClosed);
+                viewDefinition.IrStates.Add(WlmIncident.StatusFinalValidation);
+                viewDefinition.IrStates.Add(WlmIncident.StatusInBsfIntegration);
+                viewDefinition.GAS = ViewDefinition.GasIn;
+                viewDefinition.Actor = ViewDefinition.ActorCorrector;
                 return viewDefinition;
             }
         }
