@@ -235,8 +235,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             return;
         parentList.Add(obj);
 
-        bool ret = (Objects.ContainsKey(obj.Key) && Equals(Objects[obj.Key], obj));
-        if (!ret)
+        if (!(Objects.ContainsKey(obj.Key) && Equals(Objects[obj.Key], obj)))
         {
             WlmObject newObj = GetSpecializedObject(obj);
             if (IsSpecializedObject(newObj))
@@ -273,8 +272,7 @@ namespace QuavaNex.VisualStudio.WLMModel
       List<WlmObject> objs = new List<WlmObject>();
       foreach (string type in typeNames)
       {
-        IEnumerable<WlmObject> childs = GetObjectsByType(type);
-        objs.AddRange(childs);
+        objs.AddRange(GetObjectsByType(type));
       }
       return objs;
     }
@@ -307,8 +305,7 @@ namespace QuavaNex.VisualStudio.WLMModel
       if (type == typeof(WlmSystemObject)) typenames = new[] { WlmSystemObject.Typename };
       if (type == typeof(WlmFamily)) typenames = new[] { WlmFamily.Typename };
       if (type == typeof(WlmIntent)) typenames = new[] { WlmIntent.Typename };
-      IEnumerable<T> comp = GetObjectsByTypes(typenames).Cast<T>();
-      return comp;
+      return GetObjectsByTypes(typenames).Cast<T>();
 
     }
 
@@ -360,9 +357,8 @@ namespace QuavaNex.VisualStudio.WLMModel
       Instance.ClearDisplay();
 
       List<string> objKeyList = new List<string>();
-      foreach (var keyobj in Objects.Keys)
+      foreach (string objKey in Objects.Keys)
       {
-        string objKey = (string) keyobj;
         WlmObject obj = GetObject(objKey);
         obj.DisplayChildren = new WlmObjectList();
         objKeyList.Add(objKey);
@@ -393,9 +389,8 @@ namespace QuavaNex.VisualStudio.WLMModel
           WlmFunction fct = null;
 
 
-          foreach (WlmObject loop in obj.Children)
+          foreach (WlmObject rel in obj.Children)
           {
-            WlmObject rel = loop;
             if (rel is WlmProject)
               proj = rel as WlmProject;
             if (rel is WlmFunction)
@@ -408,18 +403,16 @@ namespace QuavaNex.VisualStudio.WLMModel
           if(proj!=null && fct!=null)
           {
             bool found = false;
-            foreach (WlmObject loop in proj.DisplayChildren)
+            foreach (WlmObject rel in proj.DisplayChildren)
             {
-              WlmObject rel = loop;
               found = found || rel.Key == fct.Key;
             }
             if (!found)
               proj.DisplayChildren.Add(fct);
 
             found = false;
-            foreach (WlmObject loop in fct.DisplayChildren)
+            foreach (WlmObject rel in fct.DisplayChildren)
             {
-              WlmObject rel = loop;
               found = found || rel.Key == obj.Key;
             }
             if (!found)
@@ -428,9 +421,8 @@ namespace QuavaNex.VisualStudio.WLMModel
         }
         else if (obj is WlmBug)
         {
-          foreach (WlmObject loop in obj.Children)
+          foreach (WlmObject rel in obj.Children)
           {
-            WlmObject rel = loop;
             if (rel is WlmWorkspace && Log.Debug>0)
               obj.DisplayChildren.Add(rel);
             if (rel is WlmDelivery)
@@ -451,25 +443,20 @@ namespace QuavaNex.VisualStudio.WLMModel
                             continue;
                         }
 
-            foreach (WlmObject fathersLoop in obj.Fathers)
+            foreach (WlmObject docFather in obj.Fathers)
             {
-              WlmObject fathers = fathersLoop;
-              if (fathers is WlmFamily)
+              if (docFather is WlmFamily)
               {
-                foreach (WlmObject famLoop in fathers.Fathers)
+                foreach (WlmObject father in docFather.Fathers)
                 {
-                  WlmObject father = famLoop
-                    ;
                   if (father is WlmIncident)
                   {
-                    foreach (WlmObject childLoop in father.Children)
+                    foreach (WlmObject child in father.Children)
                     {
-                      WlmObject child = childLoop;
                       if (child is WlmBug)
                       {
-                        foreach (WlmObject docLoop in obj.Children)
+                        foreach (WlmObject doc in obj.Children)
                         {
-                          WlmObject doc = docLoop;
                           if (doc is WlmGenericDocument)
                             child.DisplayChildren.Add(doc);
                         }
@@ -480,16 +467,14 @@ namespace QuavaNex.VisualStudio.WLMModel
               }
               else
               {
-                if (fathers is WlmIncident)
+                if (docFather is WlmIncident)
                 {
-                  foreach (WlmObject childLoop in fathers.Children)
+                  foreach (WlmObject child in docFather.Children)
                   {
-                    WlmObject child = childLoop;
                     if (child is WlmBug)
                     {
-                      foreach (WlmObject docLoop in obj.Children)
+                      foreach (WlmObject doc in obj.Children)
                       {
-                        WlmObject doc = docLoop;
                         if (doc is WlmGenericDocument)
                           child.DisplayChildren.Add(doc);
                       }
@@ -498,11 +483,10 @@ namespace QuavaNex.VisualStudio.WLMModel
 
                 }
                 else {
-                  foreach (WlmObject loop in obj.Children)
+                  foreach (WlmObject rel in obj.Children)
                   {
-                    WlmObject rel = loop;
                     if (rel is WlmGenericDocument)
-                      fathers.DisplayChildren.Add(rel);
+                      docFather.DisplayChildren.Add(rel);
                   }
                 }
               }
@@ -513,9 +497,8 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             WlmBug bug = null;
             WlmRegular reg = null;
-            foreach (WlmObject recLoop in obj.Children)
+            foreach (WlmObject rel in obj.Children)
             {
-              WlmObject rel = recLoop;
               if (rel is WlmBug)
                 bug = rel as WlmBug;
               else if (rel is WlmRegular)
@@ -531,9 +514,8 @@ namespace QuavaNex.VisualStudio.WLMModel
             }
             if (obj is WlmDelivery)
             {
-              foreach (WlmObject relLoop in obj.Children)
+              foreach (WlmObject rel in obj.Children)
               {
-                WlmObject rel = relLoop;
                 obj.DisplayChildren.Add(rel);
               }
             }
