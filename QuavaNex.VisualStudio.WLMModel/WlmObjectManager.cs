@@ -33,7 +33,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
     private static readonly object Padlock = new object();
 
-    private Hashtable _wlmObjecHt;
+    private Hashtable _wlmObjectHt;
     private bool _connected;
 
     private static WlmObjectManager _instance;
@@ -42,7 +42,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
     public Hashtable Objects
     {
-      get { return _wlmObjecHt; }
+      get { return _wlmObjectHt; }
     }
  
 
@@ -53,13 +53,13 @@ namespace QuavaNex.VisualStudio.WLMModel
     {
       get
       {
-        return _wlmObjecHt.Values.Cast<WlmObject>().ToList();
+        return _wlmObjectHt.Values.Cast<WlmObject>().ToList();
       }
     }
 
     public int WlmObjectListCount
     {
-      get { return _wlmObjecHt.Count; }
+      get { return _wlmObjectHt.Count; }
     }
 
     public static bool Connected
@@ -207,7 +207,7 @@ namespace QuavaNex.VisualStudio.WLMModel
         {
             if (String.IsNullOrEmpty(key))
                 return false;
-            return _wlmObjecHt.Contains(key);
+            return _wlmObjectHt.Contains(key);
         }
 
     public static bool IsSpecializedObject(WlmObject wlmObject)
@@ -318,7 +318,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
       if (Contains(key))
       {
-        var obj = (WlmObject) _wlmObjecHt[key];
+        var obj = (WlmObject) _wlmObjectHt[key];
         return GetSpecializedObject(obj);
       }
 
@@ -339,7 +339,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
     public void Clear()
     {
-      _wlmObjecHt = new Hashtable();
+      _wlmObjectHt = new Hashtable();
     }
 
     private void ClearDisplay()
@@ -575,7 +575,7 @@ namespace QuavaNex.VisualStudio.WLMModel
     /// <param name="wlmObject">Object to delete</param>
     public void DeleteObject(WlmObject wlmObject)
     {
-      _wlmObjecHt.Remove(wlmObject.Key);
+      _wlmObjectHt.Remove(wlmObject.Key);
     }
 
     /// <summary>
@@ -587,7 +587,7 @@ namespace QuavaNex.VisualStudio.WLMModel
     {
       Boolean isInt = true;
       Boolean isDate = true;
-      Boolean isDouble64 = true;
+      Boolean isFloat = true;
 
       bool noValue = true;
 
@@ -608,8 +608,8 @@ namespace QuavaNex.VisualStudio.WLMModel
         float tmpFloat;
         if (isInt) 
           isInt = int.TryParse(val, out tmpInt);
-        if (isDouble64)  {
-          isDouble64 = float.TryParse(val,  NumberStyles.Any, CultureInfo.InvariantCulture , out tmpFloat);
+        if (isFloat)  {
+          isFloat = float.TryParse(val,  NumberStyles.Any, CultureInfo.InvariantCulture , out tmpFloat);
         }
 
         if (isDate)
@@ -627,7 +627,7 @@ namespace QuavaNex.VisualStudio.WLMModel
       if (isInt)
         return AttributeType.Int;
 
-      if (isDouble64)
+      if (isFloat)
         return AttributeType.Float;
 
       if (isDate)
