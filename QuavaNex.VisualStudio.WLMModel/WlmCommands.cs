@@ -126,35 +126,35 @@ namespace QuavaNex.VisualStudio.WLMModel
             if (!String.IsNullOrEmpty(key))
                 Debug.Assert(wlmObj.Key == key);
 
-            foreach (XmlNode node2 in node.ChildNodes) {
-                if (node2.Attributes != null && (node2.Attributes["id"] != null || node2.Attributes["taskId"] != null)) {
+            foreach (XmlNode childNode in node.ChildNodes) {
+                if (childNode.Attributes != null && (childNode.Attributes["id"] != null || childNode.Attributes["taskId"] != null)) {
                     var obj = new WlmObject();
-                    XmlParsingInternal(ref obj, node2);
+                    XmlParsingInternal(ref obj, childNode);
                     if (String.IsNullOrEmpty(obj.Type))
-                        obj.Type = node2.Name;
+                        obj.Type = childNode.Name;
                     wlmObj.Children.Add(WlmObjectManager.GetSpecializedObject(obj));
                 }
                 else
                 {
-                    if (node2.Attributes == null || node2.Attributes.Count == 0)
+                    if (childNode.Attributes == null || childNode.Attributes.Count == 0)
                     {
-                        wlmObj.SetAttribute(node2.Name, node2.InnerText);
+                        wlmObj.SetAttribute(childNode.Name, childNode.InnerText);
                     }
                     else
                     {
-                        var valueAttr = node2.Attributes["value"];
+                        var valueAttr = childNode.Attributes["value"];
 #if DEBUG
-                        Debug.WriteLineIf(valueAttr == null, "Missing attribute \"value\" on node: " + node2.OuterXml);
+                        Debug.WriteLineIf(valueAttr == null, "Missing attribute \"value\" on node: " + childNode.OuterXml);
 #endif
                         var value = valueAttr != null ? valueAttr.Value : string.Empty;
-                        var intlValueAttr = node2.Attributes["intlValue"];
+                        var intlValueAttr = childNode.Attributes["intlValue"];
 #if DEBUG
-                        Debug.WriteLineIf(intlValueAttr == null, "Missing attribute \"intlValue\" on node: " + node2.OuterXml);
+                        Debug.WriteLineIf(intlValueAttr == null, "Missing attribute \"intlValue\" on node: " + childNode.OuterXml);
 #endif
                         var intlValue = intlValueAttr != null ? intlValueAttr.Value : null;
-                        var displayName = WlmAttributeProp.Instance.GetDisplayName(node2.Name, wlmObj.Type);
+                        var displayName = WlmAttributeProp.Instance.GetDisplayName(childNode.Name, wlmObj.Type);
                         var wlmAttrList = new List<WlmAttribute>();
-                        wlmObj.SetAttribute(node2.Name, displayName, value, intlValue, wlmAttrList);
+                        wlmObj.SetAttribute(childNode.Name, displayName, value, intlValue, wlmAttrList);
                     }
                 }
             }

@@ -75,8 +75,8 @@ namespace QuavaNex.VisualStudio.WLMModel
             string descr = null;
             foreach (var line in details)
             {
-                char[] c = { '|' };
-                var columns = line.Split(c);
+                char[] separator = { '|' };
+                var columns = line.Split(separator);
                 if ("WS_CONTEXT".Equals(columns[0]) && myId.Equals(columns[2]))
                 {
                     SetAttribute(TreeNameAttr, columns[1]);

@@ -396,19 +396,19 @@ namespace QuavaNex.VisualStudio.WLMModel
         /// </summary>
         public void Update()
         {
-            var h = new Hashtable();
+            var origins = new Hashtable();
             var toRemove = new List<string>();
             foreach (WlmAttribute attr in AttributeHt.Values)
                 if (null != attr.OriginObject)
                 {
                     // The Hashtable keyed by object removes duplicates, so each origin is reloaded
                     // only once.
-                    h[attr.OriginObject] = "1";
+                    origins[attr.OriginObject] = "1";
                     toRemove.Add(attr.Name);
                 }
             foreach (string key in toRemove)
                 AttributeHt.Remove(key);
-            foreach (WlmObject obj in h.Keys)
+            foreach (WlmObject obj in origins.Keys)
             {
                 {
                     obj.GetDetails(true);
@@ -430,22 +430,22 @@ namespace QuavaNex.VisualStudio.WLMModel
 
                 if (obj.Children != Children)
                 {
-                    var h = new Hashtable();
-                    foreach (WlmObject obj2 in Children)
-                        h[obj2.Key] = "1";
-                    foreach (WlmObject obj2 in obj.Children)
-                        if (!h.Contains(obj2.Key))
-                            Children.Add(obj2);
+                    var childKeys = new Hashtable();
+                    foreach (WlmObject child in Children)
+                        childKeys[child.Key] = "1";
+                    foreach (WlmObject child in obj.Children)
+                        if (!childKeys.Contains(child.Key))
+                            Children.Add(child);
                 }
 
                 if (obj.DisplayChildren != DisplayChildren)
                 {
-                    var h = new Hashtable();
-                    foreach (WlmObject obj2 in DisplayChildren)
-                        h[obj2.Key] = "1";
-                    foreach (WlmObject obj2 in obj.DisplayChildren)
-                        if (!h.Contains(obj2.Key))
-                            DisplayChildren.Add(obj2);
+                    var childKeys = new Hashtable();
+                    foreach (WlmObject child in DisplayChildren)
+                        childKeys[child.Key] = "1";
+                    foreach (WlmObject child in obj.DisplayChildren)
+                        if (!childKeys.Contains(child.Key))
+                            DisplayChildren.Add(child);
                 }
             }
             else

@@ -99,16 +99,16 @@ namespace QuavaNex.VisualStudio.WLMModel
                             var type = paramNode.Attributes["type"].Value;
                             var name = paramNode.Attributes["name"].Value;
                             var doc = "";
-                            var options2 = new List<string>();
+                            var paramOptions = new List<string>();
                             foreach (XmlNode childNode in paramNode.ChildNodes)
                             {
                                 if ("doc".Equals(childNode.Name))
                                     doc = childNode.InnerText;
                                 if ("option".Equals(childNode.Name))
                                     if (childNode.Attributes != null && null != childNode.Attributes["value"])
-                                        options2.Add(childNode.Attributes["value"].Value);
+                                        paramOptions.Add(childNode.Attributes["value"].Value);
                             }
-                            action.ParamList.Add(new ActionParam(name, type, doc, options2));
+                            action.ParamList.Add(new ActionParam(name, type, doc, paramOptions));
                         }
                     }
                 }

@@ -78,23 +78,23 @@ namespace QuavaNex.VisualStudio.WLMModel
 
     private static WlmSettings GetFromFile()
     {
-      WlmSettings obj = new WlmSettings();
+      WlmSettings settings = new WlmSettings();
       StreamReader sr = null;
       if (!File.Exists(SettingFileName))
-        return obj;
+        return settings;
 
       try
       {
         sr = new StreamReader(SettingFileName);
         XmlSerializer xs = new XmlSerializer(typeof(WlmSettings));
-        obj = (WlmSettings) xs.Deserialize(sr);
+        settings = (WlmSettings) xs.Deserialize(sr);
         sr.Close();
       }
       catch
       {
         if (sr != null) sr.Close();
       }
-      return obj;
+      return settings;
     }
 
     public void WriteToFile()
