@@ -170,13 +170,11 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             lock (Padlock)
             {
-                Stream rdr;
-
                 //
 				// Init
 				//
                 Thread thread = null;
-                var wr = new WubRequest();
+                var wr = new ThreadedWebRequest();
 
 				Log.ConnectionCount++;
 
@@ -260,8 +258,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 					if ( null != CurrentHttpWebResponse)
 					{
                         headers = CurrentHttpWebResponse.GetResponseHeader("Link");
-						rdr = CurrentHttpWebResponse.GetResponseStream();
-                        return rdr;
+                        return CurrentHttpWebResponse.GetResponseStream();
 					}
                     else if (InternalError.Unauthorized == _lastError)
                     {
@@ -652,9 +649,9 @@ namespace QuavaNex.VisualStudio.WLMModel
 
             // returned result
             RflCommandResult rflCommandResult = new RflCommandResult(requestResult);
-            RflAboutResult rflSetSessionResult = new RflAboutResult(rflCommandResult);
+            RflAboutResult rflAboutResult = new RflAboutResult(rflCommandResult);
 
-            return rflSetSessionResult;
+            return rflAboutResult;
         }
 
         #endregion SetSession
@@ -667,7 +664,7 @@ namespace QuavaNex.VisualStudio.WLMModel
             Unauthorized,
         }
 
-        private sealed class WubRequest
+        private sealed class ThreadedWebRequest
         {
             public HttpWebRequest        request;
             public HttpWebResponse       response;
