@@ -162,8 +162,7 @@ namespace QuavaNex.VisualStudio.WLMModel
 
         private void OnCatEventRequest(object sender, CatEventArgs args)
         {
-            CATCommands cmdId = args.CmdId;
-            switch (cmdId)
+            switch (args.CmdId)
             {
                 case CATCommands.CATMsgInteractiveCADStart:
                     //Do nothing
