@@ -166,7 +166,7 @@ namespace QuavaNex.VisualStudio.WLMView
      
         private void DrawNodesFrom(TreeNodeCollection tNodes, WlmObject obj, List<WlmObject> parentNodes)
         {
-            WlmTreeView.BDrawNodesFrom(IconIdx, _tree, tNodes, obj, parentNodes);
+            WlmTreeView.DrawNodesFrom(IconIdx, _tree, tNodes, obj, parentNodes);
         }
 
         #endregion

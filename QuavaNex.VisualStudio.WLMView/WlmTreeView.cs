@@ -78,16 +78,15 @@ namespace QuavaNex.VisualStudio.WLMView
 
     public static Image GetIcon(string name)
     {
-      var m = Assembly.GetExecutingAssembly();
+      var assembly = Assembly.GetExecutingAssembly();
       // The resource name is built from the icon name. For example, "bug" loads
       // "QuavaNex.VisualStudio.WLMView.Resources.bug.png".
-      var s = m.GetManifestResourceStream("QuavaNex.VisualStudio.WLMView."
+      var stream = assembly.GetManifestResourceStream("QuavaNex.VisualStudio.WLMView."
         + "Resources." + name + ".png");
-      if (s == null)
+      if (stream == null)
         throw new Exception("Resource image not found: QuavaNex.VisualStudio.WLMView.Resources."
           + name + ".png");
-      Image img = Image.FromStream(s);
-      return img;
+      return Image.FromStream(stream);
     }
 
     static TreeNode FindTreeNodeById(string id, TreeNodeCollection treeNodeCollection)
@@ -105,7 +104,7 @@ namespace QuavaNex.VisualStudio.WLMView
       return null;
     }
 
-    public static void BDrawNodesFrom(Hashtable iconIdx, TreeView treeView,
+    public static void DrawNodesFrom(Hashtable iconIdx, TreeView treeView,
         TreeNodeCollection tNodes, WLMModel.WlmObject obj, List<WLMModel.WlmObject> parentNodes)
     {
       // Objects whose type is not in TypesToDisplay are skipped with their entire subtree.
@@ -169,13 +168,13 @@ namespace QuavaNex.VisualStudio.WLMView
       obj.DisplayChildren.Sort(WlmObject.PrioCompare);
       // parentNodes collects every object already drawn on this path. Children found in it are
       // skipped, so a cycle in DisplayChildren cannot recurse forever. When parentNodes is null,
-      // as DrawNodesFrom passes it, no such guard applies.
+      // as the two-argument DrawNodesFrom passes it, no such guard applies.
       if (null != parentNodes)
         parentNodes.Add(obj);
 
       foreach (WLMModel.WlmObject wlmObject in obj.DisplayChildren)
         if (parentNodes == null || !parentNodes.Contains(wlmObject))
-          BDrawNodesFrom(iconIdx, treeView, tn.Nodes, WlmObjectManager.GetSpecializedObject(wlmObject), parentNodes);
+          DrawNodesFrom(iconIdx, treeView, tn.Nodes, WlmObjectManager.GetSpecializedObject(wlmObject), parentNodes);
 
       // The node is added after its children are built, so each subtree is attached complete.
       tNodes.Add(tn);
@@ -280,22 +279,22 @@ namespace QuavaNex.VisualStudio.WLMView
         // Checkboxes appear only in the structured view, where they carry the lock state images.
         _treeView.CheckBoxes = _structuredViewMode;
 
-        List<WlmObject> l = WlmObjectManager.Instance.Objects.Values.Cast<WlmObject>().ToList();
-        l.Sort(WlmObject.PrioCompare);
+        List<WlmObject> sortedObjects = WlmObjectManager.Instance.Objects.Values.Cast<WlmObject>().ToList();
+        sortedObjects.Sort(WlmObject.PrioCompare);
         TreeNodeCollection col;
         if (!String.IsNullOrEmpty(rootName))
         {
           // A named root becomes a plain grouping node with no Tag. Handlers that read Tag skip
           // it.
-          TreeNode goNode = new TreeNode(rootName, 0, 0) { ImageIndex = -1 };
-          _treeView.Nodes.Add(goNode);
-          col = goNode.Nodes;
+          TreeNode groupNode = new TreeNode(rootName, 0, 0) { ImageIndex = -1 };
+          _treeView.Nodes.Add(groupNode);
+          col = groupNode.Nodes;
         }
         else
           col = _treeView.Nodes;
         // Objects are visited in PrioCompare order, and only those of rootType become top-level
         // entries.
-        foreach (WlmObject obj in l.Where(x => rootType.Equals(x.Type)))
+        foreach (WlmObject obj in sortedObjects.Where(x => rootType.Equals(x.Type)))
         {
           // In structured views, don't show empty data for report and tasks
           if (_structuredViewMode && obj.DisplayChildren.Count == 0)
@@ -366,7 +365,7 @@ namespace QuavaNex.VisualStudio.WLMView
     /// <param name="obj">The WLM domain object.</param>
     private void DrawNodesFrom(TreeNodeCollection tNodes, WlmObject obj)
     {
-      BDrawNodesFrom(IconIdx, _treeView, tNodes, obj, null);
+      DrawNodesFrom(IconIdx, _treeView, tNodes, obj, null);
     }
 
     /// <summary>
@@ -603,15 +602,15 @@ namespace QuavaNex.VisualStudio.WLMView
         // Drop coordinates arrive in screen space and must be converted before the hit test.
         Point p = ((TreeView) sender).PointToClient(new Point(e.X, e.Y));
         TreeNode targetNode = ((TreeView) sender).GetNodeAt(p);
-        var objn = (WlmObject) targetNode.Tag;
+        var targetObj = (WlmObject) targetNode.Tag;
         // Drops are accepted only on functions, which get new documents, or on documents, which
         // get a replacement.
-        if (!(objn is WlmFunction) && !(objn is WlmGenericDocument))
+        if (!(targetObj is WlmFunction) && !(targetObj is WlmGenericDocument))
           return;
 
         Log.HistoryLog("command", "_treeView_DragDrop Doc");
 
-        if (objn is WlmGenericDocument) // Replace document
+        if (targetObj is WlmGenericDocument) // Replace document
         {
           // A document can be replaced by exactly one file.
           if (files.Length > 1)
@@ -620,13 +619,13 @@ namespace QuavaNex.VisualStudio.WLMView
             return; // Only one file allowed
           }
 
-          WlmGenericDocument genDoc = objn as WlmGenericDocument;
+          WlmGenericDocument genDoc = targetObj as WlmGenericDocument;
           // Store doc infos
           var docTitle = genDoc.GetAttributeValue("title");
           var docOwner = genDoc.Fathers[0];
           // Child document ids are captured before the check-in. The replacement is then
           // recognised below as the one document child whose id is not in this snapshot.
-          var ownerChildren = docOwner.Children.OfType<WlmGenericDocument>().Select(child => child.Id).ToList();
+          var ownerChildIds = docOwner.Children.OfType<WlmGenericDocument>().Select(child => child.Id).ToList();
 
           string newFileName = files[0];
           var result = MessageBox.Show(
@@ -663,7 +662,7 @@ namespace QuavaNex.VisualStudio.WLMView
 
           foreach (var child in docOwner.Children)
           {
-            if (child is WlmGenericDocument && !ownerChildren.Contains(child.Id))
+            if (child is WlmGenericDocument && !ownerChildIds.Contains(child.Id))
             {
               SelectedObject = child;
               (child as WlmGenericDocument).FilePath = files[0];
@@ -706,9 +705,9 @@ namespace QuavaNex.VisualStudio.WLMView
 
           var docIndex = filename.LastIndexOf(@"\", StringComparison.Ordinal);
           var docTitle = filename.Substring(docIndex + 1, filename.Length - docIndex - 1);
-          doc.RelObject = objn;
+          doc.RelObject = targetObj;
 
-          List<WlmObject> createdObjects = null;
+          List<WlmObject> createdObjects;
           WlmObjectManager.Instance.CreateObjectInEnovia(doc, out createdObjects);
 
           // Only a single created object is handled. If it is not a document, the rest of the drop
@@ -722,11 +721,11 @@ namespace QuavaNex.VisualStudio.WLMView
             result.GetDetails(true);
             // The new document is attached to the drop target before re-adding, so the redraw
             // shows it under that target.
-            objn.Children.Add(result);
+            targetObj.Children.Add(result);
             result = (WlmGenericDocument) WlmObjectManager.Instance.AddOrUpdateObject(result);
             WlmExplorerContentControl.Instance.DrawView();
 
-            foreach (var child in objn.Children)
+            foreach (var child in targetObj.Children)
             {
               if (child.Id == result.Id)
               {
@@ -767,11 +766,11 @@ namespace QuavaNex.VisualStudio.WLMView
         if (!"".Equals(filterText) && regex.Matches(subText).Count > 0)
         {
           char[] charsToTrim = { '*' };
-          string traimmedFilter = filterText.Trim(charsToTrim);
+          string trimmedFilter = filterText.Trim(charsToTrim);
           Font highlightFont = new Font(theFont, FontStyle.Underline);
           // When the trimmed filter still has an inner '*' or a '?', or was only asterisks, there
           // is no single literal to locate, so the whole label is underlined.
-          if (traimmedFilter.Contains("*") || traimmedFilter.Contains("?") || traimmedFilter.Length == 0)
+          if (trimmedFilter.Contains("*") || trimmedFilter.Contains("?") || trimmedFilter.Length == 0)
           {
             // Six trailing spaces widen the node's text bounds so the underlined, owner-drawn
             // label fits. The EndsWith check keeps repeated paints from appending again.
@@ -783,13 +782,13 @@ namespace QuavaNex.VisualStudio.WLMView
           else
           {
             // Store indexes
-            int foundIndex = fullText.ToLower().IndexOf(traimmedFilter.ToLower(), StringComparison.Ordinal);
+            int foundIndex = fullText.ToLower().IndexOf(trimmedFilter.ToLower(), StringComparison.Ordinal);
             string partToDrawNormal = null;
             // An index of 0 leaves partToDrawNormal null, so drawing starts directly with the
             // highlighted part.
             if (foundIndex > 0)
               partToDrawNormal = fullText.Substring(0, foundIndex);
-            string partToDrawEnd = fullText.Substring(foundIndex + traimmedFilter.Length);
+            string partToDrawEnd = fullText.Substring(foundIndex + trimmedFilter.Length);
             // Draws first part of the full text
             float partToDrawNormalSize = 0;
             PointF startPoint;
@@ -809,12 +808,12 @@ namespace QuavaNex.VisualStudio.WLMView
             }
             // Draws Hightlighted part
             startPoint = new PointF(rect.Left + partToDrawNormalSize, rect.Top);
-            float partToDrawFilterSize = e.Graphics.MeasureString(traimmedFilter, highlightFont, startPoint, measureFormat).Width;
-            if (traimmedFilter.EndsWith(" "))
+            float partToDrawFilterSize = e.Graphics.MeasureString(trimmedFilter, highlightFont, startPoint, measureFormat).Width;
+            if (trimmedFilter.EndsWith(" "))
               partToDrawFilterSize += e.Graphics.MeasureString(" ", theFont).Width;
             // The filter text itself is drawn, not the matching slice of the label, so the
             // highlight shows the filter's casing.
-            e.Graphics.DrawString(traimmedFilter, highlightFont, SystemBrushes.WindowText, rect.Left + partToDrawNormalSize, rect.Top);
+            e.Graphics.DrawString(trimmedFilter, highlightFont, SystemBrushes.WindowText, rect.Left + partToDrawNormalSize, rect.Top);
 
             // Draws Last bit
             if (partToDrawEnd.Length > 0)
@@ -928,11 +927,11 @@ namespace QuavaNex.VisualStudio.WLMView
           if (obj is WlmWorkspace &&
               obj.Name.Equals(CatToolServices.Instance.WorkspaceName))
           {
-            var tn2 = WlmViewManager.Tree.Nodes[0] as CatwsViewTreeNode;
-            if (tn2 == null)
+            var rootNode = WlmViewManager.Tree.Nodes[0] as CatwsViewTreeNode;
+            if (rootNode == null)
               return;
 
-            CatWsViewObject wsViewObj = tn2.AssocObject;
+            CatWsViewObject wsViewObj = rootNode.AssocObject;
             if (wsViewObj == null)
               return;
             wsViewObj.FillContextualMenu(ref contextMenu);
