@@ -19,12 +19,12 @@ namespace QuavaNex.VisualStudio.WLMView
     {
         private List<string> _selectedValues;
 
-        private RoutedEventHandler _eventRoutedEventHandler;
+        private RoutedEventHandler _changed;
 
         public event RoutedEventHandler Changed
         {
-            add { _eventRoutedEventHandler += value; }
-            remove { _eventRoutedEventHandler -= value; }
+            add { _changed += value; }
+            remove { _changed -= value; }
         }
 
         
@@ -54,9 +54,9 @@ namespace QuavaNex.VisualStudio.WLMView
        
         public Expander GetExpander ()
         {
-            Hashtable ht;
+            Hashtable valueCounts;
             int globalCount;
-            WlmObjectManager.Instance.GetAttributeValues(Name.InternalName, out ht, out globalCount);
+            WlmObjectManager.Instance.GetAttributeValues(Name.InternalName, out valueCounts, out globalCount);
             _expander = new Expander ();
             var panel = new StackPanel();
             panel.Orientation = Orientation.Vertical;
@@ -82,15 +82,15 @@ namespace QuavaNex.VisualStudio.WLMView
             _expander.Expanded += expander_Expanded;
             _expander.Collapsed += expander_Collapsed;
            
-            var ar = new ArrayList(ht.Keys);
-            ar.Sort();
-            foreach (string key in ar)
+            var sortedValues = new ArrayList(valueCounts.Keys);
+            sortedValues.Sort();
+            foreach (string key in sortedValues)
             {
                 var cb = new CheckBox();
                 cb.Margin = new Thickness (15, 0, 0, 0);
                 // The checkbox label embeds the value and its counts, for example "Open (3/12)".
                 // GetValues recovers the value by cutting before the last " (".
-                cb.Content = key + " (" + ht[key] + "/" + globalCount +")";
+                cb.Content = key + " (" + valueCounts[key] + "/" + globalCount +")";
                 cb.IsChecked = (null == SelectedValues || SelectedValues.Contains (key));
                 cb.Checked += cb_Mod;
                 cb.Unchecked += cb_Mod;
@@ -99,20 +99,20 @@ namespace QuavaNex.VisualStudio.WLMView
 
             //context menu
             var contextMenu = new ContextMenu();
-            var m1 = new MenuItem();
-            m1.Header = WLMView_Resources.Select_all;
-            m1.Click += m1_Click;
-            contextMenu.Items.Add (m1);
-            var m2 = new MenuItem();
-            m2.Header = WLMView_Resources.Select_none;
-            m2.Click += m2_Click;
-            contextMenu.Items.Add (m2);
+            var selectAllItem = new MenuItem();
+            selectAllItem.Header = WLMView_Resources.Select_all;
+            selectAllItem.Click += selectAllItem_Click;
+            contextMenu.Items.Add (selectAllItem);
+            var selectNoneItem = new MenuItem();
+            selectNoneItem.Header = WLMView_Resources.Select_none;
+            selectNoneItem.Click += selectNoneItem_Click;
+            contextMenu.Items.Add (selectNoneItem);
             _expander.ContextMenu = contextMenu;
 
             return _expander;
         }
 
-        private void m2_Click(object sender, RoutedEventArgs e)
+        private void selectNoneItem_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -124,7 +124,7 @@ namespace QuavaNex.VisualStudio.WLMView
             }
         }
 
-        private void m1_Click(object sender, RoutedEventArgs e)
+        private void selectAllItem_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -157,8 +157,8 @@ namespace QuavaNex.VisualStudio.WLMView
 
                 // Listeners get null sender and args; they must re-query the filter rather than
                 // read the event.
-                if (null != _eventRoutedEventHandler)
-                    _eventRoutedEventHandler (null, null);
+                if (null != _changed)
+                    _changed (null, null);
             }
             catch (Exception ex)
             {
