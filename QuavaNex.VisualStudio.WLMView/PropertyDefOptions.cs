@@ -49,10 +49,10 @@ namespace QuavaNex.VisualStudio.WLMView
             // Assumes the descriptor is a PropertySpecDescriptor. Any other descriptor type makes
             // this cast throw.
             var spec = (PropertySet.PropertySpecDescriptor)context.PropertyDescriptor;
-            var ss = (PropertyDefOptions)spec.GetItem();
+            var optionsDef = (PropertyDefOptions)spec.GetItem();
 
             // An empty ValueList gives an empty drop-down rather than null.
-            return new StandardValuesCollection(ss.ValueList);
+            return new StandardValuesCollection(optionsDef.ValueList);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace QuavaNex.VisualStudio.WLMView
         #region delegates
 
         private static WlmObject _currentObject;
-        private static Hashtable _ht;
+        private static Hashtable _attributeValues;
         private static Hashtable _displayNames;
         private static PropertySet _propertySet;
  
@@ -29,7 +29,7 @@ namespace QuavaNex.VisualStudio.WLMView
 
         /// <summary>
         /// Property grid read callback. The grid supplies the display name, which _displayNames
-        /// maps back to the attribute key used in _ht.
+        /// maps back to the attribute key used in _attributeValues.
         /// </summary>
         private static void GetValue (object sender, PropertySpecEventArgs e)
         {
@@ -39,7 +39,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 if (null == atName || !_displayNames.Contains (atName))
                     return;
 
-                var val = (string) _ht[_displayNames[atName]];
+                var val = (string) _attributeValues[_displayNames[atName]];
                 if (null == val)
                 {
                     e.Value = null;
@@ -130,7 +130,7 @@ namespace QuavaNex.VisualStudio.WLMView
             {
                 try
                 {
-                    _ht = new Hashtable ();
+                    _attributeValues = new Hashtable ();
                     _displayNames = new Hashtable();
                     _propertySet = new PropertySet (wlmObject.Type);
     
@@ -144,13 +144,13 @@ namespace QuavaNex.VisualStudio.WLMView
                         if (at.Hidden)
                             continue;
 
-                        _ht[key] = at.DisplayValue;
+                        _attributeValues[key] = at.DisplayValue;
                     }
 
                     _propertySet.GetValue += GetValue;
                     _propertySet.SetValue += SetValue;
 
-                    foreach (object obj in _ht.Keys)
+                    foreach (object obj in _attributeValues.Keys)
                     {
                         var key = (string) obj;
                         WlmAttribute at = wlmObject.GetAttribute (key);
@@ -159,14 +159,14 @@ namespace QuavaNex.VisualStudio.WLMView
                         // When two attributes share a display name, the later key wins the
                         // mapping.
                         _displayNames[displayName] = key;
-                        var atValue = (string) _ht[key];
+                        var atValue = (string) _attributeValues[key];
                         PropertyDefinition pDef = null;
                         if (at.Editable && at.Options != null && at.Options.Count > 0)
                         {
-                            var pDef2 = new PropertyDefOptions (displayName, cat, false);
+                            var optionsDef = new PropertyDefOptions (displayName, cat, false);
                             foreach (WlmAttribute attrOption in at.Options)
-                                pDef2.ValueList.Add (attrOption.IntlValue);
-                            _propertySet.Properties.Add(pDef2);
+                                optionsDef.ValueList.Add (attrOption.IntlValue);
+                            _propertySet.Properties.Add(optionsDef);
                         }
                         else if (at.Type.Equals (AttributeType.Date))
                         {
