@@ -99,8 +99,8 @@ namespace QuavaNex.VisualStudio.WLMView
                     if (null == ws)
                         return;
 
-                    var applicationObject1 = ((DTE2) ServiceProvider.GlobalProvider.GetService (typeof (DTE)));
-                    applicationObject1.ExecuteCommand ("View.WorkspaceExplorer3DS", "");
+                    applicationObject = ((DTE2) ServiceProvider.GlobalProvider.GetService (typeof (DTE)));
+                    applicationObject.ExecuteCommand ("View.WorkspaceExplorer3DS", "");
                     WinForm.Application.DoEvents ();
                     ScmEventManager.Instance().SendRequestEvent (new ScmEventArgs (ws.Name, null,
                                                                                    AdlCommands.open));
@@ -187,10 +187,10 @@ namespace QuavaNex.VisualStudio.WLMView
                     break;
 
                 case "##DSXNATIVE":
-                    // For this command the menu item's Option carries the action key as a string;
+                    // For this command the menu item's Option carries the action URL as a string;
                     // any other type fails the cast and is caught by the public Execute.
-                    string overrideCmd = (string) command.Option;
-                    WlmAction action = WlmObjectActions.GetAction (overrideCmd);
+                    string actionUrl = (string) command.Option;
+                    WlmAction action = WlmObjectActions.GetAction (actionUrl);
                     var winDialog = new NativeCommandDialog (action);
                     winDialog.ShowDialog ();
                     break;
@@ -266,20 +266,20 @@ namespace QuavaNex.VisualStudio.WLMView
             string fullFileName = doc.FilePath;
             // True means "ask for a file": either no path is stored, or the user declines to reuse
             // the stored one.
-            bool isFilepath = string.IsNullOrEmpty (fullFileName);
-            if (!isFilepath)
+            bool askForFile = string.IsNullOrEmpty (fullFileName);
+            if (!askForFile)
             {
                 System.Windows.Forms.DialogResult uploadResult = WinForm.MessageBox.Show
                     (string.Format (WLMView_Resources.Do_you_want_to_upload_the_content_of_0_, doc.FilePath),
                      Resources.WLMObjectController_UploadDocCmd_Warning, WinForm.MessageBoxButtons.YesNo);
-                isFilepath = uploadResult == WinForm.DialogResult.No;
+                askForFile = uploadResult == WinForm.DialogResult.No;
             }
 
             bool isUnlocked = "FALSE" == doc.GetAttributeValue ("locked");
             if (isUnlocked)
                 WlmCommands.wlm_lock_doc (father.Id, fileName);
 
-            if (isFilepath)
+            if (askForFile)
             {
                 var ofd = new WinForm.OpenFileDialog ();
                 ofd.Title = Resources.WLMObjectController_UploadDocCmd_Please_indicate_the_file_to_upload;
