@@ -327,7 +327,7 @@ namespace QuavaNex.VisualStudio.WLMView
 
         public static void AddObjectsCommandToMenu(IEnumerable<Command> commands, ContextMenuStrip contextMenu) {
             // The open-in-browser entry always comes first, even when the command list is empty.
-            var openInTaskCmd = new Command("##OPENINWB", WLMView_Resources.Open_in_external_web_browser);
+            var openInTaskCmd = new Command(Command.OPENINWB, WLMView_Resources.Open_in_external_web_browser);
             contextMenu.Items.Add(new ToolStripMenuItem(openInTaskCmd.Name, null, WlmObjectController.Execute) { Tag = openInTaskCmd });
             foreach (var cmd in commands) {
                 // A command without children becomes a plain item; one with children becomes a

@@ -62,12 +62,12 @@ namespace QuavaNex.VisualStudio.WLMView
 
             switch (command.Id)
             {
-                case "##ASSOCCURWS": //Associate selected task to current workspace
+                case Command.ASSOCCURRWS_CMD: //Associate selected task to current workspace
                     ScmAssociateSelectedTaskToCurrentWs ();
                     drawView = true;
                     break;
 
-                case "##ASSOCWS": //Associate selected task to new workspace
+                case Command.ASSOCWS_CMD: //Associate selected task to new workspace
                     var applicationObject = ((DTE2) ServiceProvider.GlobalProvider.GetService (typeof (DTE)));
                     applicationObject.ExecuteCommand ("View.WorkspaceExplorer3DS", "");
                     // Pumps the message queue so the workspace explorer opened just before is
@@ -83,7 +83,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     applicationObject.ExecuteCommand ("View.Workspacerefresh3DS", "");
                     break;
 
-                case "#RMWSASSOC": // Remove Task From Workspace
+                case Command.RMWSASSOC_CMD: // Remove Task From Workspace
                     var wlmTask = wlmObject as WlmGenericTask;
                     if (null == wlmTask)
                         return;
@@ -93,7 +93,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     drawView = true;
                     break;
 
-                case "##OPENRELWS":
+                case Command.OPENRELWS_CMD:
                     wlmTask = wlmObject as WlmGenericTask;
                     var ws = wlmObject as WlmWorkspace ?? (null == wlmTask ? null : wlmTask.Workspace);
                     if (null == ws)
@@ -111,7 +111,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     drawView = true;
                     break;
 
-                case "##DOWNLOADDOC":
+                case Command.DOWNLOADDOC_CMD:
                     var doc = wlmObject as WlmGenericDocument;
                     if (null == doc)
                         return;
@@ -129,7 +129,7 @@ namespace QuavaNex.VisualStudio.WLMView
 
                     break;
 
-                case "##DOCLOCK":
+                case Command.DOCLOCK_CMD:
                     doc = wlmObject as WlmGenericDocument;
                     if (null == doc)
                         return;
@@ -141,7 +141,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     drawNodes = true;
                     break;
 
-                case "##DOCUNLOCK":
+                case Command.DOCUNLOCK_CMD:
                     doc = wlmObject as WlmGenericDocument;
                     if (null == doc)
                         return;
@@ -153,11 +153,11 @@ namespace QuavaNex.VisualStudio.WLMView
                     drawNodes = true;
                     break;
 
-                case "##UPLOADDOC":
+                case Command.UPLOADDOC_CMD:
                     drawNodes = UploadDocCmd (wlmObject);
                     break;
 
-                case "##VIEWPROMOTION":
+                case Command.VIEWPROMOTION_CMD:
                     SolveTorInfo.StatusBar = WLMView_Resources.Retrieving_information_from_SCM;
                     var fileChange = wlmObject as WlmFileChange;
                     ScmEndUserCommands.ViewOriginalPromotion (fileChange);
@@ -166,14 +166,14 @@ namespace QuavaNex.VisualStudio.WLMView
                     SolveTorInfo.StatusBar = "";
                     break;
 
-                case "##VIEWCURRENTDIFF":
+                case Command.VIEWCURRENTDIFF_CMD:
                     SolveTorInfo.StatusBar = WLMView_Resources.Retrieving_information_from_SCM;
                     fileChange = wlmObject as WlmFileChange;
                     ScmEndUserCommands.ViewCurrentDifferences (fileChange);
                     SolveTorInfo.StatusBar = "";
                     break;
 
-                case "##CHECKDELIVAVAILABILITY":
+                case Command.CHECKDELIVAVAILABILITY_CMD:
                     var dialog = new OneFieldDialog (WLMView_Resources.Check_if_the_modification_is_available_in_the_workspace,
                                                      WLMView_Resources.workspace, "");
                     dialog.ShowDialog ();
@@ -186,7 +186,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     }
                     break;
 
-                case "##DSXNATIVE":
+                case Command.DSXNATIVE_CMD:
                     // For this command the menu item's Option carries the action URL as a string;
                     // any other type fails the cast and is caught by the public Execute.
                     string actionUrl = (string) command.Option;
@@ -195,7 +195,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     winDialog.ShowDialog ();
                     break;
 
-                case "##OPENINWB":
+                case Command.OPENINWB:
                     Navigate (wlmObject);
                     break;
             }
