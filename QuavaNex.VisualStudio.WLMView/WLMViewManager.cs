@@ -226,17 +226,17 @@ namespace QuavaNex.VisualStudio.WLMView
                 // Only tree refresh requests and the sync command go further; every other command
                 // is ignored.
                 if (!(args is CatRefreshTreeEventArgs) && args.CmdId != CATCommands.SYNC_FROM_DNAVIC) return;
-                var t = args as CatRefreshTreeEventArgs;
-                if (t != null)
+                var refreshArgs = args as CatRefreshTreeEventArgs;
+                if (refreshArgs != null)
                 {
-                    var node = t.Node as CatwsViewTreeNode;
+                    var node = refreshArgs.Node as CatwsViewTreeNode;
                     // A node whose folder no longer exists on disk is ignored, so the current tree
                     // and root are kept.
                     if (node != null && node.AssocObject != null && !Directory.Exists(node.AssocObject.FullPath))
                         return;
                     _tNode = node;
                     var previousTree = _tree;
-                    _tree = t.TreeView as TreeView;
+                    _tree = refreshArgs.TreeView as TreeView;
                     // Handlers are attached only when the tree instance changes, so a refresh on
                     // the same tree does not add them twice.
                     if (_tree != null && _tree != previousTree)
@@ -279,15 +279,15 @@ namespace QuavaNex.VisualStudio.WLMView
                 if (node == null) return;
                 // The properties window delegate is swapped for this call only and then restored,
                 // so other views keep their own callback.
-                UpdatePropertyWindowDelegate hldDelegate = WlmPropertiesWindow.UpdateDelegate;
+                UpdatePropertyWindowDelegate previousDelegate = WlmPropertiesWindow.UpdateDelegate;
                 if (SelectedObject != null) {
                     WlmPropertiesWindow.UpdateDelegate = Update;
                     WlmPropertiesWindow.Fill(SelectedObject);
-                    WlmPropertiesWindow.UpdateDelegate = hldDelegate;
+                    WlmPropertiesWindow.UpdateDelegate = previousDelegate;
                 } else if (AssociatedTasks.Equals(node.Text)) {
                     WlmPropertiesWindow.UpdateDelegate = Update;
                     WlmPropertiesWindow.Clear();
-                    WlmPropertiesWindow.UpdateDelegate = hldDelegate;
+                    WlmPropertiesWindow.UpdateDelegate = previousDelegate;
                 }
                 if (e.Button == MouseButtons.Right) {
                     if (SelectedObject == null) return;
@@ -327,8 +327,8 @@ namespace QuavaNex.VisualStudio.WLMView
 
         public static void AddObjectsCommandToMenu(IEnumerable<Command> commands, ContextMenuStrip contextMenu) {
             // The open-in-browser entry always comes first, even when the command list is empty.
-            var openInTaskCmd = new Command(Command.OPENINWB, WLMView_Resources.Open_in_external_web_browser);
-            contextMenu.Items.Add(new ToolStripMenuItem(openInTaskCmd.Name, null, WlmObjectController.Execute) { Tag = openInTaskCmd });
+            var openInBrowserCmd = new Command(Command.OPENINWB, WLMView_Resources.Open_in_external_web_browser);
+            contextMenu.Items.Add(new ToolStripMenuItem(openInBrowserCmd.Name, null, WlmObjectController.Execute) { Tag = openInBrowserCmd });
             foreach (var cmd in commands) {
                 // A command without children becomes a plain item; one with children becomes a
                 // submenu whose parent has no click handler.
