@@ -159,7 +159,7 @@ namespace QuavaNex.VisualStudio.WLMView
             _bw.ProgressChanged += _bw_ProgressChanged;
             _bw.RunWorkerCompleted += _bw_LoadModelCompleted;
             // The panel subscribes to the global command events until it is disposed.
-            CatEventManager.Instance().CmdRequested += CAtRequestCmd;
+            CatEventManager.Instance().CmdRequested += CatRequestCmd;
         }
 
 
@@ -422,10 +422,10 @@ namespace QuavaNex.VisualStudio.WLMView
                 foreach (string attrName in htAttr.Keys)
                     filterAvailableList.Add(new WlmFilterName(attrName, (string)htAttrLocalized[attrName]));
 
-                var f = new NewFilterForm(filterAvailableList, _filterList);
-                f.ShowDialog(this); // modal
+                var newFilterForm = new NewFilterForm(filterAvailableList, _filterList);
+                newFilterForm.ShowDialog(this); // modal
 
-                if (f.DialogResult == DialogResult.OK)
+                if (newFilterForm.DialogResult == DialogResult.OK)
                     _filterUc.Redraw(_filterList);
 
                 // update settings
@@ -603,14 +603,14 @@ namespace QuavaNex.VisualStudio.WLMView
                 {
                     if ("Copied".Equals(doingFatherNode.Nodes[j].Tag)) continue;
 
-                    var nd = new TreeNode
+                    var copiedNode = new TreeNode
                     {
                         ImageIndex = doingFatherNode.Nodes[j].ImageIndex,
                         SelectedImageIndex = doingFatherNode.Nodes[j].SelectedImageIndex,
                         Tag = doingFatherNode.Nodes[j].Tag,
                         Text = doingFatherNode.Nodes[j].Text
                     };
-                    CatToolServices.Instance.QueueTreeView.Nodes[1].Nodes.Insert(0, nd);
+                    CatToolServices.Instance.QueueTreeView.Nodes[1].Nodes.Insert(0, copiedNode);
                     doingFatherNode.Nodes[j].Tag = "Copied";
                 }
             }
@@ -798,13 +798,12 @@ namespace QuavaNex.VisualStudio.WLMView
 
             WlmObjectManager.Instance.Clear();
 
-            var wlmObjects = new List<WlmObject>();
+            List<WlmObject> wlmObjects;
             WlmCommands.wlm_ls_task(CurrentPno, out wlmObjects);
             
             foreach (WlmObject wlm in wlmObjects)
             {
-                var item = wlm;
-                var bug = item as WlmBug;
+                var bug = wlm as WlmBug;
                 // A bug is kept only when it has a related IR and its state is not "Done".
                 if (null != bug)
                 {
@@ -813,7 +812,7 @@ namespace QuavaNex.VisualStudio.WLMView
                     if (bug.State == "Done") // The corresponding IR is Done
                         continue;
                 }
-                WlmObjectManager.Instance.AddOrUpdateObject(item);
+                WlmObjectManager.Instance.AddOrUpdateObject(wlm);
             }
             
             tabTime[writeIndex] = (DateTime.Now - timeStart).TotalMilliseconds;
@@ -828,11 +827,10 @@ namespace QuavaNex.VisualStudio.WLMView
                 
                 foreach (WlmObject wlm in WlmObjectManager.Instance.WlmObjectList.Where(x => !x.AllPropertiesLoaded))
                 {
-                    var item = wlm;
-                    if (item is WlmIncident || item is WlmFunction || item is WlmGenericDocument || item is WlmFamily)
+                    if (wlm is WlmIncident || wlm is WlmFunction || wlm is WlmGenericDocument || wlm is WlmFamily)
                     {
-                        item.GetDetails(false);
-                        updatedList.Add(item);
+                        wlm.GetDetails(false);
+                        updatedList.Add(wlm);
                     }
                 }
 
@@ -909,10 +907,9 @@ namespace QuavaNex.VisualStudio.WLMView
                 _userLabel.Enabled = true;
 
                 // In case of WebException
-                var exception = e.Error as WebException;
-                if (null != exception)
+                var webException = e.Error as WebException;
+                if (null != webException)
                 {
-                    WebException webException = e.Error as WebException;
                     if (WebExceptionStatus.ConnectFailure.Equals(webException.Status))
                     {
                         IsConnected = false;
@@ -955,8 +952,8 @@ namespace QuavaNex.VisualStudio.WLMView
                     CatwsViewTools.CurActionDlg.NoShow();
 
                 SolveTorProgressBar.Progress = e.ProgressPercentage;
-                var s = (string)e.UserState;
-                if (null != s) SolveTorInfo.StatusBar = s;
+                var statusText = (string)e.UserState;
+                if (null != statusText) SolveTorInfo.StatusBar = statusText;
 
                 // This runs on each progress report, so history nodes are copied as they appear
                 // rather than only at the end.
@@ -971,7 +968,7 @@ namespace QuavaNex.VisualStudio.WLMView
             }
         }
 
-        private void CAtRequestCmd(object sender, CatEventArgs e)
+        private void CatRequestCmd(object sender, CatEventArgs e)
         {
             // Both commands start the asynchronous login or logout without waiting for it, as the
             // toolbar buttons do: their continuations run on this (UI) thread.
@@ -999,7 +996,7 @@ namespace QuavaNex.VisualStudio.WLMView
             }
             if (disposing)
             {
-                CatEventManager.Instance().CmdRequested -= CAtRequestCmd;
+                CatEventManager.Instance().CmdRequested -= CatRequestCmd;
                 CatEventManager.Instance().CmdExecuted -= OnConnectEvent;
             }
             base.Dispose(disposing);
