@@ -54,8 +54,8 @@ namespace QuavaNex.VisualStudio.WLMView
             // description. An action whose URL names no loaded object gets no title label.
             if (null != currentObject)
             {
-                var otitle = new Label { Location = new Point(20, 20), Text = String.IsNullOrEmpty(currentObject.Title) ? currentObject.Name + " " + currentObject.Description : currentObject.Title, Width = 400 };
-                Controls.Add(otitle);
+                var titleLabel = new Label { Location = new Point(20, 20), Text = String.IsNullOrEmpty(currentObject.Title) ? currentObject.Name + " " + currentObject.Description : currentObject.Title, Width = 400 };
+                Controls.Add(titleLabel);
             }
 
             // Row i sits at y = 20 + (i+1)*50, below the title at 20. For example, i = 2 gives
@@ -74,8 +74,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 // By default use as a TextBox control
                 if ("xs:dateTime".Equals(param.Type))
                 {
-                    var ctrl2 = new DateTimePicker();
-                    ctrl = ctrl2;
+                    ctrl = new DateTimePicker();
                 }
                 else if (null != param.Options && 0!=param.Options.Count)
                 {
@@ -89,9 +88,9 @@ namespace QuavaNex.VisualStudio.WLMView
                     // non-empty Options, then a multiline TextBox. Any type other than xs:string
                     // gets a notice but is still entered as text.
                     if (!"xs:string".Equals(param.Type))MessageBox.Show(string.Format("unknown type : {0}", param.Type));
-                    var ctrl2 = new TextBox();
-                    ctrl = ctrl2;
-                    ctrl2.Multiline = true;
+                    var textBox = new TextBox();
+                    ctrl = textBox;
+                    textBox.Multiline = true;
                 }
                 ctrl.Location = new Point(200, 20 + (i + 1)*50);
                 ctrl.Size = new Size(250, 45);
@@ -156,23 +155,23 @@ namespace QuavaNex.VisualStudio.WLMView
                     else value = _ctrlList[i].Text;
                     url += param.Name+"=" + HttpUtility.UrlEncode(value);
                 }
-                WlmObject freshCreatedObject = null;
+                WlmObject freshCreatedObject;
                 // A failed post shows a message but the refresh below still runs.
                 if (!WlmCommands.WlmPost_getAttributes(url, "", out freshCreatedObject))
                     MessageBox.Show(Resources.NativeCommandDialog__okBtn_Click_Problem_with_the_command);
                 // Update dependant 
                 //for Incident 
                 // - use case : the command created a new defect we should redraw the incident Children
-                freshCreatedObject = GetCurrentObject();
+                WlmObject currentObject = GetCurrentObject();
                 // The refresh targets the object identified in the URL, and stops when the URL
                 // holds no such id.
-                if (null == freshCreatedObject) return;
-                freshCreatedObject.Update();
-                if (freshCreatedObject is WlmIncident)
+                if (null == currentObject) return;
+                currentObject.Update();
+                if (currentObject is WlmIncident)
                 {
                     // Only WlmBug children of an incident are refreshed, so a bug the command just
                     // created shows under it.
-                    foreach (WlmObject freshChild in (List<WlmObject>)freshCreatedObject.Children)
+                    foreach (WlmObject freshChild in currentObject.Children)
                         if (freshChild is WlmBug) freshChild.Update();
                 }
             }
