@@ -124,8 +124,7 @@ namespace QuavaNex.VisualStudio.WLMView
             try
             {
                 // FullTextFilter is already wrapped in wildcards, so "abc" is tested as "*abc*".
-                string smallStr = FullTextFilter;
-                string regex = Utility.Wildcard2Regex(smallStr);
+                string regex = Utility.Wildcard2Regex(FullTextFilter);
                 // Reset to black first, so a corrected expression loses the red colour.
                 _filterTb.Foreground = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
                 // test if _filterTb.Text is a correct regex expression

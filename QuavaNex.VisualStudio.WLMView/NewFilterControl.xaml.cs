@@ -70,9 +70,9 @@ namespace QuavaNex.VisualStudio.WLMView
                     if (null == exp) continue;
                     var sp = exp.Content as StackPanel;
                     if (null == sp) continue;
-                    foreach (UIElement child2 in sp.Children)
+                    foreach (UIElement panelChild in sp.Children)
                     {
-                        var cb = child2 as CheckBox;
+                        var cb = panelChild as CheckBox;
                         if (null == cb) continue;
                         // An indeterminate (null) state counts as unchecked.
                         if (cb.IsChecked.HasValue && cb.IsChecked.Value) checkedItems.Add(cb.Tag as WlmFilterName);

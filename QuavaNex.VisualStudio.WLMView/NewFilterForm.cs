@@ -101,13 +101,12 @@ namespace QuavaNex.VisualStudio.WLMView
             {
                 Log.HistoryLog("command", "AddFilter");
                 // Collect the selected filters
-                var chkd = new List<WlmFilterName>();
-                foreach (WlmFilterName item in _filterControl.CheckedItems)
+                var checkedNames = new List<WlmFilterName>();
+                foreach (WlmFilterName wlmFilter in _filterControl.CheckedItems)
                 {
                     // Checkboxes whose Tag is not a WlmFilterName give null and are skipped.
-                    if (null == item) continue;
-                    var wlmFilter = item;
-                    chkd.Add(wlmFilter);
+                    if (null == wlmFilter) continue;
+                    checkedNames.Add(wlmFilter);
                     // Create a new filter and add it to our global filter list
                     if (!_usedFilters.ContainsKey(wlmFilter))
                     {
@@ -120,7 +119,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 }
                 // Remove from the global filter list the ones that has been unselected
                 var toBeRemovedList = (from filter in _filterList
-                                       where !chkd.Contains(filter.Name)
+                                       where !checkedNames.Contains(filter.Name)
                                        select filter).ToList();
                 // Used filters are always offered, so each has a checkbox and is kept only if
                 // still checked. Removal goes through a separate list because _filterList cannot

@@ -31,8 +31,7 @@ namespace QuavaNex.VisualStudio.WLMView
                 ImageIndex = imageIndex;
                 SelectedImageIndex = imageIndex;
 
-                string name = ComputeName (obj);
-                Text = name;
+                Text = ComputeName (obj);
                 Tag = obj;
             }
             catch (Exception ex)
