@@ -17,11 +17,11 @@ namespace GarmeNo
         {
             set
             {
-                IServiceProvider svcLst = SolveTorServiceProvider.ServiceProvider;
-                if (null != svcLst)
+                IServiceProvider serviceProvider = SolveTorServiceProvider.ServiceProvider;
+                if (null != serviceProvider)
                 {
                     //Use Infobar:
-                    DTE dte = svcLst.GetService(typeof(DTE)) as DTE;
+                    DTE dte = serviceProvider.GetService(typeof(DTE)) as DTE;
                     if (null != dte)
                     {
                         _DTE local_dte = dte as _DTE;
