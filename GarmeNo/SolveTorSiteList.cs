@@ -140,14 +140,13 @@ namespace GarmeNo
             {
                 try
                 {
-                    SolveTorSite localSolvetorSite = solvetorSite;
                     // ScmController.Profile is left set to the last site's profile.
-                    ScmController.Profile = localSolvetorSite.Profile;
+                    ScmController.Profile = solvetorSite.Profile;
                     string result = ScmController.LaunchScmCommand("adl_ls_site -program -sep \";\"", true);
-                    string[] resbis = result.Split(';');
+                    string[] resultFields = result.Split(';');
                     // A site stays only when the first ';'-separated field of the tool's output
                     // equals its Id.
-                    if (!localSolvetorSite.Id.Equals(resbis[0])) sitesToRemove.Add(localSolvetorSite);
+                    if (!solvetorSite.Id.Equals(resultFields[0])) sitesToRemove.Add(solvetorSite);
                 }
                 catch (Exception)
                 {
@@ -159,8 +158,7 @@ namespace GarmeNo
             // enumerated.
             foreach (SolveTorSite site in sitesToRemove)
             {
-                SolveTorSite tmpSite = site;
-                siteList.SiteList.Remove(tmpSite);
+                siteList.SiteList.Remove(site);
             }
             siteList.WriteToFile();
             return siteList;
