@@ -23,7 +23,7 @@ namespace GarmeNo
             List<string> result = new List<string>();
             string profile = delivery.Profile;
             // Null when the delivery's site id maps to no known site.
-            string profileX = SolveTorSiteList.Instance.GetProfileFromSiteName(delivery.SiteId);
+            string siteProfile = SolveTorSiteList.Instance.GetProfileFromSiteName(delivery.SiteId);
             Log.HistoryLog("SiteId",delivery.SiteId);
             if (null!=profile)
             {
@@ -31,7 +31,7 @@ namespace GarmeNo
                 Log.HistoryLog("msg", "Already Resolved Profile");
 
             }
-            if (null == profileX)
+            if (null == siteProfile)
             {
                 string siteList = "";
                 foreach (SolveTorSite site in SolveTorSiteList.Instance.SiteList)
@@ -44,10 +44,10 @@ namespace GarmeNo
 
             }
             else
-                if (!profileX.Equals(profile))
+                if (!siteProfile.Equals(profile))
             {
-                result.Add(profileX);
-                Log.HistoryLog("msg", "Known Profile : " + profileX);
+                result.Add(siteProfile);
+                Log.HistoryLog("msg", "Known Profile : " + siteProfile);
 
             }
             return result;
@@ -230,16 +230,16 @@ namespace GarmeNo
         /// place, unquoted; otherwise both paths are passed quoted in order. The process is started
         /// without waiting for it.
         /// </summary>
-        private static void DiffTool(string vori, string vdest)
+        private static void DiffTool(string originalFile, string modifiedFile)
         {
             string arguments = ApplicationSettings.DiffToolOption;
             if (arguments.Contains("%ORIG%") && arguments.Contains("%MOD%"))
             {
-                arguments = arguments.Replace("%ORIG%", vori).Replace("%MOD%", vdest);
+                arguments = arguments.Replace("%ORIG%", originalFile).Replace("%MOD%", modifiedFile);
             }
             else
             {
-                arguments = "\"" + vori + "\" \"" + vdest + "\"";
+                arguments = "\"" + originalFile + "\" \"" + modifiedFile + "\"";
             }
             System.Diagnostics.Process.Start(ApplicationSettings.DiffTool, arguments);
         }
@@ -294,9 +294,9 @@ namespace GarmeNo
                             string softId = fileChange.SoftId;
 
                             string chgId = ScmController.GetChgIdFromSoftId(softId, wsName, tree);
-                            bool bResultButNoOut = ScmController.IsChangeIncluded(cmId, chgId, tree);
+                            bool isIncluded = ScmController.IsChangeIncluded(cmId, chgId, tree);
 
-                            if (!bResultButNoOut)
+                            if (!isIncluded)
                                 throw new Exception(fileTitle + " file changes are not included in " + wsName);
                         }
                         SolveTorInfo.StatusBar = "";
@@ -346,9 +346,9 @@ namespace GarmeNo
                         Log.HistoryLog("UsingProfile", lProfile);
 
                         string chgId = ScmController.GetChgIdFromSoftId(softId, wsName, tree);
-                        bool bResultButNoOut = ScmController.IsChangeIncluded(cmId, chgId, tree);
+                        bool isIncluded = ScmController.IsChangeIncluded(cmId, chgId, tree);
 
-                        if (bResultButNoOut) System.Windows.Forms.MessageBox.Show("Change is included in " + wsName);
+                        if (isIncluded) System.Windows.Forms.MessageBox.Show("Change is included in " + wsName);
                         else Utility.ShowMessageBox("Change is not included in " + wsName);
 
                         // A definite "not included" answer still counts as success and stops the
