@@ -110,7 +110,7 @@ namespace GarmeNo
                 {
                     // This message means the change has nothing to compare, and it will not differ
                     // by profile, so it is reported once and no further profiles are tried.
-                    if ("No Content Modification Id for the software object change.".Equals(x.Message))
+                    if (ScmController.NocontentmodifExc.Equals(x.Message))
                     {
                         Log.MessageNReportLog(x);
                         return;
@@ -274,9 +274,8 @@ namespace GarmeNo
 
                 foreach (string profile in profileList)
                 {
-                    string lProfile = profile;
-                    ScmController.Profile = lProfile;
-                    Log.HistoryLog("UsingProfile", lProfile);
+                    ScmController.Profile = profile;
+                    Log.HistoryLog("UsingProfile", profile);
                     try
                     {
                         if (!ScmController.IsWsNameValid(wsName))
@@ -303,7 +302,7 @@ namespace GarmeNo
                         Utility.ShowMessageBox("All changes are included in the " + wsName + " workspace");
                         resultOk = true;
                         // Storing the profile puts it first in GetProfileList next time.
-                        delivery.SetAttribute("Profile", lProfile);
+                        delivery.SetAttribute("Profile", profile);
                         break;
                     }
                     catch (SolveTorNonExistingScmFileException)
@@ -314,7 +313,7 @@ namespace GarmeNo
                     }
                     catch (Exception x)
                     {
-                        Log.HistoryLog("error", "Profile " + lProfile + " failed...");
+                        Log.HistoryLog("error", "Profile " + profile + " failed...");
                         Log.SilentReport(x);
                         lastError = x.Message;
                     }
@@ -339,11 +338,10 @@ namespace GarmeNo
 
                 foreach (string profile in profileList)
                 {
-                    string lProfile = profile;
                     try
                     {
-                        ScmController.Profile = lProfile;
-                        Log.HistoryLog("UsingProfile", lProfile);
+                        ScmController.Profile = profile;
+                        Log.HistoryLog("UsingProfile", profile);
 
                         string chgId = ScmController.GetChgIdFromSoftId(softId, wsName, tree);
                         bool isIncluded = ScmController.IsChangeIncluded(cmId, chgId, tree);
@@ -358,7 +356,7 @@ namespace GarmeNo
                     }
                     catch (Exception x)
                     {
-                        Log.HistoryLog("error", "Profile " + lProfile + " failed...");
+                        Log.HistoryLog("error", "Profile " + profile + " failed...");
                         Log.SilentReport(x);
                         lastError = x.Message;
                     }
