@@ -161,9 +161,9 @@ namespace GarmeNo
       if (string.IsNullOrEmpty(wsName)) throw new Exception("Ooops... No Current workspace...");
       var cmd = "adl_ls_ws -to " + wsName + " -xml -out " + adlLsWsOut;
       LaunchCatScmCommand(cmd, false);
-      string firstLine = File.ReadAllText(adlLsWsOut);
+      string adlLsWsOutput = File.ReadAllText(adlLsWsOut);
       File.Delete(adlLsWsOut);
-      return firstLine.Contains("ChgReqWsTyp=\"MULTILEVEL\"");
+      return adlLsWsOutput.Contains("ChgReqWsTyp=\"MULTILEVEL\"");
     }
 
     /// <summary><para/></summary>
@@ -207,9 +207,9 @@ namespace GarmeNo
 
       var wsinfo = lines[lineIndex].Split(' ');
       string bslLevelinfo = wsinfo[bslLevelIndex];
-      string[] splitLevels = {@"\_"};
+      string[] levelSeparators = {@"\_"};
       var softLevelInfo = wsinfo[softLevelIndex];
-      List<string> softLevels = new List<string>(softLevelInfo.Split(splitLevels, 1024, StringSplitOptions.RemoveEmptyEntries));
+      List<string> softLevels = new List<string>(softLevelInfo.Split(levelSeparators, 1024, StringSplitOptions.RemoveEmptyEntries));
       if (IsWsMultiLevel(ws))
       {
         var softLevelsForTheProject = new List<string>();
@@ -257,14 +257,14 @@ namespace GarmeNo
       // Tempfile
       String tempFileName = Utility.GetTempFileName("cmd", ".bat");
 
-      StreamWriter o = File.CreateText(tempFileName);
+      StreamWriter batchWriter = File.CreateText(tempFileName);
 
       String scmCommand = "@echo off && " + ProfileBatch + " && ";
       if (admin) scmCommand = scmCommand + ADL_USER_PATH + @"\admin\";
       scmCommand += cmd;
 
-      o.Write(scmCommand);
-      o.Close();
+      batchWriter.Write(scmCommand);
+      batchWriter.Close();
 
       ProcessStartInfo processStartInfo = new ProcessStartInfo(tempFileName)
       {
@@ -662,11 +662,11 @@ namespace GarmeNo
         string[] lines = adlDsWsResult.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         foreach (string ligne in lines)
         {
-          var str = ligne.Split(' ');
+          var splitLine = ligne.Split(' ');
 
-          if ("_WS".Equals(str[0]))
+          if ("_WS".Equals(splitLine[0]))
           {
-            isMainIntegrationWs = "<NO_PARENT_NAME>".Equals(str[8]) && "<NO_PARENT_ID>".Equals(str[9]);
+            isMainIntegrationWs = "<NO_PARENT_NAME>".Equals(splitLine[8]) && "<NO_PARENT_ID>".Equals(splitLine[9]);
             break;
           }
         }
@@ -674,8 +674,8 @@ namespace GarmeNo
       Log.HistoryLog("GetWSTo", "Step 2a");
       if (allLines.Length == 1)
       {
-        var str = allLines[0].Split(' ');
-        var ws = str[2];
+        var splitLine = allLines[0].Split(' ');
+        var ws = splitLine[2];
         if (IsWsCompliantWithLevel(ws, tree, level, ref msg)) return ws;
       }
       Log.HistoryLog("GetWSTo", "Step 2b");
@@ -683,8 +683,8 @@ namespace GarmeNo
 
       foreach (var ligne in allLines)
       {
-        var str = ligne.Split(' ');
-        var ws = str[2];
+        var splitLine = ligne.Split(' ');
+        var ws = splitLine[2];
         if (!allServiceWsNameTable.ContainsKey(ws)) allServiceWsNameTable.Add(ws, "");
       }
 
