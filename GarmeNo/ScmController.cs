@@ -116,8 +116,7 @@ namespace GarmeNo
       get
       {
         var adlUserPath = CatToolServices.Instance.GetEnvValue("ADL_USER_PATH");
-        bool isWsOpened = !"".Equals(adlUserPath);
-        return isWsOpened;
+        return !"".Equals(adlUserPath);
       }
     }
 
@@ -576,8 +575,7 @@ namespace GarmeNo
       if (lineIndex == -1)
         throw new Exception("Cannot retrieve expected information in adl_ds_ws output");
 
-      var ad = lines[lineIndex];
-      var split = ad.Split(' ');
+      var split = lines[lineIndex].Split(' ');
       return "CERTIF".Equals(split[18]);
     }
 
