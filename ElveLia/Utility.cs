@@ -11,9 +11,9 @@ namespace ElveLia
     /// </summary>
     public static class Utility
     {
-        private delegate void void_string(string msg);
+        private delegate void ShowMessageCallback(string msg);
 
-        private delegate DialogResult DialogResult_string_string_MessageBoxButtons(string msg, string caption, MessageBoxButtons buttons);
+        private delegate DialogResult ShowMessageBoxCallback(string msg, string caption, MessageBoxButtons buttons);
 
         public static string PackageVersion
         {
@@ -42,7 +42,7 @@ namespace ElveLia
                 // Calls from the request thread are marshalled to the control's UI thread through
                 // Invoke, which calls this same method again.
                 if (IsMainThread) MessageBox.Show(_control, msg);
-                else _control.Invoke(new void_string(ShowMessageBox), msg);
+                else _control.Invoke(new ShowMessageCallback(ShowMessageBox), msg);
             }
         }
 
@@ -52,7 +52,7 @@ namespace ElveLia
                 return MessageBox.Show(msg, caption, buttons);
             if (IsMainThread)
                 return MessageBox.Show(_control, msg, caption, buttons);
-            return (DialogResult)_control.Invoke(new DialogResult_string_string_MessageBoxButtons(ShowMessageBox), msg, caption, buttons);
+            return (DialogResult)_control.Invoke(new ShowMessageBoxCallback(ShowMessageBox), msg, caption, buttons);
         }
 
 
