@@ -574,8 +574,6 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
 
         private void uxSwitchToGridView_Click(object sender, EventArgs e)
         {
-            var radioButton = (RadioButton)sender;
-
             this.Cursor = Cursors.WaitCursor;
 
             SwitchToGridView();
@@ -585,8 +583,6 @@ namespace QuavaNex.VisualStudio.IDE.Package.Shell.Views.ObjectBrowser
 
         private void uxSwitchToTreeView_Click(object sender, EventArgs e)
         {
-            var radioButton = (RadioButton)sender;
-
             this.Cursor = Cursors.WaitCursor;
 
             SwitchToTreeView();
