@@ -9,7 +9,7 @@ namespace QuavaNex.VisualStudio.WLMModel
   /// </summary>
   public class WlmSpecificationDocument : WlmGenericDocument
   {
-    public new const string Typename = "SOLVETORFun_SpecificationDocument";
+    public const string Typename = "SOLVETORFun_SpecificationDocument";
     public const string DocpolicyValue = "SOLVETORFun_SpecificationDocumentPolicy";
 
 
