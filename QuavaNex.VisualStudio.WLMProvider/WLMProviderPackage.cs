@@ -1041,7 +1041,7 @@ namespace QuavaNex.VisualStudio.WLMProvider
             {
                 if (_almServiceProvider.GetFileStatus(file) == ALMSourceControlStatus.scsCheckedIn
                     || _almServiceProvider.GetFileStatus(file) == ALMSourceControlStatus.scsPrivateCheckout)
-                    return OLECMDF.OLECMDF_ENABLED; ;
+                    return OLECMDF.OLECMDF_ENABLED;
             }
 
             return OLECMDF.OLECMDF_INVISIBLE;
