@@ -133,7 +133,7 @@ namespace QuavaNex.VisualStudio.WLMProvider.Services
         {
             // get server bare address
             Uri serverUri = new Uri(Settings.Default.ServerId, UriKind.Absolute);
-            string host = string.Format("{0}", serverUri.Host);
+            string host = serverUri.Host;
 
             // ping : wait max 1 sec
             bool retval = false;
